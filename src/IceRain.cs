@@ -1,0 +1,7 @@
+/// <summary>
+/// Ice rain uses the BladeWave behaviour unchanged.
+/// </summary>
+public class IceRain : BladeWave
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[AddComponentMenu("Projectiles/Lightning Ball")]
+public class LightningBall : Projectile
+{
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[AddComponentMenu("Sound/Pickupable Sounds")]
+public class PickupableSound : MonoBehaviour
+{
+	public AudioClip drop;
+	public AudioClip pickup;
+	
+}
