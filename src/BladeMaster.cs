@@ -311,7 +311,7 @@ public class BladeMaster : Hero
         damageObjectGroundSlam.knockBack = Mathf.Clamp(damageObjectGroundSlam.knockBack + 0.2f, 0f, 0.99f);
         // Skin bonuses: the standard and basic skins attack 8% faster, Armour1 has 30% more
         // health, and Armour2 gains 33% more energy per hit.
-        if (heroSkinType == SkinType.SkinBladeMaster_Standard || heroSkinType == SkinType.Basic)
+        if (heroSkinType == SkinType.SkinBladeMaster_Standard || heroSkinType == SkinType.None)
         {
             baseAttackTimeActual *= 0.92f;
             baseAttackTimeStandardActual *= 0.92f;

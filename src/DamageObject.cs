@@ -111,10 +111,10 @@ public struct DamageObject {
 	
 	public DamageObject(int dNormal, int dFire, int dIce, int dEthereal,
 			int dPoison, int dDOT,
-			float stn, float knckBack, float slwM, float slwChnce, float wknChance, 
-			float critChance, float critMult, bool fireyCorpses, float vmp, float enDrain, 
-			float enGainM, float aOEMultiplier, float pncChance, float tstyPoysinChance, 
-			float goldM, float xpM, bool hasPlague) {
+			float stn = 0, float knckBack = 0, float slwM = 1, float slwChnce = 0, float wknChance = 0, 
+			float critChance = 0, float critMult = 1, bool fireyCorpses = false, float vmp = 0, float enDrain = 0, 
+			float enGainM = 1, float aOEMultiplier = 1, float pncChance = 0, float tstyPoysinChance = 0, 
+			float goldM = 1, float xpM = 1, bool hasPlague = false) {
 		damageNormal = dNormal;
 		damageFire = dFire;
 		damageIce = dIce;

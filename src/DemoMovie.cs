@@ -17,7 +17,7 @@ public class DemoMovie : MonoBehaviour
 		// Clears all saved prefs on every launch, just after reading the flag.
 		PlayerPrefs.DeleteAll();
 
-		if (Platform.currentPlatform == Platform.IPAD)
+		if (Platform.currentPlatform == PlatformType.iPad)
 		{
        		Handheld.PlayFullScreenMovie("PRPG_Trailer_iPad.mp4", Color.black, control, FullScreenMovieScalingMode.Fill);
 		}

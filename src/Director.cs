@@ -14,6 +14,7 @@ public class EnemyChoice
 		this.enemyPrefab = enemyPrefab;
 		this.enemyCount = enemyCount;
 		this.enemySpawnPool = enemySpawnPool;
+		// Caches the name. enemyPrefab must not be null.
 		this.enemyPrefabName = enemyPrefab.name;
 	}
 }

@@ -260,7 +260,7 @@ public class EffectsController : MonoBehaviour
         }
     }
 
-    public void MakeLevelUpEffect(Color color, float duration, bool epic)
+    public void MakeLevelUpEffect(Color color, float duration, bool epic = false)
     {
         // An epic level-up slows time to 5% of normal speed through the scene controller. Nothing
         // in this method restores the speed.

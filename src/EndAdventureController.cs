@@ -137,7 +137,7 @@ public class EndAdventureController : MonoBehaviour {
 		
 		LoaderText.DestroySelf();
 		
-		if(Map.heroType == HeroType.Unknown) {
+		if(Map.heroType == HeroType.None) {
 			Map.heroType = HeroType.BattleMage;
 		}
 		if(contentController == null) {

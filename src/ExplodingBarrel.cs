@@ -14,8 +14,8 @@ public class ExplodingBarrel: Destroyable
 	protected float zScale = 0;
 	protected float useCountDown = 0;
 	
-	protected DamageObject damageObject = null;
-	protected AttackObject attackObject = null;
+	protected DamageObject damageObject;
+	protected AttackObject attackObject;
 	
 	protected float t = 0.033f;
 	protected float yScale = 1;
@@ -45,8 +45,8 @@ public class ExplodingBarrel: Destroyable
 		LevelGenerator levelGenerator = FindObjectOfType(typeof(LevelGenerator)) as LevelGenerator;
 		levelType = levelGenerator.tilesetLevelType;
 		
-		// Only Fire, Ice and Poison build a damageObject; any other barrelType leaves it null
-		// while DamageArea still receives it on explosion.
+		// Only Fire, Ice and Poison build a damageObject; any other barrelType leaves it all zero
+		// (no damage) while DamageArea still receives it on explosion.
 		if(barrelType == ElementType.Fire)
 		{
 			damageObject = new DamageObject(0, damage, 0, 0, 0, damage, 0, 1.4f, 1, 0, 0, 0, 0, false, 0, 0, 1, 1, 0, 0, 1, 1, false);

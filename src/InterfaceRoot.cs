@@ -125,9 +125,9 @@ public class InterfaceRoot : Control
 		// fall through to the world.
 		Process(this);
 		
-		// World clicks only happen in Character mode and need both the main camera and the
+		// World clicks only happen in Hud mode and need both the main camera and the
 		// interface component.
-		if ( mainCamera != null && prpgInterface != null && prpgInterface.mode == PrpgInterfaceMode.Character ) {
+		if ( mainCamera != null && prpgInterface != null && prpgInterface.mode == InterfaceMode.Hud ) {
 			foreach (Touch t in Input.touches) {
 				if (!IsTouchEventHandled(t.fingerId)) {
 				// A world tap fires on touch release, while the mouse path fires on button press.

@@ -113,8 +113,8 @@ public class LevelObject : MonoBehaviour {
 					// tiles are left unchanged on the map.
 					if (count >= tiles.Length)
 						return;
-					// None leaves the map tile as it is.
-					if (tiles [count] != TileProperty.None) {
+					// Unaffected leaves the map tile as it is.
+					if (tiles [count] != TileProperty.Unaffected) {
 						if (tiles [count] == TileProperty.Wall)
 							map.MakeTileWall (x + width, z + depth);
 						else if (tiles [count] == TileProperty.Unwalkable)

@@ -99,7 +99,7 @@ public class LightningShard : Projectile
 	{
         // enemiesStruck is passed by ref so an enemy already hit is not struck again by the same
         // chain.
-        if(map.CheckProjectileCollisionsWithEnemies(x, y, z, xI, zI, radius, flyingAngle, ref xHit, ref zHit, ref enemiesStruck, info, damageObject, attackObject))
+        if(map.CheckProjectileCollisionsWithEnemies(x, y, z, xI, zI, radius, flyingAngle, ref xHit, ref zHit, ref enemiesStruck, info, damageObject, attackObject, damageObject.damageM))
 		{
             // bonus energy
             hero.AddEnergy(energyBonus);

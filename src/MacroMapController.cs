@@ -179,7 +179,7 @@ public class MacroMapController : MonoBehaviour {
 
         // Opening this scene directly leaves no hero chosen, so the inspector value stands in for
         // it.
-        if ( Map.heroType == HeroType.Unknown ) {
+        if ( Map.heroType == HeroType.None ) {
             Map.heroType = testHeroType;
             Debug.LogWarning( "Scene is in testing mode!" );
         }

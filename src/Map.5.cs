@@ -331,6 +331,17 @@ public partial class Map : MonoBehaviour
 		return false;
 	}
 	
+	/// <summary>
+	/// Fills heroTile with the hero's tile and min and max with the exclusive bounds of the
+	/// playable area around it, 19 tiles each way as in IsEnemyInPlayableArea: a trigger
+	/// strictly inside them lies in the playable area.
+	/// </summary>
+	public void GetTriggerArea(ref Point min, ref Point max, ref Point heroTile){
+		heroTile = new Point((int)hero.x, (int)hero.z);
+		min = new Point(heroTile.row - 19, heroTile.collumn - 19);
+		max = new Point(heroTile.row + 19, heroTile.collumn + 19);
+	}
+	
 	public int GetHeroMaxBoxDistance(float x, float z){
 		return (int)Mathf.Max(Mathf.Abs(x-hero.x), Mathf.Abs(z-hero.z));
 	}

@@ -11,8 +11,8 @@ public partial class Map : MonoBehaviour
 		if (swagSack != null)
 		{
 			// Two passes of nine tries each: first a short throw close to the drop point, then a
-			// longer throw from further out. Nine steps through the directions cover every
-			// direction at least once when Direction.Count is nine or less.
+			// longer throw from further out. Random (17) wraps to Up, as in MakePotionNearby, so
+			// nine steps try nine of the sixteen directions.
 			attempts = 0;
 			
 			while (attempts < 9)
@@ -47,7 +47,7 @@ public partial class Map : MonoBehaviour
 					// out instead of landing on top of each other.
 					startDirection = startDirection + 1;
 					
-					if (startDirection >= Direction.Count)
+					if (startDirection >= Direction.Random)
 					{
 						startDirection = Direction.Up;
 					}
@@ -59,7 +59,7 @@ public partial class Map : MonoBehaviour
 				
 				startDirection = startDirection + 1;
 				
-				if (startDirection >= Direction.Count)
+				if (startDirection >= Direction.Random)
 				{
 					startDirection = Direction.Up;
 				}
@@ -97,7 +97,7 @@ public partial class Map : MonoBehaviour
 					
 					startDirection = startDirection + 1;
 					
-					if (startDirection >= Direction.Count)
+					if (startDirection >= Direction.Random)
 					{
 						startDirection = Direction.Up;
 					}
@@ -109,7 +109,7 @@ public partial class Map : MonoBehaviour
 				
 				startDirection = startDirection + 1;
 				
-				if (startDirection >= Direction.Count)
+				if (startDirection >= Direction.Random)
 				{
 					startDirection = Direction.Up;
 				}

@@ -457,7 +457,7 @@ public class Minion : Enemy
 
 			}
 		}
-		else if(direction == Direction.Any)
+		else if(direction == Direction.None)
 		{
 			targetUnit = hero;
 			xDiff = targetUnit.x - x;

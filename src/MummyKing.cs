@@ -280,7 +280,7 @@ public class MummyKing : GreaterEnemy
             {
                 CancelProjectile();
             }
-            projectile = projectileController.SpawnProjectile(projectileInfo.type, projectileInfo, projectileDamageObject, chestTransform, chestTransform.position, base.transform.eulerAngles.y);
+            projectile = projectileController.SpawnProjectile(projectileInfo.type, projectileInfo, projectileDamageObject, chestTransform, chestTransform.position, base.transform.eulerAngles.y, false, 0f);
             if (projectile != null)
             {
                 // Holds the projectile 2.02 units ahead of the chest while it charges.

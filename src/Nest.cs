@@ -66,7 +66,7 @@ public class Nest : Enemy
         z += UnityEngine.Random.value * 0.01f - 0.005f;
         xI = UnityEngine.Random.value * 0.01f;
         zI = UnityEngine.Random.value * 0.01f;
-        map.ConstrainGreaterEnemyVelocityToOthers(ref xI, ref zI, x, z, radius);
+        map.ConstrainGreaterEnemyVelocityToOthers(ref xI, ref zI, x, z, radius, null);
         x += xI;
         z += zI;
         base.transform.position = new Vector3(x, 0f, z);
@@ -94,7 +94,7 @@ public class Nest : Enemy
     public override bool Damage(float xP, float zP, float xDiff, float zDiff, float pRadius, float xSpeed, float zSpeed, float angle, DamageObject damageObject, AttackObject attackObject, float damageM)
     {
         lastAttackObject = attackObject;
-        ReduceHealth(damageObject, damageM);
+        ReduceHealth(damageObject, damageM, true);
         // Death happens at zero or below. Nests have no knockback.
         if (health <= 0)
         {
@@ -106,7 +106,7 @@ public class Nest : Enemy
     public override bool Damage(int damage, AttackObject attackObject, float xForce, float zForce)
     {
         lastAttackObject = attackObject;
-        ReduceHealth(damage);
+        ReduceHealth(damage, true);
         if (health <= 0)
         {
             return Death();
@@ -118,7 +118,7 @@ public class Nest : Enemy
     public override bool Knock(DamageObject damageObject, AttackObject attackObject, float xSpeed, float zSpeed, float ySpeed, float force, float angle)
     {
         lastAttackObject = attackObject;
-        ReduceHealth(damageObject, damageObject.damageM);
+        ReduceHealth(damageObject, damageObject.damageM, true);
         if (health <= 0)
         {
             return Death();
@@ -130,7 +130,7 @@ public class Nest : Enemy
     public override bool Knock(int damage, AttackObject attackObject, float xSpeed, float zSpeed, float ySpeed, float force, float angle)
     {
         lastAttackObject = attackObject;
-        ReduceHealth(damage);
+        ReduceHealth(damage, true);
         if (health <= 0)
         {
             // Unlike the other overloads, this one returns false even when the nest dies.

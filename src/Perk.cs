@@ -217,7 +217,7 @@ public class Perk : MonoBehaviour, Unlockable
 	{
 		unlocked = ContentController.IsUnlocked ( perkType );
 		// The null perk always counts as unlocked, whatever is saved.
-		if ( perkType == PerkType.NullPerk ) 
+		if ( perkType == PerkType.None ) 
 			unlocked = true;
 	}
 	

@@ -26,7 +26,7 @@ public class ProjectileCrypt : Spit
     }
     protected override bool CheckProjectileCollisionsWithUnit(Unit unit)
     {
-        if (map.CheckProjectileCollisionsWithEnemies(x, y, z, xI, zI, radius, flyingAngle, info, damageObject, attackObject))
+        if (map.CheckProjectileCollisionsWithEnemies(x, y, z, xI, zI, radius, flyingAngle, info, damageObject, attackObject, damageObject.damageM))
         {
             PlaySoundHitTerrain();
             return true;

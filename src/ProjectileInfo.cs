@@ -26,6 +26,6 @@ public class ProjectileInfo {
 	/// <summary>
 	/// Leaves every field at its declared default.
 	/// </summary>
-	public ProjectileInfo(int d) {
+	public ProjectileInfo(int d = 0) {
 	}
 }

@@ -1431,7 +1431,7 @@ public static class Scoring {
         }
         PlayerData.SaveStats();
 
-        if (GameController.gameMode == GameMode.Full) {
+        if (GameController.gameMode == GameMode.FullGame) {
             float bestTime = P31Prefs.GetFloat("bestFullGameTime", float.PositiveInfinity);
             if (totalTimeInGame < bestTime) {
                 P31Prefs.SetFloat("bestFullGameTime", totalTimeInGame);

@@ -86,7 +86,7 @@ public class Spit : Projectile
 	}
     protected override bool CheckCollisionsWithEnemies()
     {
-        if (map.CheckProjectileCollisionsWithEnemies(x, y, z, xI, zI, radius, flyingAngle, info, damageObject, attackObject))
+        if (map.CheckProjectileCollisionsWithEnemies(x, y, z, xI, zI, radius, flyingAngle, info, damageObject, attackObject, damageObject.damageM))
         {
             PlaySoundHitTerrain();
             return true;

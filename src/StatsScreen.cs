@@ -98,7 +98,7 @@ public class StatsScreen : MonoBehaviour
 	{
         sound = SingletonLoader.GetSound();
         // Make sure Language is loaded.
-        if (Language.CurrentLanguage() == Lang.English)
+        if (Language.CurrentLanguage() == LanguageCode.NONE)
         {
             Language.SwitchLanguage(Platform.language);
         }

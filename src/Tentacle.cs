@@ -11,6 +11,7 @@ public class Tentacle : Enemy
 	protected float sqrDist;
 	protected float attackedAngle;
 	protected float attackRadian;
+	protected const float HALF_PI = Mathf.PI / 2;
 	protected float facingAngle;
 	protected float yEuler;
 	protected bool rising;

@@ -106,6 +106,32 @@ public class TextFont
 	}
 
 	/// <summary>
+	/// The quad is the glyph's width by maxDepth + maxHeight, as in CalculateGlyphUVs, and serif is
+	/// the maxDepth it reaches below the baseline. A null glyph (no such character) gets an empty
+	/// quad that draws nothing.
+	/// </summary>
+	public void GetGlyphDetails(Glyph glyph, Vector2 textSheetSize, out Vector2 size, out Rect uv, out float serif)
+	{
+		serif = maxDepth;
+		size = (glyph != null) ? new Vector2(glyph.width, maxDepth + maxHeight) : Vector2.zero;
+		uv = (glyph != null) ? CalculateGlyphUVs(glyph, textSheetSize) : new Rect(0, 0, 0, 0);
+	}
+	
+	/// <summary>
+	/// A foreign glyph fills a whole cell and has no serif. Its sheet counts on from
+	/// foreignSheetStart. A code missing from the language table, or any code before a language has
+	/// set up the foreign cells (textSheet is still null), gets an empty quad on sheet 0.
+	/// </summary>
+	public void GetForeignGlyphDetails(char character, Vector2 textSheetSize, out Vector2 size, out Rect uv, out float serif, ref int sheet)
+	{
+		int index = (textSheet != null) ? TextSheet.GetUnicodeOffset(character) : -1;
+		serif = 0f;
+		sheet = (index >= 0) ? foreignSheetStart : 0;
+		size = (index >= 0) ? new Vector2(foreignCellWidth, foreignCellHeight) : Vector2.zero;
+		uv = (index >= 0) ? CalculateForeignGlyphUVs(index, ref sheet) : new Rect(0, 0, 0, 0);
+	}
+
+	/// <summary>
 	/// Facing edge depths are summed at three heights, and the smallest sum sets how far the pair
 	/// closes up before characterSpacing is added. Sums 2, 1, 3 with spacing 1 give -1 + 1 = 0. A
 	/// null glyph gives characterSpacing alone.

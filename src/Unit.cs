@@ -977,19 +977,3 @@ public class Unit : MonoBehaviour
         
 
 }
-
-public class EnemyChoice
-{
-	public Enemy enemyPrefab;
-	public string enemyPrefabName;
-	public int enemyCount;
-	public EnemySpawnType enemySpawnPool;
-	public EnemyChoice(Enemy prefab, int count, EnemySpawnType pool)
-	{
-		enemyPrefab = prefab;
-		// Caches the name. prefab must not be null.
-		enemyPrefabName = enemyPrefab.name;
-		enemyCount = count;
-		enemySpawnPool = pool;
-	}
-}

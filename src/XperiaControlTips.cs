@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The enum order doubles as the index into xperiaButtonPrefabs and tips, so the two must stay in
-/// step.
+/// Not used: xperiaButtonPrefabs and tips are indexed by XperiaButton (XperiaButton.cs), so the
+/// prefabs follow its order, Start = 0 to Circle = 7.
 /// </summary>
-public enum XperiaButton {
+public enum XperiaControlTipsButton {
     Left,
     Right,
     Up,

@@ -1,17 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public enum XperiaButton {
-	Cross,
-	Square,
-	Triangle,
-	Circle,
-	Start,
-	Select,
-	LeftShoulder,
-	RightShoulder
-}
-
 public class XperiaPlay {
 	
 	public const bool cheatsEnabled = false;
