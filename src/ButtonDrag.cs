@@ -62,8 +62,9 @@ public class ButtonDrag : ButtonSimple
 			transform.localPosition = new Vector3(minX, v.y, v.z);
 		}
 		
-		// v is read before clamping, so a drag past the end still reports a value, which can fall
-		// outside 0..1. With minX -1, maxX 1 and v.x 0, the value is 0.5.
+		// The value is read after clamping, so it stays within 0..1. With minX -1, maxX 1 and v.x 0,
+		// the value is 0.5.
+		v = transform.localPosition;
 		if (before != v) {
 			float finalVal = (v.x - minX) / range;
 			positionChanged( finalVal );

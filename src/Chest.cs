@@ -267,12 +267,17 @@ public class Chest : UsableObject
 	{
 		if (!used)
 		{
-			LevelGenerator.IncreaseChestsOpen();
 			useCountDown = 0.5f;
 			base.Use();
+			// Secret and normal chests are counted apart, as CalculateChests replays them.
 			if (secret)
 			{
+				LevelGenerator.IncreaseSecretChestsOpen();
 				Scoring.RegisterSecretFound();
+			}
+			else
+			{
+				LevelGenerator.IncreaseChestsOpen();
 			}
 		}
 		return true;

@@ -121,8 +121,9 @@ public class ContentController : MonoBehaviour
     public static void ClearUnlockablePlayerPrefs()
     {
         Debug.Log("CLEAR UNLOCKABLES ");
-        // Deletes the "Unlocked_UnlockableType_<type>_ElementType_<element>" key for every enum
-        // combination, then resets Plenty_Arrows to -1 before regranting the base set.
+        // Deletes the "Unlocked_UnlockableType_<hero>_<type>_ElementType_<element>" key that Unlock
+        // writes (and the older key without the hero) for every enum combination, and each hero's
+        // arrow variant flag, then resets Plenty_Arrows to -1 before regranting the base set.
         string[] names = System.Enum.GetNames(typeof(UnlockableType));
         string[] array = names;
         foreach (string unlockableType in array)
@@ -132,7 +133,11 @@ public class ContentController : MonoBehaviour
             foreach (string elementType in array2)
             {
                 P31Prefs.DeleteKey("Unlocked_UnlockableType_" + unlockableType + "_ElementType_" + elementType);
+                foreach (string hero in System.Enum.GetNames(typeof(HeroType)))
+                    P31Prefs.DeleteKey("Unlocked_UnlockableType_" + hero + "_" + unlockableType + "_ElementType_" + elementType);
             }
+            foreach (string hero in System.Enum.GetNames(typeof(HeroType)))
+                P31Prefs.DeleteKey("Unlocked_UnlockableType_" + hero + "_" + unlockableType);
         }
         P31Prefs.SetInt("Unlocked_UnlockableType_Plenty_Arrows", -1);
         SetBaseUnlocks();

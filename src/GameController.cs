@@ -1353,8 +1353,6 @@ public class GameController : MonoBehaviour {
 					{
 						maxTentacles = 0;
 						storiesName = "StoryDragon";
-						// levelRandomSeed%3 can only be 0, 1 or 2, so the default entry in this
-						// inner switch is never reached.
 						switch((wins) % 3 )
 						{
 						case 0:
@@ -1391,7 +1389,7 @@ public class GameController : MonoBehaviour {
 							nextLevelName = "LevelCrypt0_MiniBoss";
 							break;
 						case 2:
-							switch(levelRandomSeed%3)
+							switch(levelRandomSeed%4)
 							{
 							case 0:
 								nextDirector = "Director_Tundra_Logs_Ghosts_Ogres";
@@ -1466,7 +1464,7 @@ public class GameController : MonoBehaviour {
 							nextBossName = "Boss_DragonCrypt";
 							break;
 						case 2:
-							switch(levelRandomSeed%3)
+							switch(levelRandomSeed%4)
 							{
 							case 0:
 								nextDirector = "Director_Tundra_Logs_Ghosts_Ogres";
@@ -2584,6 +2582,7 @@ public class GameController : MonoBehaviour {
 			startNewInventory = false;
 			//progress should have been saved!
 			LoadProgress();
+			AdjustDoorPerks();	// the loaded hero's door perks, as LoadFirstLevel sets them
 			generateSavedLevel = true;		
 			Interface.ClearDelegates();
 

@@ -370,9 +370,14 @@ public class Hero : Unit
 		}
 		set
 		{
+			int previousLevel = levelInternal;
+			// The new level is set first, so the level-up, the stats, the requirement and the save
+			// below are those of the new level.
+			levelInternal = value;
+			
 			// Effects, scoring and saves run only on a rise, while unpaused, and once
 			// effectsController is set.
-			if(value > levelInternal && !SceneController.isPaused && effectsController != null)
+			if(value > previousLevel && !SceneController.isPaused && effectsController != null)
 			{
 				effectsController.MakeLevelUpEffect(new Color(0.6f, 0.5f, 0, 0.6f), 2.5f, true);
 				
@@ -398,10 +403,6 @@ public class Hero : Unit
 			
 			// Any assignment refills health, including one to the same or a lower level.
 			health = maxHealth;
-			
-			// levelInternal changes last, so CalculateStats and SetMaxExperience above still see
-			// the old level.
-			levelInternal = value;
 		}
 	}
 	

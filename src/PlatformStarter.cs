@@ -93,6 +93,8 @@ public class PlatformStarter : MonoBehaviour
 		
 		bool syncronized = P31Prefs.Synchronize();
 		Debug.Log("Syncronized Prefs " + syncronized);
+		// The saved options are read on every platform; the iOS GameCenter scene reads them again.
+		PlayerData.LoadSettings();
 		
 		if (Platform.isDemo) {
 			OpenClikPlugin.Initialize( openClikID );

@@ -2187,7 +2187,7 @@ public static class Scoring {
     }
 
     private static bool CheckSniper() {
-        return snipeKills > 30;
+        return snipeKills >= 30;
     }
 
     #endregion

@@ -25,19 +25,53 @@ namespace UnityEngine
 		public static bool quitRequested { get; internal set; }
 
 		/// <summary>
+		/// Called with a level's name when its load finishes, after the unload: a test builds the
+		/// objects of that scene here, as the engine would load them. Reset clears it.
+		/// </summary>
+		public static Action<string> levelLoaded;
+
+		/// <summary>Holds or releases a key from the next read on.</summary>
+		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
+
+		/// <summary>Holds or releases the left mouse button (Fire1) from the next read on.</summary>
+		public static void SetMouseButton(bool down) { Input.SetMouseButton(down); }
+
+		/// <summary>
 		/// Forgets every object, the time, the input state and the level, and points the prefs store at
 		/// a folder of the caller's (null keeps GAME_PERSISTENT_DATA_PATH or the default).
 		/// </summary>
 		public static void Reset(string persistentDataPath)
 		{
+			// Objects of the last run compare equal to null from here on, as in a new run, so no
+			// static reference kept by the game carries one over.
+			foreach (GameObject go in liveObjects)
+			{
+				go.isDestroyed = true;
+				foreach (Component c in go.components)
+					c.isDestroyed = true;
+			}
 			liveObjects.Clear();
 			pendingDestroys.Clear();
 			pendingLoads.Clear();
 			quitRequested = false;
+			levelLoaded = null;
 			Time.Reset();
 			Input.Reset();
 			Application.Reset(persistentDataPath);
 			PlayerPrefs.Reload();
+		}
+
+		/// <summary>
+		/// Makes an object built inactive (its fields set) a prefab asset, as a test needs for what a
+		/// scene links to: it and its children leave the scene, so no message reaches them and no
+		/// Find sees them, and they count as active, so Instantiate gives active, awake copies.
+		/// </summary>
+		public static void MakePrefab(GameObject go)
+		{
+			go.activeSelf = true;
+			liveObjects.Remove(go);
+			foreach (Transform child in go.transform.children)
+				MakePrefab(child.gameObject);
 		}
 
 		/// <summary>Runs frames until Application.Quit or until the frame count is reached.</summary>
@@ -94,6 +128,8 @@ namespace UnityEngine
 			{
 				pendingLoads.Remove(load);
 				Application.FinishLoad(load);
+				if (levelLoaded != null)
+					levelLoaded(load.levelName);
 			}
 		}
 

@@ -93,7 +93,10 @@ namespace UnityEngine
 					if (!c.isDestroyed && type.IsInstanceOfType(c))
 						found.Add(c);
 			}
-			return found.ToArray();
+			// Typed as asked, so that `FindObjectsOfType(typeof(X)) as X[]` works as in Unity.
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static Object Instantiate(Object original)
@@ -173,7 +176,7 @@ namespace UnityEngine
 				{
 					if (!engineType && !IsSerialized(f))
 						continue;
-					if (engineType && f.DeclaringType == typeof(MonoBehaviour))
+					if (engineType && (f.IsInitOnly || f.DeclaringType == typeof(MonoBehaviour)))
 						continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map, engineType));
 				}

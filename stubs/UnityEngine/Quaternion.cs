@@ -1,6 +1,5 @@
 // Stand-in of the Unity engine: Quaternion, a rotation.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -124,7 +123,6 @@ namespace UnityEngine
 			}
 			return new Quaternion((float)qx, (float)qy, (float)qz, (float)qw);
 		}
-		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
 		// lhs * rhs applies rhs first, then lhs.
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
@@ -146,11 +144,6 @@ namespace UnityEngine
 				(1f - (yy + zz)) * point.x + (xy - wz) * point.y + (xz + wy) * point.z,
 				(xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
 				(xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
 		}
 	}
 }

@@ -1,6 +1,4 @@
 // Stand-in of the Unity engine: Rect, a rectangle given by its corner (x, y), width and height.
-using System.Globalization;
-
 namespace UnityEngine
 {
 	public struct Rect
@@ -26,11 +24,6 @@ namespace UnityEngine
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-		}
-
-		public override string ToString()
-		{
-			return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
 		}
 	}
 }

@@ -1,0 +1,125 @@
+using UnityEngine;
+using Xunit;
+
+public class HeroTests : GameTest
+{
+	static void Walk(Hero hero, float x, float z, int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			hero.Move(true, x, z);
+			EngineHost.Step();
+		}
+	}
+
+	// J9: the HUD joystick calls Hero.Move each frame (PrpgHud.HandleInput, scene content not in
+	// this repo); BladeMaster.Update walks the hero along the stick and the map's walls stop it
+	// (BladeMaster.cs:501-545, 2345-2380; Map.ConstrainHeroVelocity).
+	[Fact]
+	public void HeroWalksAlongTheStickUntilAWall_AtHeroMove_NoInterfaceScene()
+	{
+		LevelScene level = new LevelScene().Load();
+		Hero hero = level.hero;
+
+		Walk(hero, 1f, 0f, 10);
+		Vector3 walked = hero.transform.position;
+		Walk(hero, 1f, 0f, 120);
+
+		Assert.True(walked.x > LevelScene.HeroStart.x + 1f, "walked east: " + walked);
+		Assert.Equal(LevelScene.HeroStart.z, walked.z, 2);
+		// The ground block ends at tile 255 (section 84): the wall stops the hero.
+		Assert.InRange(hero.transform.position.x, 253f, 255f);
+		Assert.Equal(ActionType.Moving, hero.actionType);
+	}
+
+	// J9 rule: the level-L requirement is 30 + 10L + (L*L/10)*20 with integer division
+	// (Hero.SetMaxExperience, Hero.cs:438-443); AddExperience raises the level when it is met.
+	[Theory]
+	[InlineData(1, 40)]
+	[InlineData(3, 60)]
+	[InlineData(4, 90)]
+	[InlineData(5, 120)]
+	[InlineData(10, 330)]
+	public void LevelRisesWhenTheCurvesExperienceIsReached(int level, int needed)
+	{
+		Hero hero = new LevelScene().Load().hero;
+		hero.SetLevel(level);
+
+		hero.AddExperience(needed - 1);
+		Assert.Equal(level, hero.GetLevel());
+		hero.AddExperience(1);
+
+		Assert.Equal(level + 1, hero.GetLevel());
+		Assert.Equal(0f, hero.experience);
+	}
+
+	// J9 rule: surplus experience carries over into further levels, each at its own requirement
+	// (Hero.experience setter); a level-up refills health at the new level's maximum and saves
+	// the new level (Hero.level setter, Hero.cs:388-425; BladeMaster max health 35 + 4.2L +
+	// sqrt(10L), BladeMaster.cs:322).
+	[Fact]
+	public void LargeGainRaisesSeveralLevelsEachAtItsOwnRequirement()
+	{
+		Hero hero = new LevelScene().Load().hero;
+		hero.SetLevel(1);
+
+		hero.AddExperience(40 + 50 + 7);
+
+		Assert.Equal(3, hero.GetLevel());
+		Assert.Equal(7f, hero.experience, 3);
+		Assert.Equal(7f / 60f, hero.GetExperience(), 3);
+		int maxAtLevel3 = (int)(35f + 3 * 4.2f + Mathf.Sqrt(30));
+		Assert.Equal(maxAtLevel3, hero.maxHealth);
+		Assert.Equal(maxAtLevel3, hero.health);
+		Assert.Equal(3, P31Prefs.GetInt("Progress_Hero_Level_BladeMaster"));
+	}
+
+	// J9 rule: AddExperience (Hero.cs:1122-1141): a timed experience bonus (potion, doubling per
+	// pickup) takes precedence over the StartWithExperience perk's x1.25; a dead hero gains none.
+	[Theory]
+	[InlineData(false, 0, true, 20f)]
+	[InlineData(false, 1, true, 40f)]
+	[InlineData(false, 2, true, 80f)]
+	[InlineData(true, 0, true, 25f)]
+	[InlineData(true, 1, true, 40f)]
+	[InlineData(false, 1, false, 0f)]
+	public void ExperienceGainFollowsTheBonusRules(bool startPerk, int potions, bool alive, float gained)
+	{
+		LevelScene level = new LevelScene();
+		if (startPerk)
+			ContentController.Unlock(PerkType.StartWithExperience);
+		Hero hero = level.Load().hero;
+		hero.SetLevel(10);
+		for (int i = 0; i < potions; i++)
+			hero.PickupPotion(PotionType.Experience, 1f);
+		if (!alive)
+			hero.health = 0;
+
+		hero.AddExperience(20);
+
+		Assert.Equal(gained, hero.experience, 3);
+	}
+
+	// J9 rule: GetExpendableGold (Hero.cs:1439-1451) is gold plus what the bag would sell for
+	// (a bought item its cost, another a quarter; the weapons the hero keeps do not count) plus
+	// 20 per treasure level.
+	[Theory]
+	[InlineData(false, 100 + 10 + 60)]
+	[InlineData(true, 100 + 40 + 60)]
+	public void ExpendableGoldCountsGoldSellableItemsAndTreasureLevel(bool bought, int expected)
+	{
+		Hero hero = new LevelScene().Load().hero;
+		Inventory.gold = 100;
+		GameController.SetTreasureLevel(3);
+		ItemBladeMaster ring = LevelBuild.Scene<ItemBladeMaster>("Ring", i =>
+		{
+			i.itemType = ItemType.Ring;
+			i.heroType = HeroType.BladeMaster;
+		});
+		Assert.True(hero.GetInventory().AddItem(ring, 0));
+		ring.cost = 40;
+		ring.isShopItem = bought;
+
+		Assert.Equal(expected, hero.GetExpendableGold());
+	}
+}

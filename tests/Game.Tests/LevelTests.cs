@@ -1,0 +1,444 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Builds in a test what the scenes and prefabs of a level hold; they are not in this repo. An
+/// object is made inactive, its inspector fields are set (Unity's serializer gives every array,
+/// list and string field an empty value first), then it wakes as a scene load wakes it.
+/// </summary>
+static class LevelBuild
+{
+	public static GameObject Object(string name, Transform parent = null)
+	{
+		GameObject go = new GameObject(name);
+		go.active = false;
+		if (parent != null)
+			go.transform.parent = parent;
+		return go;
+	}
+
+	public static T Add<T>(GameObject go, Action<T> fields = null) where T : Component
+	{
+		T c = go.AddComponent<T>();
+		SerializedDefaults(c);
+		if (fields != null)
+			fields(c);
+		return c;
+	}
+
+	/// <summary>An object of a loaded scene with one component, awake.</summary>
+	public static T Scene<T>(string name, Action<T> fields = null, Transform parent = null) where T : Component
+	{
+		GameObject go = Object(name, parent);
+		T c = Add(go, fields);
+		go.SetActiveRecursively(true);
+		return c;
+	}
+
+	/// <summary>A prefab asset with one component: outside the scene, never awake itself.</summary>
+	public static T Prefab<T>(string name, Action<T> fields = null) where T : Component
+	{
+		GameObject go = Object(name);
+		T c = Add(go, fields);
+		EngineHost.MakePrefab(go);
+		return c;
+	}
+
+	static void SerializedDefaults(Component c)
+	{
+		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.GetValue(c) != null)
+					continue;
+				if (f.FieldType.IsArray)
+					f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+				else if (f.FieldType == typeof(string))
+					f.SetValue(c, "");
+				else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+					f.SetValue(c, Activator.CreateInstance(f.FieldType));
+				else if (f.FieldType.IsClass && f.FieldType.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)
+					&& !f.FieldType.IsAbstract && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
+					f.SetValue(c, Activator.CreateInstance(f.FieldType));
+			}
+	}
+}
+
+/// <summary>
+/// A Crypt level scene as the level scenes hold it (SceneController, Map, LevelGenerator with its
+/// setpiece manager, ContentController, Sound, EffectsController, AuraManager, CameraController),
+/// with the scenes it loads supplied when the game loads them: the projectile controller, the
+/// director, the hero (a BladeMaster) and the setpieces of a test room (two start pieces, one
+/// finish). The Interface, InventoryWindow and story scenes are left empty: the game reaches them
+/// without their content. Fields set before Load add content to the scenes.
+/// </summary>
+sealed class LevelScene
+{
+	// The hero starts on tile (240, 63), section (80, 21); the first piece sits at section (100, 50),
+	// world (300, 0, 150).
+	public static readonly Vector3 HeroStart = new Vector3(240f, 0f, 63f);
+	public static readonly Vector3 StartPiecePosition = new Vector3(300f, 0f, 150f);
+	public const string StartPiece = "Setpiece_TestStart", OtherStartPiece = "Setpiece_TestStartB", FinishPiece = "Setpiece_TestFinish";
+
+	public SceneController sceneController;
+	public Map map;
+	public LevelGenerator generator;
+	public ContentController content;
+	public Director director;
+	public BladeMaster hero;
+	public readonly List<string> loads = new List<string>();
+
+	/// <summary>Settings and links of the level's objects and the scenes it loads, set before they wake.</summary>
+	public Action<BladeMaster> heroFields;
+	public Action<Director> directorFields;
+	public Item[] contentItems = new Item[0];
+	/// <summary>Children added to both start pieces (built inactive; see InPiece for positions).</summary>
+	public Action<Transform> startPieceContent;
+
+	/// <summary>The local position in a start piece of a world position in the level.</summary>
+	public static Vector3 InPiece(float x, float z) { return new Vector3(x, 0f, z) - StartPiecePosition; }
+
+	readonly LevelType levelType;
+	readonly Dictionary<string, LevelSetpiece> setpieces = new Dictionary<string, LevelSetpiece>();
+
+	/// <summary>
+	/// Sets what the menus set before a level: a new game (GameController.LoadFirstLevel), or with
+	/// continued the saved one (GameController.ContinueFromSave).
+	/// </summary>
+	public LevelScene(LevelType levelType = LevelType.TestRoom, bool continued = false)
+	{
+		this.levelType = levelType;
+		Platform.SetPlatformSettings(ScriptableObject.CreateInstance<PlatformSettings>());
+		Map.heroType = HeroType.BladeMaster;
+		if (!continued)
+		{
+			GameController.SetupInitialProgress();
+			LevelGenerator.ClearPreviousGeneration();
+			Inventory.gold = 0;
+		}
+		GameController.generateSavedLevel = continued;
+		LevelGenerator.exitRoomDoorType = DoorType.ContinueDoor;
+		Interface.ClearDelegates();
+		SingletonLoader.Clear();
+		// The StartWithExperience perk's flag is static and nothing clears it (Hero.cs:180).
+		typeof(Hero).GetField("experienceBonus", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+	}
+
+	/// <summary>Builds the level scene and runs its staged load until the game is unpaused.</summary>
+	public LevelScene Load()
+	{
+		setpieces[StartPiece] = Setpiece(StartPiece, SetpieceType.StartUp);
+		setpieces[OtherStartPiece] = Setpiece(OtherStartPiece, SetpieceType.StartUp);
+		setpieces[FinishPiece] = Setpiece(FinishPiece, SetpieceType.FinishContinueDown);
+		EngineHost.levelLoaded += SceneLoaded;
+
+		sceneController = LevelBuild.Scene<SceneController>("SceneController", s =>
+		{
+			s.scoringLoaderText = LevelBuild.Add<LoaderText>(LevelBuild.Object("ScoringLoaderText"));
+		});
+		generator = LevelBuild.Scene<LevelGenerator>("LevelGenerator", g =>
+		{
+			g.tilesetLevelType = LevelType.Crypt;
+			g.combineChildrenUtility = LevelBuild.Add<CombineChildren>(LevelBuild.Object("Combine", g.transform));
+			g.combineChildrenNoLights = LevelBuild.Add<CombineChildren>(LevelBuild.Object("CombineNoLights", g.transform));
+		});
+		LevelBuild.Scene<LevelSetpiecesManager>("LevelSetPieceManager", m =>
+		{
+			m.setpieceInfos = new SetpieceInfo[]
+			{
+				new SetpieceInfo(FinishPiece, SetpieceType.FinishContinueDown),
+				new SetpieceInfo(StartPiece, SetpieceType.StartUp),
+				new SetpieceInfo(OtherStartPiece, SetpieceType.StartUp)
+			};
+		});
+		content = LevelBuild.Scene<ContentController>("ContentController", c => c.items = contentItems);
+		LevelBuild.Scene<Sound>("Sound");
+		LevelBuild.Scene<EffectsController>("EffectsController", e =>
+		{
+			e.lineParticles = LevelBuild.Add<ParticleEmitter>(LevelBuild.Object("LineParticles", e.transform));
+		});
+		LevelBuild.Scene<AuraManager>("AuraManager", a =>
+		{
+			foreach (FieldInfo f in typeof(AuraManager).GetFields())
+				if (f.FieldType == typeof(Aura))
+				{
+					GameObject aura = LevelBuild.Object(f.Name, a.transform);
+					LevelBuild.Add<MeshRenderer>(aura, r => r.material = new Material(Shader.Find("Aura")));
+					f.SetValue(a, LevelBuild.Add<Aura>(aura));
+				}
+		});
+		map = LevelBuild.Scene<Map>("Map", m =>
+		{
+			m.levelType = levelType;
+			m.heroLightEnemies = LevelBuild.Add<Light>(LevelBuild.Object("HeroLightEnemies", m.transform));
+			m.heroLightGround = LevelBuild.Add<Light>(LevelBuild.Object("HeroLightGround", m.transform));
+			m.shadow = LevelBuild.Object("Shadow", m.transform).transform;
+		});
+		// Made after the map, which its Awake looks up.
+		LevelBuild.Scene<CameraController>("Camera", c =>
+		{
+			LevelBuild.Add<Camera>(c.gameObject);
+			c.fadeRenderer = LevelBuild.Add<MeshRenderer>(LevelBuild.Object("Fade", c.transform), r => r.material = new Material(Shader.Find("Fade")));
+		});
+
+		for (int frame = 0; frame < 400 && (SceneController.isPaused || hero == null); frame++)
+			EngineHost.Step();
+		Assert.False(SceneController.isPaused, "the level finished loading");
+		return this;
+	}
+
+	void SceneLoaded(string level)
+	{
+		loads.Add(level);
+		if (level == "HeroBladeMaster")
+			hero = Hero();
+		else if (level.StartsWith("Director_"))
+			director = LevelBuild.Scene<Director>(level, directorFields);
+		else if (level == "ProjectileController_BladeMaster")
+			LevelBuild.Scene<ProjectileController>(level, p => p.bladeWavePrefab = LevelBuild.Prefab<BladeWave>("BladeWave"));
+		else if (setpieces.ContainsKey(level))
+			LevelBuild.Scene<SetpieceHolder>(level, h => h.setpiece = setpieces[level]);
+	}
+
+	BladeMaster Hero()
+	{
+		GameObject go = LevelBuild.Object("HeroBladeMaster");
+		LevelBuild.Add<Animation>(go);
+		LevelBuild.Add<MeshRenderer>(go, r => r.material = new Material(Shader.Find("Hero")));
+		BladeMaster hero = LevelBuild.Add<BladeMaster>(go, h =>
+		{
+			h.lastAttackObject = new AttackObject(0);
+			h.unitRenderer = go.GetComponent<MeshRenderer>();
+			h.leftSwipe = LevelBuild.Add<WeaponTrail>(LevelBuild.Object("LeftSwipe", go.transform));
+			h.rightSwipe = LevelBuild.Add<WeaponTrail>(LevelBuild.Object("RightSwipe", go.transform));
+			h.primaryWeapon = Weapon("PrimaryWeapon", go.transform);
+			h.secondaryWeapon = Weapon("SecondaryWeapon", go.transform);
+			h.bladeMasterSound = LevelBuild.Add<BladeMasterSound>(LevelBuild.Object("Sounds", go.transform), s => s.footsteps = new AudioClip[1]);
+			h.baseWeaponItem = LevelBuild.Prefab<ItemBladeMaster>("Sword", i =>
+			{
+				i.itemType = ItemType.PrimaryWeapon;
+				i.unlockableType = UnlockableType.Sword;
+				i.heroType = HeroType.BladeMaster;
+				i.damage = 3;
+			});
+			if (heroFields != null)
+				heroFields(h);
+		});
+		go.SetActiveRecursively(true);
+		return hero;
+	}
+
+	static Weapon Weapon(string name, Transform parent)
+	{
+		GameObject go = LevelBuild.Object(name, parent);
+		LevelBuild.Add<MeshFilter>(go);
+		LevelBuild.Add<MeshRenderer>(go);
+		return LevelBuild.Add<Weapon>(go);
+	}
+
+	/// <summary>
+	/// A setpiece prefab. A start piece holds a 7 by 7 block of ground sections around the hero's
+	/// start (sections 78 to 84, 19 to 25; tiles 234 to 254, 57 to 77) and an exit upwards; the
+	/// finish piece one section entered from below.
+	/// </summary>
+	LevelSetpiece Setpiece(string name, SetpieceType type)
+	{
+		GameObject go = LevelBuild.Object(name);
+		LevelSetpiece piece = LevelBuild.Add<LevelSetpiece>(go, p => p.type = type);
+		if (type == SetpieceType.StartUp)
+		{
+			for (int r = -22; r <= -16; r++)
+				for (int c = -31; c <= -25; c++)
+					Segment(go.transform, r, c);
+			LevelSegment exit = Segment(go.transform, 0, 0);
+			exit.isLevelEntrance = true;
+			exit.levelEntranceAlignment = Direction.Up;
+			if (startPieceContent != null)
+				startPieceContent(go.transform);
+		}
+		else
+			piece.entranceBottom = Segment(go.transform, 0, 0);
+		EngineHost.MakePrefab(go);
+		return piece;
+	}
+
+	static LevelSegment Segment(Transform piece, int row, int collumn)
+	{
+		GameObject go = new GameObject("Segment " + row + " " + collumn);
+		go.transform.parent = piece;
+		LevelSegment s = go.AddComponent<LevelSegment>();
+		s.rowX = row;
+		s.collumnZ = collumn;
+		return s;
+	}
+}
+
+public class LevelTests : GameTest
+{
+	// J8: the level scene's SceneController runs the staged load (SceneController.cs:549-1028):
+	// the hero scene, the director, the shop items, LevelGenerator.GenerateLevel chaining the
+	// setpiece scenes (LevelGenerator.cs:188-264), population, then activation. The setpiece
+	// indexes are saved for a continue (LevelGenerator.Save, :1653-1664).
+	[Fact]
+	public void LevelSceneLoadsHeroGeneratesSetpiecesAndStartsPlay_NoInterfaceScene()
+	{
+		LevelScene level = new LevelScene().Load();
+
+		Assert.Contains("HeroBladeMaster", level.loads);
+		Assert.Contains("Setpiece_TestStart", level.loads);
+		Assert.Contains("Setpiece_TestFinish", level.loads);
+		Assert.Equal(2, P31Prefs.GetInt("LevelGenerator_SetpiecesCount_BladeMaster"));
+		Assert.Equal(1, P31Prefs.GetInt("LevelGenerator_Setpiece_BladeMaster_0"));
+		Assert.Equal(0, P31Prefs.GetInt("LevelGenerator_Setpiece_BladeMaster_1"));
+		Assert.Equal(LevelScene.HeroStart, level.hero.transform.position);
+		Assert.True(level.hero.enabled);
+		Assert.Equal(level.hero.maxHealth, level.hero.health);
+		Assert.True(level.director.enabled);
+	}
+
+	// J8 rule: a new level takes, of each setpiece type, the piece used least often so far (tie:
+	// the first listed) and counts the use (LevelSetpiecesManager.GetSetpieceInfoOfType,
+	// LevelInformation.cs:239-312).
+	[Fact]
+	public void NewLevelTakesTheLeastUsedSetpieceOfTheType()
+	{
+		P31Prefs.SetInt("LevelGeneration_Count_" + LevelScene.StartPiece, 3);
+		P31Prefs.SetInt("LevelGeneration_Count_" + LevelScene.OtherStartPiece, 2);
+
+		LevelScene level = new LevelScene().Load();
+
+		Assert.Contains(LevelScene.OtherStartPiece, level.loads);
+		Assert.DoesNotContain(LevelScene.StartPiece, level.loads);
+		Assert.Equal(3, P31Prefs.GetInt("LevelGeneration_Count_" + LevelScene.OtherStartPiece));
+		Assert.Equal(2, P31Prefs.GetInt("LevelGenerator_Setpiece_BladeMaster_0"));
+	}
+
+	// J8 rule: a continued level replays the saved setpiece indexes (LevelGenerator.Save :1653-1664,
+	// LoadPreviousGeneration :1533-1573, AddNewSetpiece); a save from before per-hero keys is read
+	// from the shared keys, and the layout is saved again under the hero's keys.
+	[Theory]
+	[InlineData("_BladeMaster")]
+	[InlineData("")]
+	public void ContinuedLevelReplaysTheSavedSetpieces(string heroKey)
+	{
+		if (heroKey == "")
+			P31Prefs.SetInt("LevelGenerator_SetpiecesCount_BladeMaster", -1);
+		P31Prefs.SetInt("LevelGenerator_SetpiecesCount" + heroKey, 2);
+		P31Prefs.SetInt("LevelGenerator_Setpiece" + heroKey + "_0", 2);
+		P31Prefs.SetInt("LevelGenerator_Setpiece" + heroKey + "_1", 0);
+
+		LevelScene level = new LevelScene(continued: true).Load();
+
+		Assert.Contains(LevelScene.OtherStartPiece, level.loads);
+		Assert.DoesNotContain(LevelScene.StartPiece, level.loads);
+		Assert.Equal(2, P31Prefs.GetInt("LevelGenerator_SetpiecesCount_BladeMaster"));
+		Assert.Equal(2, P31Prefs.GetInt("LevelGenerator_Setpiece_BladeMaster_0"));
+		Assert.Equal(0, P31Prefs.GetInt("LevelGenerator_Setpiece_BladeMaster_1"));
+	}
+
+	static void Chest(Transform piece, string name, float x, float z, bool secret)
+	{
+		GameObject go = LevelBuild.Object(name, piece);
+		go.transform.localPosition = LevelScene.InPiece(x, z);
+		LevelBuild.Add<MeshFilter>(go);
+		LevelBuild.Add<Chest>(go, c => c.secret = secret);
+	}
+
+	static Chest FindChest(string name)
+	{
+		foreach (Chest c in UnityEngine.Object.FindObjectsOfType(typeof(Chest)))
+			if (c.name.StartsWith(name))
+				return c;
+		return null;
+	}
+
+	// J8 rule: opened chests are counted by kind, normal and secret (Chest.Use; LevelGenerator
+	// IncreaseChestsOpen, IncreaseSecretChestsOpen, SaveChestsOpen :1633-1651, saved when the
+	// inventory or shop closes), and a continued level opens that many of each kind again
+	// (CalculateChests :1813-1900).
+	[Fact]
+	public void ContinuedLevelOpensAgainTheChestsOpenedBeforeByKind()
+	{
+		System.Action<Transform> chests = piece =>
+		{
+			Chest(piece, "ChestA", 244.5f, 60.5f, false);
+			Chest(piece, "ChestB", 247.5f, 60.5f, false);
+			Chest(piece, "ChestSecret", 250.5f, 60.5f, true);
+		};
+		new LevelScene { startPieceContent = chests }.Load();
+		FindChest("ChestSecret").Use();
+		FindChest("ChestA").Use();
+		LevelGenerator.SaveChestsOpen();
+		P31Prefs.Synchronize();
+
+		ReloadPrefs(prefsFolder);
+		new LevelScene(continued: true) { startPieceContent = chests }.Load();
+
+		Assert.True(FindChest("ChestA").IsUsed());
+		Assert.False(FindChest("ChestB").IsUsed());
+		Assert.True(FindChest("ChestSecret").IsUsed());
+	}
+
+	/// <summary>A catalogue item that keeps the price and level the level asks of it.</summary>
+	public class BudgetItem : ItemBladeMaster
+	{
+		public int askedCost = -1, askedLevel = -1;
+
+		public override void SetupValuesAtCost(int atCost, int startLevel)
+		{
+			askedCost = atCost;
+			askedLevel = startLevel;
+			base.SetupValuesAtCost(atCost, startLevel);
+		}
+
+		public override void SetupValuesAtLevel(int level)
+		{
+			if (askedLevel < 0)
+				askedLevel = level;
+			base.SetupValuesAtLevel(level);
+		}
+	}
+
+	// J8 rule: Map.CollectItems (Map.2.cs:37-95) prices the shop from the budget g = expendable
+	// gold (gold + 25 per treasure level T, the inventory not yet built) + 8 L^2 (L: item drop
+	// level): cheap items at g and level min(1 + (int)(g - 30)^0.35, L) + 1; quest items at level L;
+	// special item i of n at (g + 50)(8 - i)/n + (g' + 5T^2 + 250) i/n with g' = g + 7 L^2, level
+	// L + 1 + i. The catalogue holds one sword and one amulet.
+	[Theory]
+	[InlineData(0, 1, 1, 33, 2, 332, 2, 438, 3)]
+	[InlineData(500, 4, 3, 703, 5, 3012, 5, 3190, 6)]
+	[InlineData(100, 10, 2, 950, 11, 4000, 11, 4460, 12)]
+	public void ShopItemsArePricedFromTheHerosBudget(int gold, int dropsLevel, int treasureLevel,
+		int cheapCost, int cheapLevel, int weaponCost, int weaponLevel, int amuletCost, int amuletLevel)
+	{
+		LevelScene level = new LevelScene();
+		Inventory.gold = gold;
+		GameController.SetItemDropsLevel(dropsLevel);
+		GameController.SetTreasureLevel(treasureLevel);
+		level.contentItems = new Item[]
+		{
+			LevelBuild.Prefab<BudgetItem>("Sword", i => { i.itemType = ItemType.PrimaryWeapon; i.unlockableType = UnlockableType.Sword; i.heroType = HeroType.BladeMaster; i.itemDropChance = 2f; }),
+			LevelBuild.Prefab<BudgetItem>("Amulet", i => { i.itemType = ItemType.Amulet; i.unlockableType = UnlockableType.Amulet; i.heroType = HeroType.BladeMaster; i.itemDropChance = 2f; })
+		};
+		level.Load();
+
+		Assert.Equal(2, level.map.cheapItems.Length);
+		foreach (Item cheap in level.map.cheapItems)
+		{
+			Assert.Equal(cheapCost, ((BudgetItem)cheap).askedCost);
+			Assert.Equal(cheapLevel, ((BudgetItem)cheap).askedLevel);
+		}
+		foreach (Item quest in level.map.items)
+			Assert.Equal(dropsLevel, ((BudgetItem)quest).askedLevel);
+		Assert.Equal(2, level.map.specialItems.Length);
+		Assert.Equal(ItemType.PrimaryWeapon, level.map.specialItems[0].itemType);
+		Assert.Equal(weaponCost, ((BudgetItem)level.map.specialItems[0]).askedCost);
+		Assert.Equal(weaponLevel, ((BudgetItem)level.map.specialItems[0]).askedLevel);
+		Assert.Equal(amuletCost, ((BudgetItem)level.map.specialItems[1]).askedCost);
+		Assert.Equal(amuletLevel, ((BudgetItem)level.map.specialItems[1]).askedLevel);
+	}
+}

@@ -1,0 +1,203 @@
+using UnityEngine;
+using Xunit;
+
+public class UnlockTests : GameTest
+{
+	public UnlockTests()
+	{
+		Platform.SetPlatformSettings(ScriptableObject.CreateInstance<PlatformSettings>());
+		Map.heroType = HeroType.BladeMaster;
+	}
+
+	static T Child<T>(T component, GameObject parent) where T : Component
+	{
+		component.transform.parent = parent.transform;
+		return component;
+	}
+
+	/// <summary>The armoury's tile prefab: name and cost texts, icon, overlays and the unlock button.</summary>
+	static UnlockableObject TilePrefab()
+	{
+		GameObject go = WorldMapScene.Inactive("UnlockableTile");
+		UnlockableObject tile = go.AddComponent<UnlockableObject>();
+		tile.descriptionText = Child(WorldMapScene.NewText("TileName"), go);
+		tile.costText = Child(WorldMapScene.NewText("TileCost"), go);
+		tile.icon = Child(WorldMapScene.NewSprite("TileIcon"), go);
+		tile.icon.GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+		tile.lockedOverlay = Child(new GameObject("Locked").transform, go).gameObject;
+		tile.selectedOverlay = Child(new GameObject("Selected").transform, go).gameObject;
+		tile.unlockButton = Child(WorldMapScene.NewButton<ButtonUnlock>("TileUnlock"), go);
+		tile.unlockButton.unlockableObject = tile;
+		EngineHost.MakePrefab(go);
+		return tile;
+	}
+
+	static Item Weapon(UnlockableType type, ElementType element, int cost, int requiredAdventure)
+	{
+		Item item = new GameObject(type + "_" + element).AddComponent<Item>();
+		item.unlockableType = type;
+		item.elementType = element;
+		item.unlockCost = cost;
+		item.requiredAdventure = requiredAdventure;
+		item.itemIcon = new Texture2D(64, 64);
+		return item;
+	}
+
+	/// <summary>The map with the hero's armoury loaded beside it, selling one item; started.</summary>
+	static WorldMapScene MapWithArmoury(Item item)
+	{
+		WorldMapScene scene = WorldMapScene.Load(false);
+		scene.map.perkController = WorldMapScene.NewUnlockController("Perks", new MonoBehaviour[0], null);
+		scene.armoury = WorldMapScene.NewUnlockController("Armoury", new MonoBehaviour[] { item }, TilePrefab());
+		EngineHost.Run(2);
+		return scene;
+	}
+
+	/// <summary>The map's armoury button, then the info fade that opens the armoury (MacroMapController.cs:708-713).</summary>
+	static UnlockableObject OpenArmoury(WorldMapScene scene)
+	{
+		WorldMapScene.Press(scene.armouryButton);
+		EngineHost.Run(3);
+		Assert.True(scene.armoury.isShowing, "the armoury is open");
+		return scene.armoury.scroller.transform.GetChild(0).GetComponent<UnlockableObject>();
+	}
+
+	// J6: in the armoury the player presses a weapon tile's unlock button: the weapon is unlocked for
+	// the hero (and saved under the hero's key), its price is taken from the gold, and the armoury
+	// tip is marked shown (ButtonUnlock.Activate -> UnlockableObject.Unlock -> Item Unlock(true),
+	// UnlockController.UnlockCurrent, UnlockController.cs:383-393).
+	[Fact]
+	public void BuyingAWeaponInTheArmouryUnlocksItForTheHero()
+	{
+		Item sword = Weapon(UnlockableType.Sword, ElementType.Fire, 300, -1);
+		WorldMapScene scene = MapWithArmoury(sword);
+		int gold = PlayerData.playerGold;
+		Assert.False(((Unlockable)sword).Unlocked());
+		UnlockableObject tile = OpenArmoury(scene);
+
+		WorldMapScene.Press(tile.unlockButton);
+
+		Assert.True(((Unlockable)sword).Unlocked());
+		Assert.True(ContentController.IsUnlocked(UnlockableType.Sword, ElementType.Fire));
+		Assert.Equal(1, P31Prefs.GetInt("Unlocked_UnlockableType_BladeMaster_Sword_ElementType_Fire"));
+		Assert.Equal(gold - 300, PlayerData.playerGold);
+		Assert.Equal(1, P31Prefs.GetInt("PlayerHelp_HasShownArmouryTip"));
+	}
+
+	// J6 rule: an item is bought only when the gold covers its price (CanAfford, UnlockController.cs:354),
+	// and a bought item is not charged again (UnlockableObject.cs:169-173).
+	[Theory]
+	[InlineData(300, true, 0)]
+	[InlineData(299, false, 299)]
+	public void AnItemIsBoughtOnceAndOnlyWithEnoughGold(int gold, bool bought, int goldLeft)
+	{
+		Item sword = Weapon(UnlockableType.Sword, ElementType.Ice, 300, -1);
+		WorldMapScene scene = MapWithArmoury(sword);
+		PlayerData.playerGold = gold;
+		UnlockableObject tile = OpenArmoury(scene);
+
+		WorldMapScene.Press(tile.unlockButton);
+		WorldMapScene.Press(tile.unlockButton);
+
+		Assert.Equal(bought, ContentController.IsUnlocked(UnlockableType.Sword, ElementType.Ice));
+		Assert.Equal(goldLeft, PlayerData.playerGold);
+	}
+
+	// J6 rule: starting a quest first offers the unlock screens (the confirm dialog, icons held) when
+	// an item is locked, affordable and not waiting for an uncompleted quest
+	// (UnlockController.HasLockedUnlockables :301-314, MacroMapController.Advance :334-342).
+	[Theory]
+	[InlineData(-1, false, 1000, true)]
+	[InlineData(-1, false, 299, false)]
+	[InlineData(2, false, 1000, false)]
+	[InlineData(2, true, 1000, true)]
+	public void StartingAQuestOffersTheArmouryWhileSomethingCanBeBought(int requiredAdventure, bool questDone, int gold, bool offered)
+	{
+		if (questDone)
+			GameController.AdventureCompleted(HeroType.BladeMaster, requiredAdventure);
+		WorldMapScene scene = MapWithArmoury(Weapon(UnlockableType.Axe, ElementType.Poison, 300, requiredAdventure));
+		PlayerData.playerGold = gold;
+
+		WorldMapScene.Press(scene.icons[0]);
+		EngineHost.Run(2);
+		WorldMapScene.Press(scene.start);
+
+		Assert.Equal(offered, scene.map.confirmDialog.isShowing);
+		Assert.Equal(!offered, scene.icons[1].isUsable);
+	}
+
+	// J6 rule: unlock keys carry the hero for items and perks, not for skins; standard skins are always
+	// open; Lock writes -1 (ContentController.cs:177-198, 276-298, 304-330, 382-418).
+	[Fact]
+	public void UnlocksAreKeptPerHeroExceptSkins()
+	{
+		Map.heroType = HeroType.BattleMage;
+		ContentController.Unlock(UnlockableType.Scroll, ElementType.Ice);
+		ContentController.Unlock(PerkType.ImprovedCriticals1);
+		ContentController.Unlock(SkinType.SkinBladeMaster_Armour1);
+
+		Assert.Equal(1, P31Prefs.GetInt("Unlocked_UnlockableType_BattleMage_Scroll_ElementType_Ice"));
+		Assert.Equal(1, P31Prefs.GetInt("Unlocked_PerkType_BattleMage_ImprovedCriticals1"));
+		Assert.Equal(1, P31Prefs.GetInt("Unlocked_PerkType_" + (SkinType.SkinBladeMaster_Armour1)));
+		Map.heroType = HeroType.DarkRanger;
+		Assert.False(ContentController.IsUnlocked(UnlockableType.Scroll, ElementType.Ice));
+		Assert.False(ContentController.IsUnlocked(PerkType.ImprovedCriticals1));
+		Assert.True(ContentController.IsUnlocked(SkinType.SkinBladeMaster_Armour1));
+		Assert.True(ContentController.IsUnlocked(SkinType.SkinDarkRanger_Standard));
+
+		Map.heroType = HeroType.BattleMage;
+		ContentController.Lock(UnlockableType.Scroll, ElementType.Ice);
+		ContentController.Lock(PerkType.ImprovedCriticals1);
+		Assert.Equal(-1, P31Prefs.GetInt("Unlocked_UnlockableType_BattleMage_Scroll_ElementType_Ice"));
+		Assert.False(ContentController.IsUnlocked(UnlockableType.Scroll, ElementType.Ice));
+		Assert.False(ContentController.IsUnlocked(PerkType.ImprovedCriticals1));
+	}
+
+	// J6 rule: an arrow variant needs its own (element-less) flag and the plain arrows of the element;
+	// two variants set Plenty_Arrows to 1, three to 2; locking a variant clears only its flag
+	// (ContentController.cs:179-196, 276-293, 336-363).
+	[Fact]
+	public void ArrowVariantsNeedTheirFlagAndThePlainArrowsOfTheElement()
+	{
+		Map.heroType = HeroType.DarkRanger;
+		ContentController.Unlock(UnlockableType.ArrowsBouncing, ElementType.Fire);
+		Assert.Equal(1, P31Prefs.GetInt("Unlocked_UnlockableType_DarkRanger_ArrowsBouncing"));
+		Assert.False(ContentController.IsUnlocked(UnlockableType.ArrowsBouncing, ElementType.Fire));
+		ContentController.Unlock(UnlockableType.Arrows, ElementType.Fire);
+		ContentController.Unlock(UnlockableType.Arrows, ElementType.Physical);
+		Assert.True(ContentController.IsUnlocked(UnlockableType.ArrowsBouncing, ElementType.Fire));
+		Assert.False(ContentController.IsUnlocked(UnlockableType.ArrowsSeeking, ElementType.Fire));
+
+		Assert.Equal(-1, P31Prefs.GetInt("Unlocked_UnlockableType_Plenty_Arrows", -1));
+		ContentController.Unlock(UnlockableType.ArrowsSeeking, ElementType.Physical);
+		Assert.Equal(1, P31Prefs.GetInt("Unlocked_UnlockableType_Plenty_Arrows"));
+		ContentController.Unlock(UnlockableType.ArrowsSplitting, ElementType.Physical);
+		Assert.Equal(2, P31Prefs.GetInt("Unlocked_UnlockableType_Plenty_Arrows"));
+
+		ContentController.Lock(UnlockableType.ArrowsBouncing, ElementType.Fire);
+		Assert.False(ContentController.IsUnlocked(UnlockableType.ArrowsBouncing, ElementType.Fire));
+		Assert.True(ContentController.IsUnlocked(UnlockableType.Arrows, ElementType.Fire));
+	}
+
+	// J6 rule: the unlockables check (run by the map's and the first scene's Awake) grants every hero
+	// the base set when the hero's starting weapon is missing, keeps what was bought, and leaves the
+	// chosen hero as it was (ContentController.CheckUnlockablesKey :68-92, SetBaseUnlocks :145-175).
+	[Theory]
+	[InlineData(HeroType.BladeMaster, UnlockableType.Sword, ElementType.Physical)]
+	[InlineData(HeroType.BattleMage, UnlockableType.Scroll, ElementType.Ethereal)]
+	[InlineData(HeroType.DarkRanger, UnlockableType.Bow, ElementType.Physical)]
+	public void EveryHeroGetsTheBaseUnlocks(HeroType hero, UnlockableType weapon, ElementType element)
+	{
+		Map.heroType = hero;
+		ContentController.Unlock(UnlockableType.Axe, ElementType.Fire);
+
+		ContentController.CheckUnlockablesKey();
+
+		Assert.Equal(hero, Map.heroType);
+		Assert.True(ContentController.IsUnlocked(weapon, element));
+		Assert.True(ContentController.IsUnlocked(UnlockableType.Arrows, ElementType.Poison));
+		Assert.True(ContentController.IsUnlocked(PerkType.None));
+		Assert.True(ContentController.IsUnlocked(UnlockableType.Axe, ElementType.Fire));
+		Assert.False(ContentController.IsUnlocked(UnlockableType.Sword, ElementType.Fire));
+	}
+}
