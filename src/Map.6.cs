@@ -644,9 +644,8 @@ public partial class Map : MonoBehaviour{
 				float xInc			= availablePoints[i].x - x;
 				float zInc			= availablePoints[i].z - z;
 
-				// GetAngle's result plus 90 is passed as the angle. No degree conversion is
-				// applied here.
-				float angle			= Math.GetAngle(xInc, -zInc) + 90f;
+				// A quarter turn (radians) on from GetAngle's result, so the coin flies out toward its tile.
+				float angle			= Math.GetAngle(xInc, -zInc) + Mathf.PI / 2;
 
 				Vector2 point		= Math.Point2OnCircle(angle, 3f + Random.value * .2f);
 

@@ -24,7 +24,7 @@ public class Potion : Pickupable {
             hero.PickupPotion(potionType, strengthM);
         }
         
-        Scoring.RegisterPickup(PickupableType.Potion, 1, this);
+        Scoring.RegisterPickup(PickupableType.Potion, (int)potionType, this);
         effectsController.MakeLevelUpEffect(color, 0.6f);
         PlaySound(SoundType.Pickup);
     }

@@ -94,7 +94,7 @@ public class AchievementTests : GameTest
 			Assert.False(InGame(a), Scoring.achievements[a].enumName);
 	}
 
-	// J19 rule (CheckExpressDelivery/CheckPrettyFast, RegisterEndLevel :1340-1344): a map fought
+	// J19 rule (CheckExpressDelivery/CheckPrettyFast, RegisterEndLevel, Scoring.cs:1334-1341): a map fought
 	// through under 2 minutes earns EXPRESS DELIVERY in place of PRETTY FAST (under 5 minutes);
 	// both need a kill.
 	[Theory]
@@ -115,7 +115,7 @@ public class AchievementTests : GameTest
 		Assert.Equal(prettyFast, InGame(PRETTY_FAST));
 	}
 
-	// J19 rule (RegisterEndLevel :1311-1332): a door offered but not taken clears that door's
+	// J19 rule (RegisterEndLevel, Scoring.cs:1311-1332): a door offered but not taken clears that door's
 	// "always" flag for the rest of the game.
 	[Fact]
 	public void ADoorOfferedButNotTakenEndsItsAlwaysStreak()
@@ -132,7 +132,7 @@ public class AchievementTests : GameTest
 		Assert.True(Scoring.alwaysRandomDoor);
 	}
 
-	// J19 rule (CheckAchievement :141-162, CheckHealthFreakI): an overall achievement is earned at
+	// J19 rule (CheckAchievement, Scoring.cs:141-162, CheckHealthFreakI): an overall achievement is earned at
 	// its count, pays its points once, and shows its progress before that.
 	[Fact]
 	public void HealthFreakIsEarnedAtTheHundredthPotionAndPaysOnce()
@@ -152,7 +152,7 @@ public class AchievementTests : GameTest
 		Assert.Equal(1f, Scoring.achievements[HEALTH_FREAK_I].GetProgress());
 	}
 
-	// J19 rule (RegisterEnemyDeath :793-808): kills less than 3 s apart make a spree; the 50th
+	// J19 rule (RegisterEnemyDeath, Scoring.cs:855-868): kills less than 3 s apart make a spree; the 50th
 	// kill of one spree earns CHAOS GOD, and a gap of 3 s starts the count again.
 	[Fact]
 	public void FiftyKillsInOneSpreeEarnChaosGod()
@@ -176,7 +176,7 @@ public class AchievementTests : GameTest
 		Assert.Equal(50, Scoring.perMapMaxSpree);
 	}
 
-	// J19 rule (RegisterEnemyDeath :738-756, CheckPowerfulPunchI/II): kills from one strike
+	// J19 rule (RegisterEnemyDeath, Scoring.cs:760-775, CheckPowerfulPunchI/II): kills from one strike
 	// count together; two make POWERFUL PUNCH I, more than five make II, which replaces I in the
 	// map's list.
 	[Fact]
@@ -198,7 +198,7 @@ public class AchievementTests : GameTest
 		Assert.False(Cached(POWERFUL_PUNCH_I));
 	}
 
-	// J19 rule (CheckSniper, described "KILL 30 ENEMIES WHILE STANDING STILL AND SHOOTING"): a
+	// J19 rule (CheckSniper, Scoring.cs:2189, described "KILL 30 ENEMIES WHILE STANDING STILL AND SHOOTING"): a
 	// dark ranger's 30th kill made without moving earns SNIPER.
 	[Theory]
 	[InlineData(29, false)]
@@ -213,7 +213,7 @@ public class AchievementTests : GameTest
 		Assert.Equal(earned, Scoring.achieved[SNIPER].hasAchievedGlobally);
 	}
 
-	// J19 rule (RegisterGameEnd :1374-1378): a whole game in 10 minutes earns SPEED OF LIGHT in
+	// J19 rule (RegisterGameEnd, Scoring.cs:1372-1376): a whole game in 10 minutes earns SPEED OF LIGHT in
 	// place of 15 MINUTES OF FAME; 15 minutes earn only the latter.
 	[Theory]
 	[InlineData(590f, true, false)]
@@ -231,7 +231,7 @@ public class AchievementTests : GameTest
 		Assert.Equal(fifteenMinutes, InGame(FIFTEEN_MINUTES));
 	}
 
-	// J19 rule (RegisterGameEnd :1404-1412, CheckMuggle/CheckPyromaniac/...): the elements used
+	// J19 rule (RegisterGameEnd, Scoring.cs:1418-1423, CheckMuggle/CheckPyromaniac/...): the elements used
 	// over the whole game decide at most one element award; physical attacks alongside one
 	// element still count for that element.
 	[Theory]
@@ -257,7 +257,7 @@ public class AchievementTests : GameTest
 			Assert.Equal(a == award, InGame(a));
 	}
 
-	// J19 rule (RegisterGameEnd :1384-1403): the class award is given for a game won in
+	// J19 rule (RegisterGameEnd, Scoring.cs:1397-1417): the class award is given for a game won in
 	// adventure 4 only.
 	[Theory]
 	[InlineData(4, true)]
@@ -276,7 +276,7 @@ public class AchievementTests : GameTest
 		Assert.Equal(awarded, Scoring.finishedAsBattleMage);
 	}
 
-	// J19 rule (RegisterGameEnd :1420-1441): the best time and score of full games are kept.
+	// J19 rule (RegisterGameEnd, Scoring.cs:1434-1445): the best time and score of full games are kept.
 	[Fact]
 	public void AFullGameKeepsTheBestTimeAndScore()
 	{
@@ -297,7 +297,7 @@ public class AchievementTests : GameTest
 		Assert.Equal(300, Scoring.currentGameScore);
 	}
 
-	// J19 rule (RegisterBossDeath :919-950, CheckHowToKillYourDragon): DRAGON SLAYER needs all
+	// J19 rule (RegisterBossDeath, Scoring.cs:919-950, CheckHowToKillYourDragon): DRAGON SLAYER needs all
 	// three dragons; before that it shows how many are beaten.
 	[Fact]
 	public void DragonSlayerNeedsAllThreeDragons()

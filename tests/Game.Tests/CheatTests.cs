@@ -76,6 +76,7 @@ public class CheatTests : GameTest
 	[Theory]
 	[InlineData(typeof(BladeMaster))]
 	[InlineData(typeof(DarkRanger))]
+	[InlineData(typeof(BattleMage))]
 	public void OnThisLinuxPlayerTheHerosTestKeysDoNothing(Type heroClass)
 	{
 		Assert.Equal(RuntimePlatform.LinuxPlayer, Application.platform);
@@ -113,6 +114,7 @@ public class CheatTests : GameTest
 		go.active = false;
 		Hero hero = (Hero)go.AddComponent(heroClass);
 		hero.unitRenderer = go.AddComponent<MeshRenderer>();
+		go.AddComponent<Animation>();
 		go.active = true;
 		hero.enabled = true;
 		EngineHost.Run(3);

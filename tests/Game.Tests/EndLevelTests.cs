@@ -243,6 +243,8 @@ public class EndLevelTests : GameTest
 			min = System.Math.Min(min, roll);
 			max = System.Math.Max(max, roll);
 		}
+		ContentController.Lock(PerkType.ImprovedTreasureDoor);
+		GameController.LoadFirstLevel();	// no perk bonus left in the statics for later tests
 
 		Assert.Equal(lowest, min);
 		Assert.Equal(highest, max);

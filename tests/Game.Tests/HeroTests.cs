@@ -122,4 +122,29 @@ public class HeroTests : GameTest
 
 		Assert.Equal(expected, hero.GetExpendableGold());
 	}
+
+	// J9 rule: a tapped attack button (Hero.Attack pressed, then released) swings the primary
+	// weapon at the enemy ahead (BladeMaster.Attack :547-717, Update's strike; Map.BladeMasterAttack):
+	// the enemy takes the weapon's damage plus the hero's level, and the hit gains 0.075 energy.
+	[Fact]
+	public void TappedAttackHitsTheEnemyAheadWithThePrimaryWeapon_AtHeroAttack_NoInterfaceScene()
+	{
+		LevelScene level = EnemyTests.LevelWithMinions(50, 0f);
+		Hero hero = level.hero;
+		level.WalkHeroEastTo(241f);
+		Enemy minion = EnemyTests.SpawnMinion(level, (int)hero.x + 1, (int)hero.z);
+		Assert.Equal(0f, hero.energy);
+
+		hero.Move(true, 1f, 0f);
+		hero.Attack(true, 0f, 0f);
+		EngineHost.Step();
+		hero.Move(false, 0f, 0f);
+		hero.Attack(false, 0f, 0f);
+		LevelScene.RunFor(0.4f);
+
+		// The base sword deals 3, plus 0 for the new hero's level 0.
+		Assert.Equal(50 - 3, minion.health);
+		// Energy then drains slowly once 0.2 s have passed since the hit.
+		Assert.InRange(hero.energy, 0.07f, 0.0751f);
+	}
 }

@@ -124,8 +124,10 @@ sealed class LevelScene
 		LevelGenerator.exitRoomDoorType = DoorType.ContinueDoor;
 		Interface.ClearDelegates();
 		SingletonLoader.Clear();
-		// The StartWithExperience perk's flag is static and nothing clears it (Hero.cs:180).
+		// The hero's level and StartWithExperience flag are statics that a new run starts with 1
+		// and false; nothing else resets them (Hero.cs:180, 358).
 		typeof(Hero).GetField("experienceBonus", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(Hero).GetField("levelInternal", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
 	}
 
 	/// <summary>Builds the level scene and runs its staged load until the game is unpaused.</summary>
@@ -138,7 +140,12 @@ sealed class LevelScene
 
 		sceneController = LevelBuild.Scene<SceneController>("SceneController", s =>
 		{
-			s.scoringLoaderText = LevelBuild.Add<LoaderText>(LevelBuild.Object("ScoringLoaderText"));
+			GameObject text = LevelBuild.Object("ScoringLoaderText");
+			LevelBuild.Add<MeshFilter>(text);
+			LevelBuild.Add<MeshRenderer>(text, r => r.material = new Material(Shader.Find("Text")));
+			Camera camera = LevelBuild.Add<Camera>(LevelBuild.Object("LoaderCamera", text.transform));
+			LevelBuild.Add<Sprite>(text, sprite => sprite.renderCamera = camera);
+			s.scoringLoaderText = LevelBuild.Add<LoaderText>(text);
 		});
 		generator = LevelBuild.Scene<LevelGenerator>("LevelGenerator", g =>
 		{
@@ -159,7 +166,17 @@ sealed class LevelScene
 		LevelBuild.Scene<Sound>("Sound");
 		LevelBuild.Scene<EffectsController>("EffectsController", e =>
 		{
-			e.lineParticles = LevelBuild.Add<ParticleEmitter>(LevelBuild.Object("LineParticles", e.transform));
+			foreach (FieldInfo f in typeof(EffectsController).GetFields())
+				if (f.FieldType == typeof(ParticleEmitter))
+					f.SetValue(e, LevelBuild.Add<ParticleEmitter>(LevelBuild.Object(f.Name, e.transform)));
+			e.gibHolders = new GibHolder[] { LevelBuild.Add<GibHolder>(LevelBuild.Object("GibHolder", e.transform)) };
+			// The one pool that must not be empty: an explosion takes over a busy one.
+			GameObject explosion = LevelBuild.Object("Explosion", e.transform);
+			Material sheet = new Material(Shader.Find("Explosion"));
+			sheet.mainTexture = new Texture2D(512, 512);
+			LevelBuild.Add<MeshRenderer>(explosion, r => r.material = sheet);
+			LevelBuild.Add<Sprite>(explosion);
+			e.explosionEffects = new Explosion[] { LevelBuild.Add<Explosion>(explosion) };
 		});
 		LevelBuild.Scene<AuraManager>("AuraManager", a =>
 		{
@@ -177,6 +194,9 @@ sealed class LevelScene
 			m.heroLightEnemies = LevelBuild.Add<Light>(LevelBuild.Object("HeroLightEnemies", m.transform));
 			m.heroLightGround = LevelBuild.Add<Light>(LevelBuild.Object("HeroLightGround", m.transform));
 			m.shadow = LevelBuild.Object("Shadow", m.transform).transform;
+			GameObject flash = LevelBuild.Object("FlashOfLight", m.transform);
+			LevelBuild.Add<Light>(flash);
+			m.lightEffect = LevelBuild.Add<FlashOfLight>(flash);
 		});
 		// Made after the map, which its Awake looks up.
 		LevelBuild.Scene<CameraController>("Camera", c =>
@@ -266,6 +286,39 @@ sealed class LevelScene
 		return piece;
 	}
 
+	/// <summary>Spikes (a TrapSpikes) in a start piece at a level position; they trigger on 3 by 3 tiles.</summary>
+	public static TrapSpikes Spikes(Transform piece, float x, float z)
+	{
+		GameObject go = LevelBuild.Object("Spikes", piece);
+		go.transform.localPosition = InPiece(x, z);
+		Transform spikes = LevelBuild.Object("SpikesMesh", go.transform).transform;
+		UsableSound sounds = LevelBuild.Add<UsableSound>(go);
+		return LevelBuild.Add<TrapSpikes>(go, t =>
+		{
+			t.spikes = spikes;
+			t.usableSound = sounds;
+		});
+	}
+
+	/// <summary>Holds the stick towards +x until the hero passes x, then lets go.</summary>
+	public void WalkHeroEastTo(float x)
+	{
+		for (int frame = 0; frame < 300 && hero.x < x; frame++)
+		{
+			hero.Move(true, 1f, 0f);
+			EngineHost.Step();
+		}
+		hero.Move(false, 0f, 0f);
+	}
+
+	/// <summary>Runs frames for the given seconds of game time (which slows and speeds up).</summary>
+	public static void RunFor(float seconds)
+	{
+		float end = Time.time + seconds;
+		for (int frame = 0; frame < 5000 && Time.time < end; frame++)
+			EngineHost.Step();
+	}
+
 	static LevelSegment Segment(Transform piece, int row, int collumn)
 	{
 		GameObject go = new GameObject("Segment " + row + " " + collumn);
@@ -282,7 +335,8 @@ public class LevelTests : GameTest
 	// J8: the level scene's SceneController runs the staged load (SceneController.cs:549-1028):
 	// the hero scene, the director, the shop items, LevelGenerator.GenerateLevel chaining the
 	// setpiece scenes (LevelGenerator.cs:188-264), population, then activation. The setpiece
-	// indexes are saved for a continue (LevelGenerator.Save, :1653-1664).
+	// indexes are saved for a continue (LevelGenerator.Save, :1653-1664). The Interface scene is not
+	// in this repo: the level-start fade-in stops at its missing HUD (SceneController.cs:1549).
 	[Fact]
 	public void LevelSceneLoadsHeroGeneratesSetpiecesAndStartsPlay_NoInterfaceScene()
 	{
@@ -295,6 +349,8 @@ public class LevelTests : GameTest
 		Assert.Equal(1, P31Prefs.GetInt("LevelGenerator_Setpiece_BladeMaster_0"));
 		Assert.Equal(0, P31Prefs.GetInt("LevelGenerator_Setpiece_BladeMaster_1"));
 		Assert.Equal(LevelScene.HeroStart, level.hero.transform.position);
+		// A test room's par time is 3 minutes (LevelGenerator.CombineLevel, :1034-1080).
+		Assert.Equal(3f, Scoring.GetLevelTimePar(GameController.GetAdventureNumber(), GameController.GetMapNumber()));
 		Assert.True(level.hero.enabled);
 		Assert.Equal(level.hero.maxHealth, level.hero.health);
 		Assert.True(level.director.enabled);
@@ -440,5 +496,67 @@ public class LevelTests : GameTest
 		Assert.Equal(weaponLevel, ((BudgetItem)level.map.specialItems[0]).askedLevel);
 		Assert.Equal(amuletCost, ((BudgetItem)level.map.specialItems[1]).askedCost);
 		Assert.Equal(amuletLevel, ((BudgetItem)level.map.specialItems[1]).askedLevel);
+	}
+
+	// J11: spikes register a trigger on the map's tile grid when their setpiece is placed
+	// (TrapSpikes.Restart; Map.AddTrigger); the hero walking onto it fires the trap
+	// (Map.ConstrainHeroVelocity, TriggerTrap.Activate, TrapSpikes.Use), and 1.2 s later the spikes
+	// rise and hurt him for 4 + 60% of his level (Map.DamageTiles; TrapSpikes.cs:56-60, 90-104).
+	[Fact]
+	public void SpikesTheHeroWalksOntoHurtHimWhenTheyRise_AtHeroMove_NoInterfaceScene()
+	{
+		LevelScene level = new LevelScene { startPieceContent = piece => LevelScene.Spikes(piece, 243.5f, 63.5f) }.Load();
+		Hero hero = level.hero;
+		int full = hero.health;
+		Assert.Equal(hero.maxHealth, full);
+
+		level.WalkHeroEastTo(242.1f);
+		LevelScene.RunFor(1f);
+		Assert.Equal(full, hero.health);
+		LevelScene.RunFor(0.5f);
+
+		Assert.Equal(full - 4, hero.health);
+	}
+
+	static ExplodingBarrel Barrel(Transform piece, float x, float z, ElementType type)
+	{
+		GameObject go = LevelBuild.Object("Barrel", piece);
+		go.transform.localPosition = LevelScene.InPiece(x, z);
+		LevelBuild.Add<MeshFilter>(go);
+		LevelBuild.Add<MeshRenderer>(go, r => r.material = new Material(Shader.Find("Barrel")));
+		UsableSound sounds = LevelBuild.Add<UsableSound>(go);
+		return LevelBuild.Add<ExplodingBarrel>(go, b =>
+		{
+			b.barrelType = type;
+			b.usableSound = sounds;
+		});
+	}
+
+	// J11 rule: a used barrel swells for 0.9 s, then explodes and is gone (ExplodingBarrel.Use,
+	// Animate): a fire barrel hits units within 3 for 5 + 4 x monster level fire damage times the
+	// area falloff (R - d)/R (ExplodingBarrel.cs:43-52; Map.DamageArea); a barrel of another element
+	// harms no one.
+	[Theory]
+	[InlineData(ElementType.Fire, 13)]
+	[InlineData(ElementType.Physical, 0)]
+	public void UsedBarrelExplodesAfterItsFuse(ElementType type, int blast)
+	{
+		ExplodingBarrel barrel = null;
+		LevelScene level = EnemyTests.LevelWithMinions(60, 0f, piece => Barrel(piece, 246.5f, 66.5f, type), 2);
+		foreach (ExplodingBarrel b in UnityEngine.Object.FindObjectsOfType(typeof(ExplodingBarrel)))
+			barrel = b;
+		Enemy enemy = EnemyTests.SpawnLeader(level, 248, 66);
+		float reach = 3f + enemy.radius;
+		float falloff = (reach - Mathf.Sqrt((enemy.x - barrel.x) * (enemy.x - barrel.x) + (enemy.z - barrel.z) * (enemy.z - barrel.z))) / reach;
+		Assert.InRange(falloff, 0.1f, 0.9f);
+
+		barrel.Use();
+		LevelScene.RunFor(0.8f);
+		Assert.Equal(60, enemy.health);
+		Assert.True(barrel.gameObject.active);
+		LevelScene.RunFor(0.15f);
+
+		Assert.False(barrel.gameObject.active);
+		Assert.Equal(60 - (int)Mathf.Round(blast * falloff), enemy.health);
 	}
 }

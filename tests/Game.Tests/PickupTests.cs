@@ -54,6 +54,57 @@ public class PickupTests : ItemJobsTest
 		Assert.Equal(expected, ThrownGold(map));
 	}
 
+	// J12 rule (Potion.Pickup, Scoring.RegisterPickup): a potion is counted by its own type, so only a
+	// health potion adds to the health-potions-used counts that achievements 3 and 91 read.
+	[Theory]
+	[InlineData(PotionType.Health, 1)]
+	[InlineData(PotionType.Energy, 0)]
+	public void PotionCountsAsAHealthPotionOnlyWhenItIsOne(PotionType type, int healthCounted)
+	{
+		Map map = MakeLevel();
+		MakeHero();
+		Potion potion = MakePickup<Potion>("Potion");
+		potion.potionType = type;
+		potion.Restart(20.5f, 20.5f, 0f, 0f, 0f);
+		Scoring.perMapPotionsUsed = Scoring.perMapHealthUsed = 0;
+
+		potion.Pickup();
+
+		Assert.Equal(1, Scoring.perMapPotionsUsed);
+		Assert.Equal(healthCounted, Scoring.perMapHealthUsed);
+	}
+
+	// J11/J12 rule (Map.MakeCoinsAround, Map.6.cs:626-659, called when a statue breaks): each open tile
+	// around gets a coin that starts most of the way to the tile and flies on out toward it (the
+	// statue's own tile, at no distance, has no direction to check).
+	[Fact]
+	public void CoinsAroundABrokenStatueFlyOutTowardTheirTiles()
+	{
+		Map map = MakeLevel();
+		map.coinsBlue = CoinPool(0); map.coinsGreen = CoinPool(0); map.coinsGold = CoinPool(0);
+		map.coinsSilver = CoinPool(0); map.coinsBronze = CoinPool(9);
+
+		map.MakeCoinsAround(20.5f, 20.5f, 3, 3, 0);
+
+		int checkedCoins = 0;
+		foreach (Coin coin in map.coinsBronze)
+		{
+			Vector2 velocity = new Vector2(Field(coin, "xI"), Field(coin, "zI"));
+			Vector2 toTile = new Vector2(coin.x - 20.5f - velocity.x * .06f, coin.z - 20.5f - velocity.y * .06f);
+			if (!coin.gameObject.active || toTile.magnitude < 0.1f)
+				continue;
+			checkedCoins++;
+			Assert.Equal(0f, velocity.x * toTile.y - velocity.y * toTile.x, 3);
+			Assert.True(velocity.x * toTile.x + velocity.y * toTile.y > 0f, "the coin flies away from the statue");
+		}
+		Assert.Equal(8, checkedCoins);
+	}
+
+	static float Field(Pickupable pickup, string name)
+	{
+		return (float)typeof(Pickupable).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pickup);
+	}
+
 	Coin[] CoinPool(int count)
 	{
 		Coin[] pool = new Coin[count];
