@@ -405,6 +405,10 @@ public class Inventory
 		items[slotB] = item;
 		EquipSlot(slotA);
 		EquipSlot(slotB);
+		if(slotA == PrimarySlot || slotA == SecondarySlot || slotB == PrimarySlot || slotB == SecondarySlot)
+		{
+			Scoring.RegisterWeaponChanged();
+		}
 	}
 	
 	/// <summary>

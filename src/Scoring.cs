@@ -663,6 +663,7 @@ public static class Scoring {
         prematureKills = 0;
         perMapHealthUsed = 0;
         perMapPotionsUsed = 0;
+        changedWeapon = false;
         perMapLevelsGained = 0;
         alwaysCharged = true;
         perMapDetected = false;

@@ -1,7 +1,8 @@
 // Stand-in of the Unity engine: the frame loop. This is the one part that Unity itself does not
 // offer as API: the start and the tests drive the engine through EngineHost (Step, Run, Reset);
 // the game's code never calls it. Each frame calls the Unity messages by name as the engine does:
-// Start before a script's first Update, then FixedUpdate, Update, coroutines, LateUpdate, OnGUI, and
+// Start before a script's first Update, then FixedUpdate, Update, coroutines, LateUpdate, the camera
+// scripts' OnPreRender and OnPostRender, OnGUI, and
 // at the end of the frame the pending destroys and level loads.
 using System;
 using System.Collections;
@@ -84,8 +85,12 @@ namespace UnityEngine
 				ran++;
 			}
 			if (quitRequested)
+			{
 				foreach (Component c in AllComponents())
 					Call(c, "OnApplicationQuit");
+				// As Unity does when the player quits, the prefs are written to disk.
+				PlayerPrefs.Save();
+			}
 			return ran;
 		}
 
@@ -109,6 +114,16 @@ namespace UnityEngine
 						c.MoveNext();
 			foreach (MonoBehaviour b in RunningBehaviours())
 				Call(b, "LateUpdate");
+			// Rendering: the scripts on each enabled camera hear OnPreRender and OnPostRender.
+			foreach (MonoBehaviour b in RunningBehaviours())
+			{
+				Camera camera = b.gameObject.camera;
+				if (camera != null && camera.enabled)
+				{
+					Call(b, "OnPreRender");
+					Call(b, "OnPostRender");
+				}
+			}
 			foreach (MonoBehaviour b in RunningBehaviours())
 				Call(b, "OnGUI");
 			EndOfFrame();

@@ -218,6 +218,38 @@ public class InventoryTests : ItemJobsTest
 		Assert.Same(swaps ? a : b, inventory.GetItem(slotB));
 	}
 
+	// J13/J19 rule (Scoring.RegisterWeaponChanged, CheckResistantToChange): a weapon swapped in the
+	// inventory costs RESISTANT TO CHANGE ("fight through a map without ever changing your weapons")
+	// for that map only; a swap within the bag does not count.
+	[Fact]
+	public void SwappingAWeaponCostsResistantToChangeForThatMapOnly()
+	{
+		const int RESISTANT_TO_CHANGE = 49;
+		AchievementTests.FreshPlayer();
+		Map.heroType = HeroType.BladeMaster;
+		Inventory inventory = new Inventory(null);
+		inventory.SetItems(new Item[16]);
+		foreach (ItemType type in new[] { ItemType.PrimaryWeapon, ItemType.SecondaryWeapon, ItemType.Ring, ItemType.Ring })
+			MakeItem<Item>(type, 0).heroType = HeroType.BladeMaster;
+		Item[] made = (Item[])Object.FindObjectsOfType(typeof(Item));
+		inventory.AddItem(made[0], 12);
+		inventory.AddItem(made[1], 13);
+		inventory.AddItem(made[2], 0);
+		inventory.AddItem(made[3], 1);
+
+		inventory.SwapItems(0, 1);
+		inventory.SwapItems(12, 13);
+		Scoring.perMapKills = 1;
+		Scoring.RegisterEndLevel(DoorType.ContinueDoor);
+		Assert.False(Scoring.gameAchievementsCache[RESISTANT_TO_CHANGE]);
+
+		Scoring.SetInitialLevelStats();
+		inventory.SwapItems(0, 1);
+		Scoring.perMapKills = 1;
+		Scoring.RegisterEndLevel(DoorType.ContinueDoor);
+		Assert.True(Scoring.gameAchievementsCache[RESISTANT_TO_CHANGE]);
+	}
+
 	// J13 rule (Inventory.cs header): totals come from the equipped slots 12-15 only; flat values and
 	// chances add up, multipliers (factors around 1) multiply; the primary-only hit leaves out the
 	// secondary weapon.

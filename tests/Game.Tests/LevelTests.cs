@@ -112,6 +112,7 @@ sealed class LevelScene
 	public LevelScene(LevelType levelType = LevelType.TestRoom, bool continued = false)
 	{
 		this.levelType = levelType;
+		UnityEngine.Random.seed = 8;
 		Platform.SetPlatformSettings(ScriptableObject.CreateInstance<PlatformSettings>());
 		Map.heroType = HeroType.BladeMaster;
 		if (!continued)

@@ -23,6 +23,31 @@ public class StageChoiceTests : GameTest
 		GameController.SetTreasureLevel(level);
 	}
 
+	// J7: the loader scene chosen for the stage (Loader.cs:24-95) shows its loading screen for
+	// delayFrames renders of its camera, then loads the stage additively on top of itself.
+	[Fact]
+	public void LoaderScreenLoadsTheStageAfterItsRenders()
+	{
+		Loader.nextScene = "LevelDungeon0_Dungeon_Start";
+		GameObject go = new GameObject("Loader", typeof(Camera));
+		go.active = false;
+		Loader loader = go.AddComponent<Loader>();
+		GameObject spriteObject = new GameObject("LoadingSprite");
+		spriteObject.transform.parent = go.transform;
+		spriteObject.AddComponent<LoadingSprite>().loadingText = SceneBits.Text("LoadingText");
+		go.active = true;
+		List<string> loaded = new List<string>();
+		EngineHost.levelLoaded = name => loaded.Add(name);
+
+		EngineHost.Step();
+		Assert.Empty(loaded);
+		EngineHost.Run(loader.delayFrames + 1);
+
+		Assert.Equal(new[] { "LevelDungeon0_Dungeon_Start" }, loaded);
+		Assert.Equal("LevelDungeon0_Dungeon_Start", Loader.currentScene);
+		Assert.True(loader != null, "the loader stays until the level resumes the game");
+	}
+
 	// J7: a quest is started (GameController.LoadFirstLevel, as the map's start and
 	// ContinueToAdventureButton call it), the first stage is played, the level exit saves, and the
 	// stats screen's Advance picks the next stage (LoadNextLevel): adventure 3 without wins goes on to
