@@ -2,8 +2,8 @@
 // offer as API: the start and the tests drive the engine through EngineHost (Step, Run, Reset);
 // the game's code never calls it. Each frame calls the Unity messages by name as the engine does:
 // Start before a script's first Update, then FixedUpdate, Update, coroutines, LateUpdate, the camera
-// scripts' OnPreRender and OnPostRender, OnGUI, and
-// at the end of the frame the pending destroys and level loads.
+// scripts' OnPreRender and OnPostRender, OnGUI, and at the end of the frame the pending destroys and
+// level loads.
 using System;
 using System.Collections;
 using System.Collections.Generic;

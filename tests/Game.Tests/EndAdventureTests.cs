@@ -230,7 +230,7 @@ public class EndAdventureTests : GameTest
 	// score, and Continue shows the first-adventure-complete scene (EndAdventureController.cs:96-513,
 	// 526-578, 1036-1054).
 	[Fact]
-	public void TheFirstWinPaysTheBonusesSavesThemAndShowsTheFirstWinScene()
+	public void TheFirstWinPaysTheBonusesSavesThemAndShowsTheFirstWinScene_FromTheFinalDoorsCalls_NoLevelScene()
 	{
 		catalogue = new Item[] { AmuletPrefab(), AmuletPrefab() };
 		Played(0, 130f, 3f, 200f, 3f, 100f, 2f);
@@ -286,7 +286,7 @@ public class EndAdventureTests : GameTest
 	// J18 rule (EndAdventureController.cs:298, 321): on a defeat the map lost earns no time row, and
 	// there is no first-win row.
 	[Fact]
-	public void ADefeatPaysNoBonusForTheMapLostNorAFirstWin()
+	public void ADefeatPaysNoBonusForTheMapLostNorAFirstWin_FromTheDefeatsCalls_NoLevelScene()
 	{
 		catalogue = new Item[0];
 		Played(1, 100f, 3f, 60f, 3f);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -86,14 +85,11 @@ sealed class LevelScene
 
 	public SceneController sceneController;
 	public Map map;
-	public LevelGenerator generator;
-	public ContentController content;
 	public Director director;
 	public BladeMaster hero;
 	public readonly List<string> loads = new List<string>();
 
 	/// <summary>Settings and links of the level's objects and the scenes it loads, set before they wake.</summary>
-	public Action<BladeMaster> heroFields;
 	public Action<Director> directorFields;
 	public Item[] contentItems = new Item[0];
 	/// <summary>Children added to both start pieces (built inactive; see InPiece for positions).</summary>
@@ -102,16 +98,14 @@ sealed class LevelScene
 	/// <summary>The local position in a start piece of a world position in the level.</summary>
 	public static Vector3 InPiece(float x, float z) { return new Vector3(x, 0f, z) - StartPiecePosition; }
 
-	readonly LevelType levelType;
 	readonly Dictionary<string, LevelSetpiece> setpieces = new Dictionary<string, LevelSetpiece>();
 
 	/// <summary>
 	/// Sets what the menus set before a level: a new game (GameController.LoadFirstLevel), or with
 	/// continued the saved one (GameController.ContinueFromSave).
 	/// </summary>
-	public LevelScene(LevelType levelType = LevelType.TestRoom, bool continued = false)
+	public LevelScene(bool continued = false)
 	{
-		this.levelType = levelType;
 		UnityEngine.Random.seed = 8;
 		Platform.SetPlatformSettings(ScriptableObject.CreateInstance<PlatformSettings>());
 		Map.heroType = HeroType.BladeMaster;
@@ -126,7 +120,7 @@ sealed class LevelScene
 		Interface.ClearDelegates();
 		SingletonLoader.Clear();
 		// The hero's level and StartWithExperience flag are statics that a new run starts with 1
-		// and false; nothing else resets them (Hero.cs:180, 358).
+		// and false; nothing else resets them (Hero.cs:180, 361).
 		typeof(Hero).GetField("experienceBonus", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		typeof(Hero).GetField("levelInternal", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 1);
 	}
@@ -148,7 +142,7 @@ sealed class LevelScene
 			LevelBuild.Add<Sprite>(text, sprite => sprite.renderCamera = camera);
 			s.scoringLoaderText = LevelBuild.Add<LoaderText>(text);
 		});
-		generator = LevelBuild.Scene<LevelGenerator>("LevelGenerator", g =>
+		LevelBuild.Scene<LevelGenerator>("LevelGenerator", g =>
 		{
 			g.tilesetLevelType = LevelType.Crypt;
 			g.combineChildrenUtility = LevelBuild.Add<CombineChildren>(LevelBuild.Object("Combine", g.transform));
@@ -163,7 +157,7 @@ sealed class LevelScene
 				new SetpieceInfo(OtherStartPiece, SetpieceType.StartUp)
 			};
 		});
-		content = LevelBuild.Scene<ContentController>("ContentController", c => c.items = contentItems);
+		LevelBuild.Scene<ContentController>("ContentController", c => c.items = contentItems);
 		LevelBuild.Scene<Sound>("Sound");
 		LevelBuild.Scene<EffectsController>("EffectsController", e =>
 		{
@@ -191,7 +185,7 @@ sealed class LevelScene
 		});
 		map = LevelBuild.Scene<Map>("Map", m =>
 		{
-			m.levelType = levelType;
+			m.levelType = LevelType.TestRoom;
 			m.heroLightEnemies = LevelBuild.Add<Light>(LevelBuild.Object("HeroLightEnemies", m.transform));
 			m.heroLightGround = LevelBuild.Add<Light>(LevelBuild.Object("HeroLightGround", m.transform));
 			m.shadow = LevelBuild.Object("Shadow", m.transform).transform;
@@ -246,8 +240,6 @@ sealed class LevelScene
 				i.heroType = HeroType.BladeMaster;
 				i.damage = 3;
 			});
-			if (heroFields != null)
-				heroFields(h);
 		});
 		go.SetActiveRecursively(true);
 		return hero;
