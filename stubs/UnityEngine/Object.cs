@@ -99,27 +99,25 @@ namespace UnityEngine
 			return result;
 		}
 
-		public static Object Instantiate(Object original)
-		{
-			if (original is GameObject)
-				return CloneGameObject((GameObject)original, null);
-			if (original is Component)
-			{
-				Component c = (Component)original;
-				GameObject clone = CloneGameObject(c.gameObject, null);
-				return clone.components[c.gameObject.components.IndexOf(c)];
-			}
-			Object copy = (Object)original.MemberwiseClone();
-			copy.isDestroyed = false;
-			return copy;
-		}
+		public static Object Instantiate(Object original) { return Clone(original, null); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
+			return Clone(original, (GameObject g) => { g.transform.position = position; g.transform.rotation = rotation; });
+		}
+
+		// A GameObject, or a component's whole GameObject, is cloned with its hierarchy (the clone's
+		// matching component is returned for a component); any other object is copied as it is.
+		static Object Clone(Object original, Action<GameObject> place)
+		{
 			GameObject source = original is Component ? ((Component)original).gameObject : original as GameObject;
 			if (source == null)
-				return Instantiate(original);
-			GameObject clone = CloneGameObject(source, (GameObject g) => { g.transform.position = position; g.transform.rotation = rotation; });
+			{
+				Object copy = (Object)original.MemberwiseClone();
+				copy.isDestroyed = false;
+				return copy;
+			}
+			GameObject clone = CloneGameObject(source, place);
 			if (original is Component)
 				return clone.components[source.components.IndexOf((Component)original)];
 			return clone;
