@@ -1876,8 +1876,7 @@ public class GameController : MonoBehaviour {
 	
 	/// <summary>
 	/// Returns a director from a pool that grows with mapsProgress. For Crypt it also sets the
-	/// tentacle cap as a side effect. Random.Range with ints excludes the upper bound, so a case
-	/// that equals the bound can never be returned.
+	/// tentacle cap as a side effect.
 	/// </summary>
 	protected static string GetRandomDirectorName(LevelType levelType, int mapsProgress )
 	{
@@ -1952,9 +1951,7 @@ public class GameController : MonoBehaviour {
 				}	
 			case 3:
 				Director.maxTenticles = 0;
-				// Range(0,7) never yields 7, so the default entry is the one returned for 7 only
-				// in theory; the Bombs_Beholders director is never picked here.
-				switch(Random.Range(0,7))
+				switch(Random.Range(0,8))
 				{
 				case 0:
 					return "Director_Crypt_Bugs_Bombs";

@@ -176,28 +176,40 @@ public class StageChoiceTests : GameTest
 		Assert.Equal(10 + treasure, GameController.GetTreasureLevel());
 	}
 
-	// J7 rule: quest 4's later Tundra stages (wins % 3 == 2) draw their director from the four the
-	// stage lists, by the stage seed (GameController.cs:1392-1408, 1467-1483).
-	[Theory]
-	[InlineData(3)]
-	[InlineData(4)]
-	public void EveryDirectorOfQuestFoursTundraStagesCanBeDrawn(int stage)
+	// J7 rule: every director a stage lists can be drawn. Quest 4's later Tundra stages (wins % 3 == 2)
+	// draw from four by the stage seed (GameController.cs:1392-1408, 1467-1483); the Crypt draw for a
+	// fourth stage (GetRandomDirectorName, GameController.cs:1952-1973) from eight by Random.Range.
+	[Fact]
+	public void EveryDirectorOfAStageCanBeDrawn()
 	{
 		SetWins(HeroType.DarkRanger, 4, 2);
 		GameController.SetAdventure(4);
-		HashSet<string> drawn = new HashSet<string>();
-		for (int seed = 0; seed < 100; seed++)
+		foreach (int stage in new[] { 3, 4 })
 		{
-			Random.seed = seed;
-			GameController.mapsCompleted = stage - 1;
-			GameController.LoadNextLevel();
-			GameController.mapsCompleted = stage;
-			GameController.LoadNextLevel();
-			drawn.Add(Director.nextDirector);
+			HashSet<string> drawn = new HashSet<string>();
+			for (int seed = 0; seed < 100; seed++)
+			{
+				Random.seed = seed;
+				GameController.mapsCompleted = stage - 1;
+				GameController.LoadNextLevel();
+				GameController.mapsCompleted = stage;
+				GameController.LoadNextLevel();
+				drawn.Add(Director.nextDirector);
+			}
+			Assert.Equal(new[] { "Director_Tundra_Ghosts", "Director_Tundra_Logs_Beholders", "Director_Tundra_Logs_Ghosts_Ogres",
+				"Director_Tundra_RockaRolls_Beholders" }, drawn.OrderBy(d => d, System.StringComparer.Ordinal));
 		}
 
-		Assert.Equal(new[] { "Director_Tundra_Ghosts", "Director_Tundra_Logs_Beholders", "Director_Tundra_Logs_Ghosts_Ogres",
-			"Director_Tundra_RockaRolls_Beholders" }, drawn.OrderBy(d => d, System.StringComparer.Ordinal));
+		System.Reflection.MethodInfo draw = typeof(GameController).GetMethod("GetRandomDirectorName",
+			System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+		HashSet<string> crypt = new HashSet<string>();
+		for (int seed = 0; seed < 200; seed++)
+		{
+			Random.seed = seed;
+			crypt.Add((string)draw.Invoke(null, new object[] { LevelType.Crypt, 3 }));
+		}
+		Assert.Equal(8, crypt.Count);
+		Assert.Contains("Director_Crypt_Bombs_Beholders", crypt);
 	}
 
 	// J7 rule: each door's level increases stay in the ranges the code draws, for the long and the
