@@ -6,18 +6,12 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Default = 0,
-		Once = 1,
-		Loop = 2,
-		PingPong = 4,
-		ClampForever = 8
+		Loop = 2
 	}
 
 	public enum AnimationPlayMode
 	{
-		Stop = 0,
-		Queue = 1,
-		Mix = 2
+		Stop = 0
 	}
 
 	public sealed class AnimationClip : Object
@@ -43,8 +37,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 
-		public AnimationClip clip;
-
 		public AnimationState this[string name]
 		{
 			get
@@ -61,8 +53,6 @@ namespace UnityEngine
 		}
 
 		public int GetClipCount() { return states.Count; }
-
-		public bool Play() { return clip != null && Play(clip.name); }
 
 		public bool Play(string animation) { return Play(animation, AnimationPlayMode.Stop); }
 

@@ -1,7 +1,7 @@
 // Stand-in of the Unity engine: Application. Scenes are engine data that this repo does not hold, so
 // a level load adds no objects: at the end of the frame LoadLevel destroys what is not kept with
 // DontDestroyOnLoad and sets loadedLevelName; the additive forms destroy nothing. Every load is logged.
-// Quit ends the frame loop. The host is a Linux player.
+// Quit ends the frame loop. The host is a Linux player unless it chooses another (EngineHost.SetPlatform).
 using System;
 using System.IO;
 
@@ -27,9 +27,9 @@ namespace UnityEngine
 
 		public static string loadedLevelName { get; private set; }
 
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static RuntimePlatform platform { get; internal set; }
 
-		public static bool isEditor { get { return false; } }
+		public static bool isEditor { get { return platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.WindowsEditor; } }
 
 		public static bool isPlaying { get { return true; } }
 
@@ -41,6 +41,7 @@ namespace UnityEngine
 		internal static void Reset(string dataFolder)
 		{
 			loadedLevelName = "";
+			platform = RuntimePlatform.LinuxPlayer;
 			persistentDataPath = dataFolder
 				?? Environment.GetEnvironmentVariable("GAME_PERSISTENT_DATA_PATH")
 				?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-stand-in");

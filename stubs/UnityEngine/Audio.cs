@@ -1,17 +1,15 @@
 // Stand-in of the Unity engine: audio. No sound is mixed or heard: a source keeps its clip and
-// settings and whether it is playing; a one-shot clip is remembered as the last one played.
+// settings and whether it is playing; a one-shot clip is not played.
 namespace UnityEngine
 {
 	public enum AudioRolloffMode
 	{
 		Logarithmic,
-		Linear,
-		Custom
+		Linear
 	}
 
 	public sealed class AudioClip : Object
 	{
-		public float length;
 	}
 
 	public sealed class AudioSource : Behaviour
@@ -25,13 +23,11 @@ namespace UnityEngine
 
 		public bool isPlaying { get; private set; }
 
-		public AudioClip lastOneShot { get; private set; }
-
 		public void Play() { isPlaying = clip != null; }
 
 		public void Stop() { isPlaying = false; }
 
-		public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
 	public sealed class AudioListener : Behaviour

@@ -1,11 +1,8 @@
-// Stand-in of the Unity engine: Bounds, an axis-aligned box given by its centre and size.
+// Stand-in of the Unity engine: Bounds, an axis-aligned box; only its size is read.
 namespace UnityEngine
 {
 	public struct Bounds
 	{
-		public Vector3 center;
 		public Vector3 size;
-
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
 	}
 }

@@ -4,17 +4,13 @@ namespace UnityEngine
 {
 	public enum FullScreenMovieControlMode
 	{
-		Full,
-		Minimal,
 		CancelOnInput,
 		Hidden
 	}
 
 	public enum FullScreenMovieScalingMode
 	{
-		None,
 		AspectFit,
-		AspectFill,
 		Fill
 	}
 

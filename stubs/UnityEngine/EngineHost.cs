@@ -37,9 +37,18 @@ namespace UnityEngine
 		/// <summary>Holds or releases the left mouse button (Fire1) from the next read on.</summary>
 		public static void SetMouseButton(bool down) { Input.SetMouseButton(down); }
 
+		/// <summary>Sets an input axis (e.g. a gamepad stick's "Horizontal") from the next read on.</summary>
+		public static void SetAxis(string axisName, float value) { Input.SetAxis(axisName, value); }
+
 		/// <summary>
-		/// Forgets every object, the time, the input state and the level, and points the prefs store at
-		/// a folder of the caller's (null keeps GAME_PERSISTENT_DATA_PATH or the default).
+		/// Runs the game as the given player (Application.platform; an editor platform makes
+		/// Application.isEditor true) until the next Reset, which goes back to LinuxPlayer.
+		/// </summary>
+		public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }
+
+		/// <summary>
+		/// Forgets every object, the time, the input state, the level and the platform, and points the
+		/// prefs store at a folder of the caller's (null keeps GAME_PERSISTENT_DATA_PATH or the default).
 		/// </summary>
 		public static void Reset(string persistentDataPath)
 		{

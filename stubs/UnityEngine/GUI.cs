@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: the immediate-mode GUI of the debug screens. Nothing is drawn and no
-// button is ever pressed; a label is kept as the last text shown.
+// button is ever pressed.
 namespace UnityEngine
 {
 	public sealed class GUIStyle
@@ -13,9 +13,7 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static string lastLabel { get; private set; }
-
-		public static void Label(Rect position, string text, GUIStyle style) { lastLabel = text; }
+		public static void Label(Rect position, string text, GUIStyle style) { }
 	}
 
 	public static class GUILayout

@@ -137,12 +137,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName)
-		{
-			foreach (Component c in GetComponentsInChildren(typeof(MonoBehaviour)))
-				EngineHost.Call(c, methodName);
-		}
-
 		public static GameObject Find(string name)
 		{
 			string[] path = name.Trim('/').Split('/');

@@ -1,5 +1,6 @@
 // Stand-in of the Unity engine: Input. It reads from state that the start and the tests set through
-// EngineHost; with nothing set, no key or button is down, no axis moves and no finger touches.
+// EngineHost; with nothing set, no key or button is down and no axis moves. This host has no touch
+// screen, so no finger ever touches.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,7 +9,6 @@ namespace UnityEngine
 	{
 		Began,
 		Moved,
-		Stationary,
 		Ended,
 		Canceled
 	}
@@ -27,7 +27,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> pressed = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> released = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-		static readonly List<Touch> currentTouches = new List<Touch>();
 
 		static bool mouseHeld, mousePressed, mouseReleased;
 
@@ -50,12 +49,6 @@ namespace UnityEngine
 
 		internal static void SetAxis(string axisName, float value) { axes[axisName] = value; }
 
-		internal static void SetTouches(Touch[] touches)
-		{
-			currentTouches.Clear();
-			currentTouches.AddRange(touches);
-		}
-
 		internal static void EndFrame()
 		{
 			pressed.Clear();
@@ -69,7 +62,6 @@ namespace UnityEngine
 			mouseHeld = false;
 			EndFrame();
 			axes.Clear();
-			currentTouches.Clear();
 			mousePosition = Vector3.zero;
 		}
 
@@ -98,10 +90,10 @@ namespace UnityEngine
 
 		public static string[] GetJoystickNames() { return new string[0]; }
 
-		public static Touch[] touches { get { return currentTouches.ToArray(); } }
+		public static Touch[] touches { get { return new Touch[0]; } }
 
-		public static int touchCount { get { return currentTouches.Count; } }
+		public static int touchCount { get { return 0; } }
 
-		public static Touch GetTouch(int index) { return currentTouches[index]; }
+		public static Touch GetTouch(int index) { throw new System.IndexOutOfRangeException(); }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in of the Unity engine: legacy particles. Nothing is simulated or drawn: an emitter keeps its
-// settings and counts the particles emitted since it was last cleared.
+// settings.
 namespace UnityEngine
 {
 	public class ParticleEmitter : Component
@@ -10,15 +10,13 @@ namespace UnityEngine
 		public float minEmission = 50f, maxEmission = 50f;
 		public Vector3 worldVelocity, rndVelocity;
 
-		public int particleCount { get; private set; }
+		public void Emit() { }
 
-		public void Emit() { particleCount += (int)((minEmission + maxEmission) * 0.5f); }
+		public void Emit(int count) { }
 
-		public void Emit(int count) { particleCount += count; }
+		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { }
 
-		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { particleCount++; }
-
-		public void ClearParticles() { particleCount = 0; }
+		public void ClearParticles() { }
 	}
 
 	public sealed class ParticleAnimator : Component

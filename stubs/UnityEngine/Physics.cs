@@ -27,8 +27,7 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
+		internal float distance;
 	}
 
 	public class Collider : Component
@@ -114,7 +113,6 @@ namespace UnityEngine
 					RaycastHit hit;
 					hit.collider = c;
 					hit.distance = d;
-					hit.point = ray.origin + ray.direction * d;
 					hits.Add(hit);
 				}
 			}

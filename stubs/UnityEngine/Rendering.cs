@@ -114,14 +114,14 @@ namespace UnityEngine
 			uv = new Vector2[0];
 			colors = new Color[0];
 			triangles.Clear();
-			bounds = new Bounds(Vector3.zero, Vector3.zero);
+			bounds = new Bounds();
 		}
 
 		public void RecalculateBounds()
 		{
 			if (vertices.Length == 0)
 			{
-				bounds = new Bounds(Vector3.zero, Vector3.zero);
+				bounds = new Bounds();
 				return;
 			}
 			Vector3 min = vertices[0], max = vertices[0];
@@ -130,7 +130,7 @@ namespace UnityEngine
 				min = new Vector3(Mathf.Min(min.x, v.x), Mathf.Min(min.y, v.y), Mathf.Min(min.z, v.z));
 				max = new Vector3(Mathf.Max(max.x, v.x), Mathf.Max(max.y, v.y), Mathf.Max(max.z, v.z));
 			}
-			bounds = new Bounds((min + max) * 0.5f, max - min);
+			bounds.size = max - min;
 		}
 
 		public void RecalculateNormals() { }

@@ -4,20 +4,15 @@ namespace UnityEngine
 {
 	public enum ScreenOrientation
 	{
-		Unknown,
-		Portrait,
-		PortraitUpsideDown,
-		LandscapeLeft,
-		LandscapeRight,
-		AutoRotation,
-		Landscape = LandscapeLeft
+		Landscape,
+		AutoRotation
 	}
 
 	public static class Screen
 	{
 		public static int width { get { return 960; } }
 		public static int height { get { return 640; } }
-		public static ScreenOrientation orientation = ScreenOrientation.LandscapeLeft;
+		public static ScreenOrientation orientation = ScreenOrientation.Landscape;
 		public static bool autorotateToLandscapeLeft = true;
 		public static bool autorotateToLandscapeRight = true;
 		public static bool autorotateToPortrait = true;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +17,9 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		EngineHost.Reset(prefsFolder);
+		// As in a new run: the platform and the gamepad's button layout are detected again.
 		Platform._currentPlatform = PlatformType.Unknown;
+		typeof(XperiaPlay).GetField("_buttonMapping", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	public void Dispose()

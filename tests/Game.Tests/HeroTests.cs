@@ -12,23 +12,19 @@ public class HeroTests : GameTest
 		}
 	}
 
-	// J9: the HUD joystick calls Hero.Move each frame (PrpgHud.HandleInput, scene content not in
-	// this repo); BladeMaster.Update walks the hero along the stick and the map's walls stop it
-	// (BladeMaster.cs:501-545, 2345-2380; Map.ConstrainHeroVelocity).
+	// J9 rule: walking, BladeMaster.Update moves the hero along the stick and the map's walls stop
+	// him (BladeMaster.cs:501-545, 2345-2380; Map.ConstrainHeroVelocity).
 	[Fact]
-	public void HeroWalksAlongTheStickUntilAWall_AtHeroMove_NoInterfaceScene()
+	public void TheMapsWallStopsTheWalkingHero()
 	{
 		LevelScene level = new LevelScene().Load();
 		Hero hero = level.hero;
 
-		Walk(hero, 1f, 0f, 10);
-		Vector3 walked = hero.transform.position;
-		Walk(hero, 1f, 0f, 120);
+		Walk(hero, 1f, 0f, 130);
 
-		Assert.True(walked.x > LevelScene.HeroStart.x + 1f, "walked east: " + walked);
-		Assert.Equal(LevelScene.HeroStart.z, walked.z, 2);
 		// The ground block ends at tile 255 (section 84): the wall stops the hero.
 		Assert.InRange(hero.transform.position.x, 253f, 255f);
+		Assert.Equal(LevelScene.HeroStart.z, hero.transform.position.z, 2);
 		Assert.Equal(ActionType.Moving, hero.actionType);
 	}
 
@@ -123,23 +119,31 @@ public class HeroTests : GameTest
 		Assert.Equal(expected, hero.GetExpendableGold());
 	}
 
-	// J9 rule: a tapped attack button (Hero.Attack pressed, then released) swings the primary
-	// weapon at the enemy ahead (BladeMaster.Attack :547-717, Update's strike; Map.BladeMasterAttack):
-	// the enemy takes the weapon's damage plus the hero's level, and the hit gains 0.075 energy.
+	// J9: on the handheld with a gamepad, the hero's Update reads the left stick and the Cross button
+	// (BladeMaster.cs:1332-1335, Hero.CheckXperiaControls :2424-2458; off Android the stick is the
+	// "Horizontal"/"Vertical" axes, XperiaPlay.cs:193-197). The hero walks east along the stick; a tap
+	// of Cross swings the primary weapon at the enemy ahead (BladeMaster.Attack :547-717,
+	// Map.BladeMasterAttack): the enemy takes the weapon's damage plus the hero's level, and the hit
+	// gains 0.075 energy.
 	[Fact]
-	public void TappedAttackHitsTheEnemyAheadWithThePrimaryWeapon_AtHeroAttack_NoInterfaceScene()
+	public void TheHeroWalksAlongTheStickAndCrossHitsTheEnemyAhead_FromTheGamepad()
 	{
+		Platform._currentPlatform = PlatformType.XperiaPlay;
 		LevelScene level = EnemyTests.LevelWithMinions(50, 0f);
 		Hero hero = level.hero;
-		level.WalkHeroEastTo(241f);
+
+		EngineHost.SetAxis("Horizontal", 1f);
+		for (int frame = 0; frame < 300 && hero.x < 241f; frame++)
+			EngineHost.Step();
+		Assert.InRange(hero.x, 241f, 242f);
+		Assert.Equal(LevelScene.HeroStart.z, hero.transform.position.z, 2);
 		Enemy minion = EnemyTests.SpawnMinion(level, (int)hero.x + 1, (int)hero.z);
 		Assert.Equal(0f, hero.energy);
 
-		hero.Move(true, 1f, 0f);
-		hero.Attack(true, 0f, 0f);
+		EngineHost.SetKey(XperiaPlay.Cross, true);
 		EngineHost.Step();
-		hero.Move(false, 0f, 0f);
-		hero.Attack(false, 0f, 0f);
+		EngineHost.SetKey(XperiaPlay.Cross, false);
+		EngineHost.SetAxis("Horizontal", 0f);
 		LevelScene.RunFor(0.4f);
 
 		// The base sword deals 3, plus 0 for the new hero's level 0.
