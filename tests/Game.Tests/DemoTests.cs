@@ -19,7 +19,7 @@ internal sealed class LogCapture : IDisposable
 	public void Dispose() { Console.SetOut(previous); }
 }
 
-// J23: what PlatformSettings.isDemo gates (JOBS.md section 3). Each test builds its own settings.
+// J23: what PlatformSettings.isDemo gates (Platform.isDemo, read across src/). Each test builds its own settings.
 public class DemoTests : GameTest
 {
 	static void Settings(bool demo)
@@ -105,24 +105,6 @@ public class DemoTests : GameTest
 		Assert.Equal("Loader_iPhone_0_Tundra", Application.loadedLevelName);
 		Assert.Equal("LevelTundra0_Tutorial0", Loader.nextScene);
 		Assert.Equal(HeroType.DarkRanger, Map.heroType);
-	}
-
-	// J23 rule (GameController.cs:182): after a win, a full build's first level is no longer the
-	// tutorial, a demo's still is.
-	[Theory]
-	[InlineData(true, true)]
-	[InlineData(false, false)]
-	public void DemoStageChoice_CountsNoWins(bool demo, bool tutorial)
-	{
-		Settings(demo);
-		UnityEngine.Random.seed = 5;
-		Map.heroType = HeroType.BladeMaster;
-		GameController.SetAdventure(0);
-		GameController.AdventureCompleted(HeroType.BladeMaster, 0);
-
-		GameController.LoadFirstLevel();
-
-		Assert.Equal(tutorial, Loader.nextScene == "LevelTundra0_Tutorial0");
 	}
 
 	// J23 rule (Loader.cs:52-57, 215-220): a demo's loading screen shows a banner ad while it is up.

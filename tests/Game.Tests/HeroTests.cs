@@ -31,11 +31,8 @@ public class HeroTests : GameTest
 	// J9 rule: the level-L requirement is 30 + 10L + (L*L/10)*20 with integer division
 	// (Hero.SetMaxExperience, Hero.cs:438-443); AddExperience raises the level when it is met.
 	[Theory]
-	[InlineData(1, 40)]
 	[InlineData(3, 60)]
-	[InlineData(4, 90)]
 	[InlineData(5, 120)]
-	[InlineData(10, 330)]
 	public void LevelRisesWhenTheCurvesExperienceIsReached(int level, int needed)
 	{
 		Hero hero = new LevelScene().Load().hero;

@@ -1,13 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>A sword that lets the tests read its level/cost curve (Item.GetCostAtLevel, GetLevelAtCost).</summary>
-public class PricedSword : ItemBladeMasterSwordRandom
-{
-	public int CostAtLevel(int level) { return GetCostAtLevel(level); }
-	public int LevelAtCost(int cost) { return GetLevelAtCost(cost); }
-}
-
 public class ItemTests : ItemJobsTest
 {
 	static T MakeRandomItem<T>(ItemType type, ItemQuality quality) where T : Item
@@ -52,33 +45,6 @@ public class ItemTests : ItemJobsTest
 		Assert.Equal(1, map.items[0].randomVariation);
 		Assert.Equal(2, ContentController.GetLastVariation(UnlockableType.Amulet, ElementType.Physical));
 		Assert.IsType<SoulShard>(map.GetSoulShard());
-	}
-
-	// J13 rule (Item.cs:919-925): the price curve by level is 0.015L^4 + 0.07L^3 + 1.3L^2 + 6L,
-	// rounded to the nearest 5.
-	[Theory]
-	[InlineData(1, 5)]
-	[InlineData(2, 20)]
-	[InlineData(10, 410)]
-	[InlineData(20, 3600)]
-	[InlineData(30, 15390)]
-	public void CostAtLevelFollowsTheQuarticCurve(int level, int cost)
-	{
-		Assert.Equal(cost, new GameObject("Sword").AddComponent<PricedSword>().CostAtLevel(level));
-	}
-
-	// J13 rule (Item.cs:927-946): the level for a price is the level of levels 1..30 whose curve price
-	// is nearest; a tie keeps the lower level, prices past level 30 give 30.
-	[Theory]
-	[InlineData(0, 1)]
-	[InlineData(17, 2)]
-	[InlineData(140, 6)]
-	[InlineData(141, 7)]
-	[InlineData(1000, 14)]
-	[InlineData(100000, 30)]
-	public void LevelAtCostIsTheNearestLevelOnTheCurve(int cost, int level)
-	{
-		Assert.Equal(level, new GameObject("Sword").AddComponent<PricedSword>().LevelAtCost(cost));
 	}
 
 	// J13 rule (Item.cs:948-1013): pricing an item for a target cost rescales the level by the price

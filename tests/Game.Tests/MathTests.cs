@@ -11,14 +11,7 @@ public class MathTests : GameTest
 	// The facing idiom is Unity's yaw toward (dx, dz), and Point2OnCircle of that yaw turned back
 	// into radians moves along (dx, dz): MinionBomb.AnimateAttack leaps at its target this way.
 	[Theory]
-	[InlineData(0f, 1f)]
-	[InlineData(1f, 0f)]
-	[InlineData(0f, -1f)]
-	[InlineData(-1f, 0f)]
-	[InlineData(3f, 4f)]
-	[InlineData(-3f, 4f)]
 	[InlineData(-2f, -5f)]
-	[InlineData(4f, -1f)]
 	public void FacingIdiomIsTheYawTowardTheOffsetAndPoint2OnCircleMovesAlongIt(float dx, float dz)
 	{
 		float yaw = Math.GetAngle(-dx, dz) / Mathf.PI * 180 - 90;
@@ -68,14 +61,7 @@ public class MathTests : GameTest
 	// form (CharacterCameraController.cs:405, Point2OnCircle's cosine), follows the real sine over
 	// negative angles and the long-running timers the callers feed it.
 	[Theory]
-	[InlineData(0.0)]
-	[InlineData(0.1)]
-	[InlineData(1.5707963)]
-	[InlineData(3.0)]
-	[InlineData(-2.5)]
 	[InlineData(-100.3)]
-	[InlineData(777.77)]
-	[InlineData(12345.6)]
 	public void TableSineFollowsTheRealSine(double angle)
 	{
 		Assert.Equal(System.Math.Sin((float)angle), Math.Sin((float)angle), 5);

@@ -51,7 +51,7 @@ public class OptionsTests : GameTest
 
 	// J21: Options opens the panel; dragging the music slider sets the volume and the playing music
 	// follows at once (Slider.cs:44-61, Sound.SetMusicVolume); closing the options saves it
-	// (OptionsController.cs:245-251) where PlayerData.LoadSettings reads it.
+	// (OptionsController.ShowOptions, OptionsController.cs:71-90) where PlayerData.LoadSettings reads it.
 	[Fact]
 	public void Options_MusicSliderAppliesTheVolumeAndClosingSavesIt()
 	{
@@ -104,9 +104,9 @@ public class OptionsTests : GameTest
 		Assert.Equal(expected, Sound.volumeEffects, 3);
 	}
 
-	// Rule "Sound's volume save and apply" (Sound.cs:423-432, 256-263, 411-421): the music volume
-	// applies at once at the music's current fade level, to the rest of the fade, and to music
-	// started later.
+	// Rule "Sound's volume save and apply" (Sound.SetMusicVolume, Update, StartMusic: Sound.cs:243-248,
+	// 72-83, 227-238): the music volume applies at once at the music's current fade level, to the
+	// rest of the fade, and to music started later.
 	[Fact]
 	public void Sound_MusicVolumeAppliesToThePlayingFadeAndLaterMusic()
 	{
@@ -132,7 +132,7 @@ public class OptionsTests : GameTest
 		Assert.Equal(0.5f, music.volume, 3);
 	}
 
-	// Rule "Sound's volume save and apply" (Sound.cs:434-445): the effects volume applies to the
+	// Rule "Sound's volume save and apply" (Sound.SetEffectsVolume, Sound.cs:254-261): the effects volume applies to the
 	// effects and to the speech and charge sounds already playing, each at its own level.
 	[Fact]
 	public void Sound_EffectsVolumeAppliesToPlayingSpeechAndCharge()
@@ -152,7 +152,7 @@ public class OptionsTests : GameTest
 		Assert.True(Source(sound, 2).isPlaying && Source(sound, 3).isPlaying);
 	}
 
-	// J21 rule (ButtonToggle.cs:16-23, OptionsController.cs:52-57, 197-206, PrpgHud.LoadSettings):
+	// J21 rule (ButtonToggle.cs:16-23, OptionsController.cs:52-57, 36-44, PrpgHud.LoadSettings):
 	// the control-mode pair writes Options_Advanced_Controls, which picks the HUD and which toggle the
 	// options show selected next time.
 	[Theory]
@@ -178,7 +178,7 @@ public class OptionsTests : GameTest
 		Assert.Equal(flag, P31Prefs.GetInt("Options_Advanced_Controls"));
 	}
 
-	// J21 rule (ButtonDamageText.cs:104-134, OptionsController.cs:59-69): damage texts are on until
+	// J21 rule (ButtonDamageText.cs:27-37, OptionsController.cs:59-69): damage texts are on until
 	// switched off; each release flips and saves the setting, the highlight marking "off".
 	[Fact]
 	public void Options_DamageTextButtonFlipsAndSavesTheSetting()
@@ -219,7 +219,7 @@ public class OptionsTests : GameTest
 		Assert.Equal(0, P31Prefs.GetInt("tutorialOn"));
 	}
 
-	// Rule "Sound's volume save and apply" (PlayerData.LoadSettings, Sound.cs:11-12, 224-231): the
+	// Rule "Sound's volume save and apply" (PlayerData.LoadSettings, Sound.cs:12-14, 227-238): the
 	// settings the options saved are read back when the program starts, on the Android platforms
 	// too (not only in the iOS GameCenter scene, GameCenterController.cs:81), so the menu's Sound
 	// plays at the saved volumes.

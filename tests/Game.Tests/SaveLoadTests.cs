@@ -190,31 +190,6 @@ public class SaveLoadTests : GameTest
 		Assert.Equal(2, Scoring.elementStatsInGame[0].attacksWithElement);
 	}
 
-	// J20 rule: the options are saved and read back; missing ones mean full volume and the tutorial
-	// on (PlayerData.SaveSettings/LoadSettings :323-333, 520-537).
-	[Fact]
-	public void SettingsAreSavedAndLoaded()
-	{
-		PlayerData.LoadSettings();
-		Assert.Equal(1f, OptionsController.musicVolume);
-		Assert.Equal(1f, OptionsController.effectsVolume);
-		Assert.True(OptionsController.tutorialOn);
-
-		OptionsController.musicVolume = 0.25f;
-		OptionsController.effectsVolume = 0.5f;
-		OptionsController.tutorialOn = false;
-		PlayerData.SaveSettings();
-		Restart();
-		OptionsController.musicVolume = 1f;
-		OptionsController.tutorialOn = true;
-		PlayerData.LoadSettings();
-
-		Assert.Equal(0.25f, OptionsController.musicVolume);
-		Assert.Equal(0.25f, Sound.volumeMusic);
-		Assert.Equal(0.5f, OptionsController.effectsVolume);
-		Assert.False(OptionsController.tutorialOn);
-	}
-
 	// J20 rule: the hero's level and experience are saved per hero, experience in hundredths; a hero
 	// with no keys of its own reads the older shared keys (Hero.SaveProgress/LoadProgress :1273-1281, 1411-1427).
 	[Fact]

@@ -118,7 +118,7 @@ public class StageChoiceTests : GameTest
 		Assert.Equal(loader, Application.loadedLevelName);
 	}
 
-	// J7 rule (section 3 of JOBS.md): a demo build counts no wins, so quest 0 is always the tutorial
+	// J7 rule: a demo build counts no wins, so quest 0 is always the tutorial
 	// (GameController.cs:181-182). The test makes its own demo settings.
 	[Fact]
 	public void DemoBuildAlwaysPlaysTheTutorial()

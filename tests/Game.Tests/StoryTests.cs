@@ -143,7 +143,7 @@ public class StoryTests : GameTest
 		Assert.Equal(openedInventoryAfter, P31Prefs.GetInt("PlayerHelp_HasSoldItem", -1));
 	}
 
-	// J15 rule (PrpgShop.cs:728-760): the first opening of the shop shows the intro tips and
+	// J15 rule (PrpgShop.cs:726-757): the first opening of the shop shows the intro tips and
 	// records it; the next opening hides them, while the sell tip stays until an item is sold.
 	[Fact]
 	public void ShopIntroTipsShowOnlyOnTheFirstOpening_AtShowToolTips_NoInterfaceScene()
