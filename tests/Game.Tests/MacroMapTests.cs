@@ -15,6 +15,7 @@ internal sealed class WorldMapScene
 	public ButtonSimple startOver;
 	public MacroMainMenuButton mainMenu;
 	public MacroUnlockablesButton armouryButton;
+	public MacroPerksButton perksButton;
 	public UnlockController armoury;
 
 	static TextSheet textSheet;
@@ -77,6 +78,7 @@ internal sealed class WorldMapScene
 		effects.skillParticles = new GameObject("Skills").AddComponent<ParticleEmitter>();
 		effects.specialParticles = new GameObject("Special").AddComponent<ParticleEmitter>();
 		effects.coinFallPrefab = Inactive("CoinPrefab").AddComponent<VictoryCoinFall>();
+		EngineHost.MakePrefab(effects.coinFallPrefab.gameObject);
 		go.active = true;
 		return effects;
 	}
@@ -112,13 +114,13 @@ internal sealed class WorldMapScene
 	}
 
 	/// <summary>
-	/// An armoury as its additive scene holds it (UnlockController.cs:52-70), selling the given
-	/// unlockables on tiles made from the given prefab; with none, nothing is left to buy.
+	/// An armoury (or, as T, a perk screen) as its additive scene holds it (UnlockController.cs:52-70),
+	/// selling the given unlockables on tiles made from the given prefab; with none, nothing is left to buy.
 	/// </summary>
-	public static UnlockController NewUnlockController(string name, MonoBehaviour[] weapons, UnlockableObject tilePrefab)
+	public static T NewUnlockController<T>(string name, MonoBehaviour[] weapons, UnlockableObject tilePrefab) where T : UnlockController
 	{
 		GameObject go = Inactive(name);
-		UnlockController shop = go.AddComponent<UnlockController>();
+		T shop = go.AddComponent<T>();
 		shop.goldText = NewGoldText();
 		shop.tipPanelInitial = NewTipPanel();
 		shop.description = NewText(name + "Description");
@@ -165,7 +167,7 @@ internal sealed class WorldMapScene
 		map.startOverButton = scene.startOver;
 		map.buttonMainMenu = scene.mainMenu;
 		scene.armouryButton = NewButton<MacroUnlockablesButton>("ArmouryButton");
-		NewButton<MacroPerksButton>("PerksButton");
+		scene.perksButton = NewButton<MacroPerksButton>("PerksButton");
 		MeshRenderer fade = new GameObject("Fade").AddComponent<MeshRenderer>();
 		fade.sharedMaterial = new Material((Shader)null);
 		map.fadeRenderer = fade;
@@ -184,8 +186,8 @@ internal sealed class WorldMapScene
 		if (withUnlockControllers)
 		{
 			// The perk screen first, so the armoury's Start registers last as the map's unlock controller.
-			map.perkController = NewUnlockController("Perks", new MonoBehaviour[0], null);
-			scene.armoury = NewUnlockController("Armoury", new MonoBehaviour[0], null);
+			map.perkController = NewUnlockController<UnlockController>("Perks", new MonoBehaviour[0], null);
+			scene.armoury = NewUnlockController<UnlockController>("Armoury", new MonoBehaviour[0], null);
 		}
 		return scene;
 	}

@@ -137,8 +137,12 @@ internal class MenuScene
 
 	static AuraSelection Aura(HeroType type)
 	{
-		GameObject go = new GameObject("Aura" + type, typeof(MeshRenderer), typeof(ParticleEmitter));
+		GameObject go = new GameObject("Aura" + type, typeof(MeshRenderer), typeof(ParticleEmitter), typeof(SphereCollider));
 		go.active = false;
+		// In front of the menu camera, apart. The stand-in knows no "Hero" layer, so the code's mask
+		// (AuraSelection.cs:32-34) is 1 << -1, layer 31.
+		go.transform.position = new Vector3((int)type * 2 - 4, 0, 14);
+		go.layer = 31;
 		go.renderer.sharedMaterial = new Material((Shader)null);
 		GameObject cone = new GameObject("Cone" + type, typeof(MeshRenderer));
 		cone.renderer.sharedMaterial = new Material((Shader)null);
@@ -160,6 +164,21 @@ internal class MenuScene
 	}
 
 	public Vector3 CameraPosition { get { return cameraController.transform.position; } }
+
+	public static void Tap()
+	{
+		EngineHost.SetMouseButton(true);
+		EngineHost.Step();
+		EngineHost.SetMouseButton(false);
+		EngineHost.Step();
+	}
+
+	/// <summary>A tap where the main camera shows the hero's aura.</summary>
+	public static void Tap(AuraSelection hero)
+	{
+		Input.mousePosition = Camera.main.WorldToScreenPoint(hero.transform.position);
+		Tap();
+	}
 }
 
 public class MenuTests : GameTest
@@ -229,14 +248,6 @@ public class MenuTests : GameTest
 		return t;
 	}
 
-	static void Tap()
-	{
-		EngineHost.SetMouseButton(true);
-		EngineHost.Step();
-		EngineHost.SetMouseButton(false);
-		EngineHost.Step();
-	}
-
 	// J2: on an iOS full build the GameCenter scene marks the service unavailable at once, loads the
 	// main menu additively at the third Update (:170), takes a sign-in that the service reports later
 	// (:228-237), and a tap once the menu has reported in switches to the menu (:182-204).
@@ -264,7 +275,7 @@ public class MenuTests : GameTest
 		Assert.False(menu.cameraController.enabled, "the menu waits, switched off, for the tap");
 		Assert.False(menu.gameWorld.active);
 
-		Tap();
+		MenuScene.Tap();
 		Assert.True(menu.cameraController.enabled);
 		Assert.True(menu.cameraController.camera.enabled);
 		Assert.True(menu.gameWorld.active);
@@ -472,10 +483,11 @@ public class MenuTests : GameTest
 
 	// ---- J4: character select (ButtonCharacter -> AuraSelection -> ButtonBegin -> GotoExit) ----
 
-	// J4: pick a hero and begin; at the end of the exit move a full build loads the macro map
-	// (CharacterCameraController.cs:305-321).
+	// J4: tap a hero, then another: the last one tapped is chosen and the other auras go off
+	// (AuraSelection.Update ray cast :93-131 -> Appear :47-86); Begin then, at the end of the exit
+	// move, has a full build load the macro map (CharacterCameraController.cs:305-321).
 	[Fact]
-	public void CharacterSelect_BeginWithAHeroLoadsTheMacroMap()
+	public void CharacterSelect_TapAHeroAndBeginLoadsTheMacroMap()
 	{
 		Settings(false);
 		ClearSave();
@@ -485,8 +497,13 @@ public class MenuTests : GameTest
 		menu.toCharacters.Activate();
 		Assert.Equal(HeroType.None, Map.heroType);
 		EngineHost.Run(60);
-		menu.darkRanger.Appear();
+		MenuScene.Tap(menu.bladeMaster);
+		Assert.Equal(HeroType.BladeMaster, Map.heroType);
+		MenuScene.Tap(menu.darkRanger);
 		Assert.Equal(HeroType.DarkRanger, Map.heroType);
+		Assert.Same(menu.darkRanger, CharacterCameraController.selectedHero);
+		Assert.True(menu.darkRanger.emitter.emit);
+		Assert.False(menu.bladeMaster.emitter.emit || menu.battleMage.emitter.emit);
 		menu.toExit.Activate();
 		EngineHost.Run(200);
 		Assert.Equal("", Application.loadedLevelName);
@@ -515,25 +532,6 @@ public class MenuTests : GameTest
 		Assert.True(Near(menu.CameraPosition, MenuScene.CharacterPosition, 0.5f), "camera at " + menu.CameraPosition);
 	}
 
-	// J4 rule (AuraSelection.cs:47-86): picking a hero switches the other two auras off.
-	[Fact]
-	public void CharacterSelect_PickingAHeroSwitchesTheOthersOff()
-	{
-		Settings(false);
-		ClearSave();
-		MenuScene menu = MenuScene.Build();
-		menu.toCharacters.Activate();
-
-		menu.bladeMaster.Appear();
-		menu.battleMage.Appear();
-
-		Assert.Equal(HeroType.BattleMage, Map.heroType);
-		Assert.Same(menu.battleMage, CharacterCameraController.selectedHero);
-		Assert.True(menu.battleMage.emitter.emit);
-		Assert.False(menu.bladeMaster.emitter.emit);
-		Assert.False(menu.darkRanger.emitter.emit);
-	}
-
 	// J4 rule (ButtonCharacter.cs:18-27): gamepad platforms start with the BladeMaster chosen, touch
 	// platforms with no hero.
 	[Theory]
@@ -560,11 +558,11 @@ public class MenuTests : GameTest
 		ClearSave();
 		MenuScene menu = MenuScene.Build();
 		menu.toCharacters.Activate();
-		menu.bladeMaster.Appear();
+		MenuScene.Tap(menu.bladeMaster);
 		menu.toExit.Activate();
 		EngineHost.Run(20);
 
-		Tap();
+		MenuScene.Tap();
 		EngineHost.Step();
 
 		Assert.Equal("MacroMap_iPhone", Application.loadedLevelName);

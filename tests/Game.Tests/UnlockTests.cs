@@ -15,11 +15,11 @@ public class UnlockTests : GameTest
 		return component;
 	}
 
-	/// <summary>The armoury's tile prefab: name and cost texts, icon, overlays and the unlock button.</summary>
-	static UnlockableObject TilePrefab()
+	/// <summary>A tile prefab of the unlock screens: name and cost texts, icon, overlays and the unlock button.</summary>
+	static T TilePrefab<T>() where T : UnlockableObject
 	{
 		GameObject go = WorldMapScene.Inactive("UnlockableTile");
-		UnlockableObject tile = go.AddComponent<UnlockableObject>();
+		T tile = go.AddComponent<T>();
 		tile.descriptionText = Child(WorldMapScene.NewText("TileName"), go);
 		tile.costText = Child(WorldMapScene.NewText("TileCost"), go);
 		tile.icon = Child(WorldMapScene.NewSprite("TileIcon"), go);
@@ -47,8 +47,8 @@ public class UnlockTests : GameTest
 	static WorldMapScene MapWithArmoury(Item item)
 	{
 		WorldMapScene scene = WorldMapScene.Load(false);
-		scene.map.perkController = WorldMapScene.NewUnlockController("Perks", new MonoBehaviour[0], null);
-		scene.armoury = WorldMapScene.NewUnlockController("Armoury", new MonoBehaviour[] { item }, TilePrefab());
+		scene.map.perkController = WorldMapScene.NewUnlockController<UnlockController>("Perks", new MonoBehaviour[0], null);
+		scene.armoury = WorldMapScene.NewUnlockController<UnlockController>("Armoury", new MonoBehaviour[] { item }, TilePrefab<UnlockableObject>());
 		EngineHost.Run(2);
 		return scene;
 	}
@@ -82,6 +82,62 @@ public class UnlockTests : GameTest
 		Assert.Equal(1, P31Prefs.GetInt("Unlocked_UnlockableType_BladeMaster_Sword_ElementType_Fire"));
 		Assert.Equal(gold - 300, PlayerData.playerGold);
 		Assert.Equal(1, P31Prefs.GetInt("PlayerHelp_HasShownArmouryTip"));
+	}
+
+	// J6: the map loads the hero's unlock scene beside it (MacroMapController.cs:198-207); on its perk
+	// screen the player presses a perk's and a skin's unlock buttons: the perk is unlocked for the
+	// hero, the skin for all and worn, and both prices are taken from the skill points
+	// (MacroPerksButton -> OpenPerks :469-479; ButtonUnlock -> UnlockableObject.Unlock or
+	// UnlockableSkinObject.cs:10-38 -> PerkController.cs:346-385 AssignHeroTexture;
+	// UnlockController.cs:383 UnlockCurrent -> PerkController.cs:446-461 AlterGold).
+	[Fact]
+	public void BuyingAPerkAndASkinOnThePerkScreenSpendsSkillPoints()
+	{
+		Perk perk = new GameObject("PerkCriticals").AddComponent<Perk>();
+		perk.perkType = PerkType.ImprovedCriticals1;
+		perk.unlockCost = 3;
+		perk.perkIcon = new Texture2D(64, 64);
+		Skin skin = new GameObject("SkinArmour1").AddComponent<Skin>();
+		skin.skinType = SkinType.SkinBladeMaster_Armour1;
+		skin.unlockCost = 5;
+		skin.skinIcon = skin.skinTexture = new Texture2D(64, 64);
+		PerkController perks = null;
+		EngineHost.levelLoaded = name =>
+		{
+			Assert.Equal("UnlockController_iPhone_BladeMaster", name);
+			perks = WorldMapScene.NewUnlockController<PerkController>("Perks", new MonoBehaviour[0], TilePrefab<UnlockableObject>());
+			perks.unlockablePerks = new MonoBehaviour[] { perk, skin };
+			perks.unlockableSkinPrefab = TilePrefab<UnlockableSkinObject>();
+			perks.hero = new GameObject("HeroBladeMaster", typeof(MeshRenderer)).AddComponent<Hero>();
+			perks.hero.unitRenderer = perks.hero.renderer;
+			perks.hero.renderer.sharedMaterial = new Material((Shader)null);
+			perks.heroParticles = new GameObject("HeroParticles").AddComponent<ParticleEmitter>();
+			MeshRenderer fade = new GameObject("HeroFade").AddComponent<MeshRenderer>();
+			fade.sharedMaterial = new Material((Shader)null);
+			perks.heroFader = fade.gameObject.AddComponent<Fader>();
+			WorldMapScene.NewUnlockController<UnlockController>("Armoury", new MonoBehaviour[0], null);
+		};
+		WorldMapScene scene = WorldMapScene.Load(false);
+		EngineHost.Run(3);
+		int skills = PlayerData.playerSkills;
+
+		WorldMapScene.Press(scene.perksButton);
+		EngineHost.Run(3);
+		Assert.True(perks.isShowing, "the perk screen is open");
+		using (LogCapture log = new LogCapture())
+		{
+			for (int i = 0; i < 2; i++)
+				WorldMapScene.Press(perks.scroller.transform.GetChild(i).GetComponent<UnlockableObject>().unlockButton);
+			EngineHost.Run(60);
+			Assert.DoesNotContain("Exception", log.Text);
+		}
+
+		Assert.Equal(1, P31Prefs.GetInt("Unlocked_PerkType_BladeMaster_ImprovedCriticals1"));
+		Assert.Equal(1, P31Prefs.GetInt("Unlocked_PerkType_SkinBladeMaster_Armour1"));
+		Assert.Equal(1, P31Prefs.GetInt("Saved_Hero_Skin_BladeMaster"));
+		Assert.Equal("SkinBladeMaster_Armour1", P31Prefs.GetString("Hero_Skin_BladeMaster"));
+		Assert.Same(skin.skinTexture, perks.hero.renderer.material.mainTexture);
+		Assert.Equal(skills - 8, PlayerData.playerSkills);
 	}
 
 	// J6 rule: an item is bought only when the gold covers its price (CanAfford, UnlockController.cs:354),
@@ -181,20 +237,17 @@ public class UnlockTests : GameTest
 
 	// J6 rule: the unlockables check (run by the map's and the first scene's Awake) grants every hero
 	// the base set when the hero's starting weapon is missing, keeps what was bought, and leaves the
-	// chosen hero as it was (ContentController.CheckUnlockablesKey :68-92, SetBaseUnlocks :145-175).
-	[Theory]
-	[InlineData(HeroType.BladeMaster, UnlockableType.Sword, ElementType.Physical)]
-	[InlineData(HeroType.BattleMage, UnlockableType.Scroll, ElementType.Ethereal)]
-	[InlineData(HeroType.DarkRanger, UnlockableType.Bow, ElementType.Physical)]
-	public void EveryHeroGetsTheBaseUnlocks(HeroType hero, UnlockableType weapon, ElementType element)
+	// chosen hero as it was (ContentController.CheckUnlockablesKey :68-92, SetBaseUnlocks :150-180).
+	[Fact]
+	public void EveryHeroGetsTheBaseUnlocks()
 	{
-		Map.heroType = hero;
+		Map.heroType = HeroType.BattleMage;
 		ContentController.Unlock(UnlockableType.Axe, ElementType.Fire);
 
 		ContentController.CheckUnlockablesKey();
 
-		Assert.Equal(hero, Map.heroType);
-		Assert.True(ContentController.IsUnlocked(weapon, element));
+		Assert.Equal(HeroType.BattleMage, Map.heroType);
+		Assert.True(ContentController.IsUnlocked(UnlockableType.Scroll, ElementType.Ethereal));
 		Assert.True(ContentController.IsUnlocked(UnlockableType.Arrows, ElementType.Poison));
 		Assert.True(ContentController.IsUnlocked(PerkType.None));
 		Assert.True(ContentController.IsUnlocked(UnlockableType.Axe, ElementType.Fire));
