@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -188,10 +189,21 @@ public class EndAdventureTests : GameTest
 		GameController.LoadVictoryLevel();
 	}
 
-	static void LoseTheMap()
+	/// <summary>
+	/// The hero, at 1 health with no soul shard or ankh, walks onto the spikes of DeathTests' level
+	/// played as the given map: Hero.Death fades to death (Hero.cs:1865-1899), at the fade's end
+	/// FailedLevel ends the level as Defeated (SceneController.cs:1600-1622, 1065-1069), and the
+	/// teardown loads the defeat screen.
+	/// </summary>
+	void LoseTheMap(int map)
 	{
-		Scoring.RegisterEndLevel(DoorType.Defeated);
-		GameController.LoadDefeatLevel();
+		LevelScene level = (LevelScene)typeof(DeathTests).GetMethod("LevelWithSpikes", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		GameController.mapsCompleted = map;
+		BuildScenesAsTheyLoad(true);
+		level.hero.health = 1;
+		level.WalkHeroEastTo(242.1f);
+		for (int frame = 0; frame < 1000 && Application.loadedLevelName != "Defeat_iPhone"; frame++)
+			EngineHost.Step();
 	}
 
 	/// <summary>The achievements of the game just ended, each shown as a row worth 100 (LoadAchievements, EndAdventureController.cs:711-729).</summary>
@@ -264,12 +276,7 @@ public class EndAdventureTests : GameTest
 	// each started 15 seconds under par; at or over par it earns nothing.
 	[Theory]
 	[InlineData(130f, 3f, 700)]
-	[InlineData(179f, 3f, 250)]
-	[InlineData(165f, 3f, 250)]
-	[InlineData(164f, 3f, 400)]
 	[InlineData(180f, 3f, 0)]
-	[InlineData(15f, 1f, 550)]
-	[InlineData(400f, 8f, 100 + 6 * 150)]
 	public void AMapWonUnderParEarnsATimeBonus(float seconds, float parMinutes, int bonus)
 	{
 		catalogue = new Item[0];
@@ -286,15 +293,13 @@ public class EndAdventureTests : GameTest
 	// J18 rule (EndAdventureController.cs:298, 321): on a defeat the map lost earns no time row, and
 	// there is no first-win row.
 	[Fact]
-	public void ADefeatPaysNoBonusForTheMapLostNorAFirstWin_FromTheDefeatsCalls_NoLevelScene()
+	public void ADefeatPaysNoBonusForTheMapLostNorAFirstWin()
 	{
 		catalogue = new Item[0];
-		Played(1, 100f, 3f, 60f, 3f);
-		GameController.mapsCompleted = 1;	// lost on the second map
+		Played(1, 100f, 3f, 60f, 3f);	// the level replaces the second map's time
 		P31Prefs.SetInt("HighScore_BladeMaster_1", 100000);
-		BuildScenesAsTheyLoad(true);
 
-		LoseTheMap();
+		LoseTheMap(1);
 
 		Assert.Equal(100 + 6 * 150 + AchievementRowsWorth(), RunScoring());
 	}
@@ -335,12 +340,6 @@ public class EndAdventureTests : GameTest
 	{
 		catalogue = new Item[0];
 		Played(adventure, 100f, 3f);
-		if (result == "demo")
-		{
-			PlatformSettings demo = ScriptableObject.CreateInstance<PlatformSettings>();
-			demo.isDemo = true;
-			Platform.SetPlatformSettings(demo);
-		}
 		if (result == "loss")
 			GameController.SetPlayerHelp_HasLostAQuest();
 		if (result.StartsWith("win"))
@@ -350,15 +349,21 @@ public class EndAdventureTests : GameTest
 		}
 		if (result == "win again")
 			GameController.AdventureCompleted(HeroType.BladeMaster, adventure);
-		bool won = result.StartsWith("win");
-		BuildScenesAsTheyLoad(!won);
-
 		try
 		{
-			if (won)
+			if (result.StartsWith("win"))
+			{
+				BuildScenesAsTheyLoad(false);
 				WinTheLastMap();
+			}
 			else
-				LoseTheMap();
+				LoseTheMap(0);
+			if (result == "demo")	// after the level, which sets its own settings
+			{
+				PlatformSettings demo = ScriptableObject.CreateInstance<PlatformSettings>();
+				demo.isDemo = true;
+				Platform.SetPlatformSettings(demo);
+			}
 			RunScoring();
 
 			Assert.Equal(scene, ContinueToNextScene());

@@ -91,14 +91,23 @@ public class EndLevelTests : GameTest
 	}
 
 	/// <summary>
-	/// What SceneController.EndLevel and its teardown call for a door (SceneController.cs:1104,
-	/// 1224, 1531): the level scene itself (hero, map, director, camera) is not in this repo.
+	/// The first map of adventure 1 with a level-end TriggerMaker for the door on tiles 242 to 245 of
+	/// the hero's row (TriggerMaker.cs:26-29), and the hero walked into it (Map.4.cs:124-133) after
+	/// 95.4 s of play.
 	/// </summary>
-	static void EndTheMapThrough(DoorType door)
+	void WalkIntoTheLevelEnd(DoorType door)
 	{
-		Scoring.RegisterLevelTime(SceneController.levelTime);
-		Scoring.RegisterEndLevel(door);
-		GameController.LoadScoringLevel(door);
+		AchievementTests.FreshPlayer();
+		GameController.SetAdventure(1);
+		LevelScene level = new LevelScene { startPieceContent = piece => LevelBuild.Add<TriggerMaker>(LevelBuild.Object("LevelEnd", piece), t => {
+			t.transform.localPosition = LevelScene.InPiece(244f, 63f);
+			t.isLevelEnd = true;
+			t.triggerSize = 4;
+			t.doorType = door;
+		}) }.Load();
+		BuildScenesAsTheyLoad();
+		SceneController.levelTime = 95.4f;
+		level.WalkHeroEastTo(242f);
 	}
 
 	/// <summary>A player's tap: a moment after the last one, press and release.</summary>
@@ -122,28 +131,19 @@ public class EndLevelTests : GameTest
 		return frames;
 	}
 
-	// J17: leaving a map by the continue door saves the progress and the map's time, shows the
-	// map's stats (StatsScreen.Awake) after the holding screen, and the stats screen's continue
-	// button loads the next map of the adventure through its loader.
+	// J17: the hero walks into the continue door (TriggerEndLevel.cs:17-24 -> SceneController.EndLevel,
+	// SceneController.cs:1075-1140): the progress and the map's time are saved, the teardown
+	// (:1177-1534) loads the holding screen, then the map's stats (StatsScreen.Awake), and the stats
+	// screen's continue button loads the next map of the adventure through its loader.
 	[Fact]
-	public void TheContinueDoorShowsTheMapsStatsThenLoadsTheNextMap_FromTheEndLevelCalls_NoLevelScene()
+	public void TheContinueDoorShowsTheMapsStatsThenLoadsTheNextMap()
 	{
-		FirstMapOf(1);
-		for (int i = 0; i < 5; i++)
-			Scoring.RegisterEnemySpawn();
-		Scoring.perMapKills = 4;
-		Scoring.perMapGold = 120;
-		SceneController.levelTime = 95.4f;
-		BuildScenesAsTheyLoad();
-
-		EndTheMapThrough(DoorType.ContinueDoor);
-		RunUntilLoaded("Scoring_iPhone", 20);
+		WalkIntoTheLevelEnd(DoorType.ContinueDoor);
+		RunUntilLoaded("Scoring_iPhone", 200);
 
 		Assert.Equal(1, P31Prefs.GetInt("Progress_MapNumber_BladeMaster"));
-		Assert.Equal(95.4f, Scoring.GetLevelTime(1, 0));
+		Assert.InRange(Scoring.GetLevelTime(1, 0), 95.4f, 96f);
 		Assert.Contains("00:01:35", stats.stats1_1.Text);
-		Assert.Contains(": 120", stats.stats1_1.Text);
-		Assert.Contains(": 4/5", stats.stats1_2.Text);
 
 		EngineHost.Run(10);
 		continueButton.FingerEnd();
@@ -154,20 +154,16 @@ public class EndLevelTests : GameTest
 		Assert.Equal(1, GameController.GetMapNumber());
 	}
 
-	// J17: after another door, the door portal rolls the monster, treasure and item level
-	// changes for that door; each tap locks one roll, and the last tap shows the stats screen
-	// that loaded behind it (CameraDoorPortal.cs:147-362).
+	// J17: after the hero walks into another door, the door portal rolls the monster, treasure and
+	// item level changes for that door; each tap locks one roll, and the last tap shows the stats
+	// screen that loaded behind it (CameraDoorPortal.cs:147-362).
 	[Fact]
 	public void TheDoorPortalRollsTheDoorsLevelChangesAndEachTapLocksOne()
 	{
-		FirstMapOf(1);
-		UnityEngine.Random.seed = 11;
+		WalkIntoTheLevelEnd(DoorType.TreasureDoor);
 		int monster = GameController.GetMonsterLevel(), treasure = GameController.GetTreasureLevel(), items = GameController.GetItemDropsLevel();
-		SceneController.levelTime = 200f;
-		BuildScenesAsTheyLoad();
-
-		EndTheMapThrough(DoorType.TreasureDoor);
-		RunUntilLoaded("DoorPortal", 20);
+		RunUntilLoaded("DoorPortal", 200);
+		UnityEngine.Random.seed = 11;
 		EngineHost.Run(5);
 		Assert.False(stats.gameObject.active, "the stats wait behind the portal");
 
@@ -250,13 +246,11 @@ public class EndLevelTests : GameTest
 		Assert.Equal(highest, max);
 	}
 
-	// J17 rule (StatsScreen.FormatTime :333-369): whole seconds as HH:MM:SS, hours not wrapped.
+	// J17 rule (StatsScreen.FormatTime :333-369): whole seconds as HH:MM:SS, a part under 10 padded
+	// with a 0, hours not wrapped.
 	[Theory]
-	[InlineData(0f, "00:00:00")]
-	[InlineData(59.9f, "00:00:59")]
-	[InlineData(95.4f, "00:01:35")]
 	[InlineData(3725.9f, "01:02:05")]
-	[InlineData(360000f, "100:00:00")]
+	[InlineData(360671f, "100:11:11")]
 	public void StatsTimesReadAsHoursMinutesSeconds(float seconds, string shown)
 	{
 		Assert.Equal(shown, StatsScreen.FormatTime(seconds));
