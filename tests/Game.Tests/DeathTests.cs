@@ -10,7 +10,7 @@ public class DeathTests : GameTest
 	/// level start (its HUD controls are not in this repo and stay asleep): the scene controller
 	/// takes it through PrpgInterface.Awake, RegisterUIObject (SceneController.cs:474).
 	/// </summary>
-	static LevelScene LevelWithSpikes()
+	internal static LevelScene LevelWithSpikes()
 	{
 		LevelScene level = new LevelScene { startPieceContent = piece => LevelScene.Spikes(piece, SpikesX, SpikesZ) }.Load();
 		GameObject root = LevelBuild.Object("Interface_iPhone");

@@ -94,7 +94,7 @@ public class DemoTests : GameTest
 		EngineHost.Run(2);
 
 		menu.toCharacters.Activate();
-		menu.darkRanger.Appear();
+		MenuScene.Tap(menu.darkRanger);
 		menu.toExit.Activate();
 		using (LogCapture log = new LogCapture())
 		{

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -197,7 +196,7 @@ public class EndAdventureTests : GameTest
 	/// </summary>
 	void LoseTheMap(int map)
 	{
-		LevelScene level = (LevelScene)typeof(DeathTests).GetMethod("LevelWithSpikes", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+		LevelScene level = DeathTests.LevelWithSpikes();
 		GameController.mapsCompleted = map;
 		BuildScenesAsTheyLoad(true);
 		level.hero.health = 1;

@@ -388,7 +388,7 @@ public class MenuTests : GameTest
 
 	// J3 rule (:262-283): on the main menu the Back key closes the open panel (options 1, credits 2,
 	// which returns to the options), and quits when none is open (0). Closing the options saves the
-	// settings (OptionsController.cs:245-251).
+	// settings (OptionsController.ShowOptions, OptionsController.cs:71-90).
 	[Theory]
 	[InlineData(0, 0, true)]
 	[InlineData(1, 0, false)]
