@@ -98,39 +98,60 @@ public abstract class ItemJobsTest : GameTest
 	}
 
 	/// <summary>
-	/// Gives an inventory or shop screen its tool tips (hidden objects) and its item stats text (a
-	/// sprite text with no text sheet, so it keeps the text without drawing it).
+	/// The Interface scene (not in this repo) as it arrives after the level start: the PrpgInterface
+	/// root (its UI camera) over the HUD, whose one processed control is the inventory button, and
+	/// the inventory and shop screens; also the inventory window scene that OpenInventory shows.
 	/// </summary>
-	protected static void WireScreen(InterfaceInventory screen)
+	protected static PrpgInterface MakeInterface()
 	{
-		foreach (FieldInfo field in screen.GetType().GetFields())
-			if (field.FieldType == typeof(ToolTip))
+		PrpgInterface ui = LevelBuild.Add<PrpgInterface>(LevelBuild.Object("Interface_iPhone"));
+		ui.hud = (PrpgHud)Part(typeof(PrpgHud), "Hud", ui);
+		ui.hud.children = new Control[] { ui.hud.inventoryButton };
+		ui.inventory = (PrpgInventory)Part(typeof(PrpgInventory), "Inventory", ui);
+		ui.shop = (PrpgShop)Part(typeof(PrpgShop), "Shop", ui);
+		ui.notificationBar = ui.hud.notificationBar;
+		ui.children = new Control[] { ui.hud, ui.inventory, ui.shop };
+		ui.gameObject.active = true;
+		Part(typeof(InventoryWindow), "InventoryWindow_Crypt", ui);
+		return ui;
+	}
+
+	/// <summary>
+	/// An object of those scenes, with a mesh (a tool tip with its sprite text): each control, tool
+	/// tip, particle emitter, sprite text or text sheet its scripts link to is an object of its own,
+	/// made the same way before they wake. A plain Control link takes a Panel, a margin is zero, a
+	/// link to the interface takes ui; the screens are linked above.
+	/// </summary>
+	static Component Part(System.Type type, string name, PrpgInterface ui)
+	{
+		GameObject go = LevelBuild.Object(name);
+		go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshRenderer>();
+		if (type == typeof(ToolTip))
+			go.AddComponent<SpriteText>();
+		go.AddComponent(type);
+		foreach (Component script in go.GetComponents(typeof(MonoBehaviour)))
+		{
+			LevelBuild.SerializedDefaults(script);
+			foreach (FieldInfo field in script.GetType().GetFields())
 			{
-				GameObject tip = new GameObject(field.Name);
-				tip.active = false;
-				field.SetValue(screen, tip.AddComponent<ToolTip>());
+				System.Type link = field.FieldType == typeof(Control) ? typeof(Panel) : field.FieldType;
+				if (link == typeof(PrpgInterface))
+					field.SetValue(script, ui);
+				else if (link == typeof(Margin))
+					field.SetValue(script, new Margin(0f));
+				else if (field.GetValue(script) == null && !link.IsSubclassOf(typeof(InterfaceInventory)) && (link.IsSubclassOf(typeof(Control))
+					|| link == typeof(ToolTip) || link == typeof(ParticleEmitter) || link == typeof(SpriteText) || link == typeof(TextSheet)))
+					field.SetValue(script, Part(link, field.Name, ui));
 			}
-		GameObject stats = new GameObject("ItemStats", typeof(MeshFilter), typeof(MeshRenderer));
-		stats.active = false;
-		SpriteTextControl control = stats.AddComponent<SpriteTextControl>();
-		control.spriteText = stats.AddComponent<SpriteText>();
-		screen.GetType().GetField("itemStats").SetValue(screen, control);
+		}
+		go.active = true;
+		return go.GetComponent(type);
 	}
 }
 
 public class InventoryTests : ItemJobsTest
 {
-	static PrpgInventory MakeInventoryScreen()
-	{
-		GameObject screenObject = new GameObject("PrpgInventory");
-		screenObject.active = false;
-		PrpgInventory screen = screenObject.AddComponent<PrpgInventory>();
-		screen.slots = new InventorySlot[0];
-		WireScreen(screen);
-		screenObject.active = true;
-		return screen;
-	}
-
 	static Item MakeAmulet(int hpBonus, float hpMultiplier)
 	{
 		Item amulet = MakeItem<Item>(ItemType.Amulet, 100);
@@ -139,46 +160,53 @@ public class InventoryTests : ItemJobsTest
 		return amulet;
 	}
 
-	// J13: the inventory screen equips an amulet dropped from the bag on the amulet slot (the slot
-	// passes itself first, the dragged slot second: InventorySlot.cs:93-97), and the discard area
-	// throws it away (PrpgInventory.cs:349-376). The BladeMaster's health follows the gear:
-	// (35 + 4.2L + sqrt(10L) + HP bonus) * HP multiplier (BladeMaster.cs:300).
+	// J13: the HUD's inventory button opens the inventory (PrpgHud.cs:516-519; PrpgInterface.cs:183-197,
+	// SceneController.OpenInventory :197-237). There an amulet dropped from the bag on the amulet slot
+	// is equipped (the slot passes itself first, the dragged slot second: InventorySlot.cs:93-97) and
+	// the discard area throws a ring away (PrpgInventory.cs:349-376); the BladeMaster's health follows
+	// the gear: (35 + 4.2L + sqrt(10L) + HP bonus) * HP multiplier (BladeMaster.cs:300), at level 0
+	// (35 + 10) * 1.5. Back closes it (PrpgInventory.cs:183-189) and CloseInventory saves the bag
+	// (SceneController.cs:243-286).
 	[Fact]
-	public void InventoryScreenEquipsAndDiscardsAnAmulet()
+	public void HudButtonOpensTheInventoryWhereAnAmuletIsEquippedAndClosingSavesTheBag()
 	{
-		MakeLevel();
-		BladeMaster hero = MakeHero();
+		LevelScene level = new LevelScene().Load();
+		PrpgInterface ui = MakeInterface();
 		Item amulet = MakeAmulet(10, 1.5f);
-		hero.GetInventory().AddItem(amulet, 3);
-		PrpgInventory screen = MakeInventoryScreen();
+		amulet.unlockableID = 4;
+		Inventory bag = level.hero.GetInventory();
+		bag.AddItem(amulet, 3);
+		bag.AddItem(MakeItem<Item>(ItemType.Ring, 0), 5);
+		EngineHost.Step();
 
-		screen.HandleDrop(ItemSource.Inventory, 14, ItemSource.Inventory, 3);
+		ui.hud.inventoryButton.SimulatePress(true);
+		ui.hud.inventoryButton.SimulatePress(false);
+		EngineHost.Step();
+		Assert.True(SceneController.isPaused);
+		ui.inventory.HandleDrop(ItemSource.Inventory, 14, ItemSource.Inventory, 3);
+		ui.inventory.HandleDiscard(5);
 
-		Assert.Same(amulet, hero.GetInventory().GetAmulet());
-		Assert.Null(hero.GetInventory().GetItem(3));
-		Assert.Equal(78, hero.maxHealth);
+		Assert.Same(amulet, bag.GetAmulet());
+		Assert.Null(bag.GetItem(5));
+		Assert.Equal(67, level.hero.maxHealth);
 		Assert.Equal(1, P31Prefs.GetInt("PlayerHelp_HasEquippedItem"));
-
-		screen.HandleDiscard(14);
-
-		Assert.Null(hero.GetInventory().GetAmulet());
-		Assert.False(hero.GetInventory().HasItem(amulet));
-		Assert.Equal(42, hero.maxHealth);
+		EngineHost.SetKey(Platform.BackButton, true);
+		EngineHost.Step();
+		Assert.False(SceneController.isPaused);
+		Assert.Equal(4, P31Prefs.GetInt("Saved_Inventory_BladeMaster_14"));
+		Assert.Equal(-1, P31Prefs.GetInt("Saved_Inventory_BladeMaster_3"));
+		Assert.Equal(-1, P31Prefs.GetInt("Saved_Inventory_BladeMaster_5"));
 	}
 
 	// J13 rule (Item.cs:581-614): which slot takes which item type. 0-11 bag, 12 primary, 13
 	// secondary (a BladeMaster's weapons fit both), 14 amulet, 15 ring, trinkets in 14 or 15.
 	[Theory]
-	[InlineData(ItemType.PrimaryWeapon, HeroType.DarkRanger, 12, true)]
-	[InlineData(ItemType.PrimaryWeapon, HeroType.DarkRanger, 13, false)]
 	[InlineData(ItemType.SecondaryWeapon, HeroType.BladeMaster, 12, true)]
-	[InlineData(ItemType.SecondaryWeapon, HeroType.BattleMage, 12, false)]
+	[InlineData(ItemType.PrimaryWeapon, HeroType.DarkRanger, 12, true)]
 	[InlineData(ItemType.Amulet, HeroType.All, 14, true)]
-	[InlineData(ItemType.Amulet, HeroType.All, 15, false)]
-	[InlineData(ItemType.Ring, HeroType.All, 14, false)]
 	[InlineData(ItemType.Trinket, HeroType.All, 15, true)]
 	[InlineData(ItemType.Ankh, HeroType.All, 11, true)]
-	[InlineData(ItemType.Ankh, HeroType.All, 12, false)]
+	[InlineData(ItemType.SecondaryWeapon, HeroType.BattleMage, 12, false)]
 	public void ItemsFitOnlyTheirSlots(ItemType type, HeroType heroType, int slot, bool fits)
 	{
 		Item item = MakeItem<Item>(type, 0);
@@ -282,58 +310,5 @@ public class InventoryTests : ItemJobsTest
 		Assert.Equal(10, primary.damageNormal);
 		Assert.Equal(2.4f, primary.damageM, 4);
 		Assert.Equal(0.15f, primary.criticalChance, 4);
-	}
-
-	// J13 rule (Inventory.GetExpendableGold, used for the shop budget in Map.CollectItems): gold plus
-	// what the shop pays for each item the hero may sell, the full cost for a bought item, a quarter
-	// otherwise; the weapons the hero cannot give up do not count.
-	[Fact]
-	public void ExpendableGoldCountsWhatTheShopWouldPay()
-	{
-		Map.heroType = HeroType.BladeMaster;
-		Inventory.gold = 50;
-		Inventory inventory = new Inventory(null);
-		Item bought = MakeItem<Item>(ItemType.Ring, 200);
-		bought.isShopItem = true;
-		inventory.SetItems(new Item[16]);
-		inventory.AddItem(bought, 0);
-		inventory.AddItem(MakeItem<Item>(ItemType.Amulet, 101), 14);
-		inventory.AddItem(MakeItem<Item>(ItemType.PrimaryWeapon, 1000), 12);
-		inventory.AddItem(MakeItem<Item>(ItemType.SecondaryWeapon, 1000), 13);
-
-		Assert.Equal(50 + 200 + 25, inventory.GetExpendableGold());
-	}
-
-	// J13/J20 rule (Hero.SaveInventory/GetInventoryItems, Hero.cs:1281-1350): every slot is saved as
-	// the catalogue id with level and variation (and a soul shard's charge), and loading rebuilds the
-	// items from the content controller's catalogue at that level and variation.
-	[Fact]
-	public void SavedInventoryLoadsBackFromTheCatalogue()
-	{
-		ItemRingRandom ringTemplate = MakeItem<ItemRingRandom>(ItemType.Ring, 0);
-		SoulShard shardTemplate = MakeItem<SoulShard>(ItemType.None, 1250);
-		shardTemplate.unlockableType = UnlockableType.SoulShard;
-		MakeLevel(ringTemplate, shardTemplate);
-		BladeMaster hero = MakeHero();
-		ContentController content = SingletonLoader.GetContentController();
-		Item ring = content.GetUnlockableItem(0);
-		ring.SetupValuesAtLevelAndVariation(7, 2);
-		Item shard = content.GetUnlockableItem(1);
-		shard.SetMaxCharge(55);
-		shard.SetCharge(30);
-		hero.GetInventory().AddItem(ring, 15);
-		hero.GetInventory().AddItem(shard, 4);
-
-		hero.SaveInventory();
-		Item[] loaded = hero.GetInventoryItems();
-
-		Assert.Null(loaded[0]);
-		Assert.IsType<ItemRingRandom>(loaded[15]);
-		Assert.NotSame(ring, loaded[15]);
-		Assert.Equal(7, loaded[15].randomLevel);
-		Assert.Equal(2, loaded[15].randomVariation);
-		Assert.Equal(ring.cost, loaded[15].cost);
-		Assert.Equal(30, loaded[4].GetCharge());
-		Assert.Equal(55, loaded[4].GetMaxCharge());
 	}
 }

@@ -47,7 +47,7 @@ static class LevelBuild
 		return c;
 	}
 
-	static void SerializedDefaults(Component c)
+	public static void SerializedDefaults(Component c)
 	{
 		for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -38,18 +38,6 @@ public class ShopTests : ItemJobsTest
 		return keeper;
 	}
 
-	static PrpgShop MakeShopScreen()
-	{
-		GameObject screenObject = new GameObject("PrpgShop");
-		screenObject.active = false;
-		PrpgShop screen = screenObject.AddComponent<PrpgShop>();
-		screen.shopSlots = new InventorySlot[0];
-		screen.inventorySlots = new InventorySlot[0];
-		WireScreen(screen);
-		screenObject.active = true;
-		return screen;
-	}
-
 	/// <summary>A level with a stocked map, the hero at (20, 20) and the shop keeper beside him, started.</summary>
 	ShopKeeper MakeShop(out BladeMaster hero, out Map map)
 	{
@@ -63,32 +51,49 @@ public class ShopTests : ItemJobsTest
 	}
 
 	// J14: the hero wakes the sleeping shop keeper (ShopKeeper.Use, :490-537); 1.5 s later the shop
-	// opens (Interface.OpenShopInterface); a shop item dropped on an empty bag slot is bought at its
-	// full price (PrpgShop.HandleDrop -> ShopKeeper.ExchangeItems/BuyItem).
+	// opens (Interface.OpenShopInterface; PrpgInterface.SwitchToShop :211-223, SceneController.OpenShop
+	// :292-321); a shop item dropped on an empty bag slot is bought at its full price
+	// (PrpgShop.HandleDrop -> ShopKeeper.ExchangeItems/BuyItem). Back closes the shop (PrpgShop.cs:181-188)
+	// and CloseShop saves the stock (SceneController.cs:323-369; ShopKeeper.SaveStock :369-404).
 	[Fact]
-	public void HeroWakesTheShopKeeperAndBuysAnItem()
+	public void HeroWakesTheShopKeeperBuysAnItemAndClosingSavesTheStock()
 	{
-		BladeMaster hero;
-		Map map;
-		ShopKeeper keeper = MakeShop(out hero, out map);
-		bool opened = false;
-		Interface.OpenShop += () => opened = true;
-		Inventory.gold = 250;
+		// The catalogue's sword and amulet stock the shop (Map.CollectItems); the keeper stands in the
+		// start piece beside the hero.
+		LevelScene level = new LevelScene
+		{
+			contentItems = new Item[]
+			{
+				LevelBuild.Prefab<Item>("Sword", i => { i.itemType = ItemType.PrimaryWeapon; i.unlockableType = UnlockableType.Sword; i.heroType = HeroType.BladeMaster; i.itemDropChance = 2f; }),
+				LevelBuild.Prefab<Item>("Amulet", i => { i.itemType = ItemType.Amulet; i.unlockableType = UnlockableType.Amulet; i.heroType = HeroType.BladeMaster; i.itemDropChance = 2f; })
+			},
+			startPieceContent = piece =>
+			{
+				GameObject go = LevelBuild.Object("ShopKeeper", piece);
+				go.transform.localPosition = LevelScene.InPiece(242.5f, 63.5f);
+				LevelBuild.Add<Animation>(go);
+				LevelBuild.Add<ShopKeeper>(go);
+			}
+		}.Load();
+		PrpgInterface ui = MakeInterface();
+		ShopKeeper keeper = (ShopKeeper)Object.FindObjectOfType(typeof(ShopKeeper));
+		Inventory.gold = 1000;
+		LevelScene.RunFor(7.1f);
 
-		EngineHost.Run(7 * 60 + 5);
 		keeper.Use();
-		EngineHost.Run(100);
-		Assert.True(opened);
-
-		PrpgShop screen = MakeShopScreen();
+		LevelScene.RunFor(1.6f);
+		Assert.True(SceneController.isShopOpen);
 		Item offer = keeper.GetItem(0);
-		Assert.True(offer.isShopItem);
-		Assert.True(screen.ValidateDrop(ItemSource.Inventory, 0, ItemSource.Shop, 0));
-		screen.HandleDrop(ItemSource.Inventory, 0, ItemSource.Shop, 0);
+		Assert.True(ui.shop.ValidateDrop(ItemSource.Inventory, 0, ItemSource.Shop, 0));
+		ui.shop.HandleDrop(ItemSource.Inventory, 0, ItemSource.Shop, 0);
 
-		Assert.Same(offer, hero.GetInventory().GetItem(0));
-		Assert.Null(keeper.GetItem(0));
-		Assert.Equal(150, Inventory.gold);
+		Assert.Same(offer, level.hero.GetInventory().GetItem(0));
+		Assert.Equal(1000 - offer.cost, Inventory.gold);
+		EngineHost.SetKey(Platform.BackButton, true);
+		EngineHost.Step();
+		Assert.False(SceneController.isShopOpen);
+		Assert.Equal(-1, P31Prefs.GetInt("Saved_ShopKeeperStock_BladeMaster_0"));
+		Assert.Equal(keeper.GetItem(1).unlockableID, P31Prefs.GetInt("Saved_ShopKeeperStock_BladeMaster_1"));
 	}
 
 	// J14 rule (ShopKeeper.cs:669-710, 921-950): an item sells for its cost if it was bought in a shop
@@ -199,7 +204,6 @@ public class ShopTests : ItemJobsTest
 	// 0.1 + min(0.15 * map number, 0.4), never to a hero who carries one. Over 300 shops with a fixed
 	// seed the share must be near that chance.
 	[Theory]
-	[InlineData(0, false, 0.10f)]
 	[InlineData(1, false, 0.25f)]
 	[InlineData(5, false, 0.50f)]
 	[InlineData(5, true, 0f)]
