@@ -28,9 +28,9 @@ public class Arrow : Projectile
 	
 	public override void Restart(ProjectileInfo projectileInfo, DamageObject dObject, Transform castingObject, Vector3 position, float angle, bool releaseImmediately, float chargeAmount)
 	{
-		// Reads the previous shot's damage object before replacing it; a damage-over-time payload
+		// Reads the new damage object before storing it; a damage-over-time payload
 		// is split in two.
-		if ( damageObject.damageDOT > 0 )
+		if ( dObject.damageDOT > 0 )
 		{
 			damageObject = dObject;
 			damageObject.SplitDamage(2);
@@ -57,17 +57,15 @@ public class Arrow : Projectile
 			speedVector = Math.Point2OnCircle(angle, speed);
 			xI = speedVector.x; zI = speedVector.y;
 			released = true;
-			// Passes the existing charge field; the chargeAmount argument is not used.
-			SetCharge(charge);
+			// Passes the chargeAmount argument.
+			SetCharge(chargeAmount);
 			transform.eulerAngles = new Vector3(0, angle/Mathf.PI*180f, 0);
 			angle = flyingAngle = angle/Mathf.PI*180f;
-			transform.position = new Vector3(x, y, z);
+			transform.position = new Vector3(position.x, position.y, position.z);
 		}
 		
 		info = projectileInfo;
 		chains = info.chains;
-		// Position is stored after the released branch has already written x, y, z to the
-		// transform, so that transform uses the previous values.
 		x = position.x; z = position.z; y = position.y;
 		
 		gameObject.active = true;
