@@ -215,8 +215,9 @@ public class AuraManager : MonoBehaviour
 			return;
 		}
 		
-		// Passes the same scale, but activeAuras is not increased here, unlike the auras above.
+		// Passes the same scale and increases activeAuras, like the auras above.
 		auraArrows.Restart(hero, 1f - activeAuras * 0.18f);
+		activeAuras++;
 	}
 
 	public void ActivateAuraMana()
@@ -227,6 +228,7 @@ public class AuraManager : MonoBehaviour
 		}
 		
 		auraMana.Restart(hero, 1f - activeAuras * 0.18f);
+		activeAuras++;
 	}
 
 	public void ActivateAuraNinja()
@@ -237,6 +239,7 @@ public class AuraManager : MonoBehaviour
 		}
 		
 		auraNinja.Restart(hero, 1f - activeAuras * 0.18f);
+		activeAuras++;
 	}
 
 	public void DeactivateAuraHPShield()
@@ -390,7 +393,7 @@ public class AuraManager : MonoBehaviour
 			return;
 		}
 		
-		// Decrements even though activation did not increment for this aura.
+		// Decrements to match the increment made on activation.
 		auraArrows.Cancel();
 		activeAuras--;
 	}
