@@ -52,7 +52,7 @@ public class Beam : Projectile {
 			transform.parent = castingObject;
 			released = false;	
 			PlaySoundCharge();	
-			SetCharge(charge);
+			SetCharge(chargeAmount);
 			//Nulify the beam since it should be charging
 			beamInner.gameObject.active = false;
 			beamOuter.gameObject.active = false;
@@ -60,7 +60,7 @@ public class Beam : Projectile {
 			//This beam should be released immediately
 			transform.parent = null;
 			released = true;
-			SetCharge(charge);
+			SetCharge(chargeAmount);
 			//Continue with the release
 			Release(angle);
 		}
