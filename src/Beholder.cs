@@ -179,7 +179,7 @@ public class Beholder : Minion {
 			xEuler = Mathf.LerpAngle(xEuler, Mathf.Sin(hoverCounter-Mathf.PI*0.5f) * 20, t*15f);
 		}
 		else if (y > yHeight + 1f){
-			y += yI;
+			y += yI * t;
 			yI -= 30f*t;
 		}
 		else{
