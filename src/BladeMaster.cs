@@ -397,8 +397,8 @@ public class BladeMaster : Hero
         // Shard effect blend: damageM 0 keeps the base multiplier and damageM 1 applies
         // damageShardM in full. For example, with base 1, shard 2 and damageM 0.5, the result is
         // 1.5.
-        damageObject.damageM = damageObjectAttackLeft.damageM * damageShardM * damageM + damageObjectAttackLeft.damageM * (1f - damageM);
-        damageObject.damageM = damageObject.damageM * damageShardM * damageM + damageObject.damageM * (1f - damageM);
+        damageObjectAttackLeft.damageM = unchargedLeftDamageM * damageShardM * damageM + unchargedLeftDamageM * (1f - damageM);
+        damageObjectAttackRight.damageM = unchargedRightDamageM * damageShardM * damageM + unchargedRightDamageM * (1f - damageM);
     }
 
     public override bool ReplacePrimaryWeapon(Item item)
