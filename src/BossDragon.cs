@@ -623,7 +623,7 @@ public class BossDragon : Boss
 		{
 			actionCounter -= t;
 			
-			if(actionCounter <-1.3f)
+			if(actionCounter < -1.3f - animationBreatheFireCooldown.length)
 			{
 				actionType = ActionType.Idle;
 				CrossfadeAnimation(animationIdle, 0.3f);
