@@ -117,15 +117,15 @@ public class BoulderTrap : TriggerMakerController
     /* Resets the trap to its initial state. */
     public override void Reset()
     {
+        int r2 = (int)tiggerObject.position.x;
+        int c2 = (int)tiggerObject.position.z;
         transform.position = startPos;
         tiggerObject.position = triggerStartPos;
-        int r2 = (int)transform.position.x;
-        int c2 = (int)transform.position.z;
         // The walled square is ceil(2 * 3.12) = 7 tiles wide, offsets -3 to +3, matching the
         // square Stop makes.
         int mapWidth = (int)Mathf.Ceil(radius * 2);
         // The walls are only undone if the boulder rolled and stopped; they are cleared around
-        // startPos, which Stop does not use.
+        // the trigger object's position, the same centre Stop uses.
         if (used && stopped)
         {
             for (int r = -(mapWidth / 2); r < -(mapWidth / 2) + mapWidth; r++)
@@ -308,6 +308,7 @@ public class BoulderTrap : TriggerMakerController
                     if (yI < -12)
                     {
                         yI *= -.6f; // bounce
+                        y = yHeight + yI * t;
                     }
                     else
                     {
