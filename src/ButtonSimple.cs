@@ -85,29 +85,29 @@ public class ButtonSimple : MonoBehaviour
 	protected virtual void SetupScreenPosition()
 	{
 		Vector3 screenPosition = uiCamera.WorldToScreenPoint(transform.position);
-		if(screenMargin.Left != float.NaN && screenMargin.Right != float.NaN && screenMargin.Left != 0 && screenMargin.Right != 0)
+		if(!float.IsNaN(screenMargin.Left) && !float.IsNaN(screenMargin.Right) && screenMargin.Left != 0 && screenMargin.Right != 0)
 		{
 			// When both margins are set, the button is centered between them.
 			screenPosition.x = (screenMargin.Left + Screen.width-screenMargin.Right)*0.5f;
 		}
-		else if(screenMargin.Left != float.NaN && screenMargin.Left != 0)
+		else if(!float.IsNaN(screenMargin.Left) && screenMargin.Left != 0)
 		{
 			screenPosition.x = screenMargin.Left;
 		}
-		else if(screenMargin.Right != float.NaN && screenMargin.Right != 0)
+		else if(!float.IsNaN(screenMargin.Right) && screenMargin.Right != 0)
 		{
 			screenPosition.x = Screen.width - screenMargin.Right;
 		}
 		
-		if(screenMargin.Top != float.NaN && screenMargin.Bottom != float.NaN && screenMargin.Top != 0 && screenMargin.Bottom != 0)
+		if(!float.IsNaN(screenMargin.Top) && !float.IsNaN(screenMargin.Bottom) && screenMargin.Top != 0 && screenMargin.Bottom != 0)
 		{
 			screenPosition.y = (screenMargin.Bottom + Screen.height-screenMargin.Top)*0.5f;
 		}
-		else if(screenMargin.Top != float.NaN && screenMargin.Top != 0)
+		else if(!float.IsNaN(screenMargin.Top) && screenMargin.Top != 0)
 		{
 			screenPosition.y = Screen.height - screenMargin.Top;
 		}
-		else if(screenMargin.Bottom != float.NaN && screenMargin.Bottom != 0)
+		else if(!float.IsNaN(screenMargin.Bottom) && screenMargin.Bottom != 0)
 		{
 			screenPosition.y = screenMargin.Bottom;
 		}
