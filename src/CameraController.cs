@@ -256,6 +256,7 @@ public class CameraController : MonoBehaviour {
     }
 
     public void Enable() {
+        enabled = true;
         following = true;
         if (hero == null) {
             hero = SingletonLoader.GetHero();
