@@ -53,6 +53,7 @@ public class CharacterLight : MonoBehaviour {
 			// While the delay runs the light stays disabled; it is enabled only when the delay
 			// ends.
 			if (enterDelay <= 0f) {
+				characterLight.enabled = true;
 				enterCounter += dt;
 				if (enterCounter >= enterTime) {
 					enterCounter = enterTime;
