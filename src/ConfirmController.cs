@@ -75,6 +75,7 @@ public class ConfirmController : MonoBehaviour {
 			confirm.Appear();
 			frame.gameObject.SetActiveRecursively(true);
 			fadeIn = true;
+			fadeOut = false;
 		} else {
 			confirm.Disappear();
 			fadeOut = true;
