@@ -21,7 +21,7 @@ public class Credits : MonoBehaviour
 		developmentNames.Text = "Alex Porter\n\nBrook Hale\n\nCasey Lund\n\n\nDana Frost\n\nEli Marsh\n\nFinn Rowe\n\nGale North\n\nHarper Quinn\n\nIvy Stone\n\n" + Platform.PortingCreditsName;
 		developmentDescriptions.Text = "Programmer\n\nConcept artist\n\nLead Programmer,\nLead Game Design\n\nProgrammer\n\n3D artist, animator\n\nDirector, game design\n\nLead artist, game design\n\nProgrammer\n\nConcept artist\n\n" + Platform.PortingCreditsPosition;
 		
-		publisherNames.Text = "Example Publishing Studio";
+		if (publisherNames != null) publisherNames.Text = "Example Publishing Studio";
 		
 		// The version text is appended to, so whatever is set in the scene comes first.
 		specialThanksNames.Text = "Jordan Vale\n\nKai Brennt\n\nLee Ashford\n\nMorgan Pike\n\nUniversity of Cape Town\n\nAll of our families and loved ones";
