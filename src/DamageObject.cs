@@ -210,7 +210,7 @@ public struct DamageObject {
 	public void AddDamage(int extraDamage) {
 		// The 0.001 keeps the divisor nonzero when all damage is zero, in which case nothing is
 		// added.
-		float t = Mathf.Abs(Mathf.Ceil(0.001f + damageNormal + damageDOT
+		float t = Mathf.Max(0.001f, Mathf.Abs(damageNormal + damageDOT
 			+ damageFire + damagePoison
 			+ damageIce + damageEthereal));
 			
