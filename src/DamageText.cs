@@ -87,6 +87,7 @@ public class DamageText : MonoBehaviour{
 			number += extraHealth;
 		}else{
 			number = extraHealth;
+			counter = time;
 		}
 		
 		sprite.Text = "+"+number;
