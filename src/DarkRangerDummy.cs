@@ -186,9 +186,10 @@ public class DarkRangerDummy : Unit {
     gameObject.SetActiveRecursively(true);
     counter = lifeTime;
     health = maxHealth = 1000;
-    // attckObject must not be null, since its element picks the colours and damage. Only the
-    // damage object is stored, so attackObject keeps its earlier value.
+    // attckObject must not be null, since its element picks the colours and damage. It is stored
+    // along with the damage object for the burst.
     type = attckObject.type;
+    attackObject = attckObject;
     
     damageObject = dObject;
     // Must run before SetupEffects, which adds to the element fields instead of assigning them.
