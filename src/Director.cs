@@ -579,6 +579,15 @@ public class Director : MonoBehaviour
 			{
 				monsterPool.RemoveRange(4, monsterPool.Count - 4);
 			}
+			// Fewer than four dry swarms are repeated in order to fill the four slots.
+			for(int i = 0; monsterPool.Count > 0 && monsterPool.Count < 4; i++)
+			{
+				monsterPool.Add(monsterPool[i]);
+			}
+			if(monsterPool.Count == 0)
+			{
+				return new Swarm[4];
+			}
 			return monsterPool.ToArray();	
 		}
 		else
