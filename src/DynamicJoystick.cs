@@ -69,9 +69,9 @@ public class DynamicJoystick : Joystick
 	public override void DoLayout(Rect availableSpace)
 	{
 		_halfSize = new Vector2(55.0f, 55.0f);
-		// This radius is about 264.6 units and is compared with the squared offset from the
+		// This radius equals halfSize and is compared with the squared offset from the
 		// centre.
-		_radiusSqr = 70000.0f;
+		_radiusSqr = _halfSize.x * _halfSize.x;
 	}
 	
 	protected bool RectContainsPoint(Vector3 touchWorldPosition)
