@@ -721,6 +721,7 @@ public class EndAdventureController : MonoBehaviour {
 				// An entry whose icon still can't be set up is logged and left out of the list.
 				if(achievement.icon != null) {
 					MakeNewVictoryAchievement("Achievement", achievement.name, 100, achievement.icon.mainTexture, achievement.description);
+					hasAchievements = true;
 				}
 				else {
 					Debug.Log(achievement.name+"   texture is broken ");	
