@@ -97,6 +97,7 @@ public class FireBall : Projectile
 	{
 	    gameObject.SetActiveRecursively(true);
 	    damageObject = dObject;
+	    enemiesStruck.Clear();
 	    baseDamageM = dObject.damageM;
 
 	    transform.parent = castingObject;
@@ -107,6 +108,8 @@ public class FireBall : Projectile
 		x = position.x;
 		z = position.z;
 		
+        chains = info.chains;
+        
         // Split children start lower than normal projectiles, at 0.8 instead of 1.2.
         y = 0.8f;
         transform.position = new Vector3(x, y, z);
