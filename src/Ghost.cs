@@ -195,7 +195,7 @@ public class Ghost : Minion {
             y = Mathf.Lerp (y, yHeight + yH, t * 15);
             xEuler = Mathf.LerpAngle (xEuler, Mathf.Sin (hoverCounter - Mathf.PI * 0.5f) * 20f, t * 15);
         } else if (y > yHeight + 1) {
-            y += yI;
+            y += yI * t;
             yI -= 40 * t;
         } else {
             y = Mathf.Lerp (y, yHeight, t * 3);
