@@ -42,7 +42,7 @@ public class GibHolder : MonoBehaviour {
 				
 				// Each launched Gib is taken from the pool and placed at the matching prefab
 				// piece's local pose. When the pool is empty, the remaining pieces are skipped.
-				gibs = gibHolderPrefab.GetGibs();
+				gibs = (Gib[]) gibHolderPrefab.GetGibs().Clone();
 				gibsLength = gibs.Length;
 				
 				for (int i=0; i<gibsLength; i++) {
