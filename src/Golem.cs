@@ -349,6 +349,8 @@ public class Golem : GreaterEnemy {
 				// After 0.7 s of rolling any wall contact ends the roll; before that the golem
 				// bounces off the wall.
 				if (actionCounter < -0.7f && (xConstrained || zConstrained)) {
+					rollSound.Stop();
+					damageResist = minDamageRestist*1.5f;
 					actionType = ActionType.Idle;
 					CrossfadeAnimation(animationIdle, 0.3f);
 					actionCounter = 0.4f;
