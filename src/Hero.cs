@@ -2320,7 +2320,7 @@ public class Hero : Unit
 			auraReflectDamageAmount = inventory.GetTotalReflectDamage() * inventory.GetTotalElementMultiplier();
 		}
 		
-		auraAreaOfEffect = 2f * inventory.GetTotalAOEMultiplier();
+		auraAreaOfEffect = (2f + (ContentController.IsUnlocked(PerkType.EnlargedAuras) ? 1.2f : 0)) * inventory.GetTotalAOEMultiplier();
 	}
 	
 	
