@@ -336,6 +336,8 @@ public class IceShard : FireBall
 							// a unit.
 							SetCharge (charge * 1 - 1/((chains + 1)));
 							chains -= 1;
+							fading = false;
+							this.renderer.enabled = true;
 						}
 					}
 					else
