@@ -18,7 +18,7 @@ public class InstantiateResource : MonoBehaviour
 	{
 		if(url.IndexOf("file://")==0 || url.IndexOf("http://")==0)
 			download = new WWW(url);
-		if(Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.WindowsWebPlayer)
+		else if(Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.WindowsWebPlayer)
 		{
 			download = new WWW("../AssetBundles/" + url);
 		}
@@ -27,6 +27,12 @@ public class InstantiateResource : MonoBehaviour
 			download = new WWW("file://" + Application.dataPath + "/../AssetBundles/" + url );
 		}		
 			
+		if (download == null)
+		{
+			Debug.Log("Couldnt load resource");
+			yield break;
+		}
+
 		// Suspends the coroutine until the request finishes, whether it succeeds or fails.
 		yield return download; 
 		
