@@ -49,7 +49,7 @@ public class ItemBattleMageCrystalRandom : Item
 						AddHPShieldValue(0.004f);
 						if (rareItem)
 						{
-							auraHPShield = 0.01f;
+							auraHPShield += 0.01f;
 							AddHPShieldValue(0.002f);
 						}
 						SetShieldSuffix(randomLevel);
