@@ -136,7 +136,7 @@ public class ItemBladeMasterAxeSpecial : ItemBladeMasterAxeRandom
 											AddDamageValue(0.35f-(variationPer*0.2f));
 											damageIce+=2;
 											AddIceDamageValue(0.6f+(variationPer*0.2f));
-											slowDownM+=0.9f;
+											slowDownM = 0.9f;
 											AddSlowDownMultiplierValue(-0.01f);
 											attackSpeedMultiplier+=0.04f;
 											AddAttackSpeedMultiplierValue(-0.0016f);
