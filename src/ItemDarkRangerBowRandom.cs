@@ -345,9 +345,9 @@ public class ItemDarkRangerBowRandom : Item
                         AddDamageMultiplierValue(0.032f - 0.005f * penaltyModifier);
                         criticalChance += 0.1f;
                         AddCriticalChanceValue(0.0035f + 0.002f * penaltyModifier);
-                        // This flat step raises attackSpeedMultiplier. The scaled call on the next
-                        // line lowers it.
-                        attackSpeedMultiplier += 0.05f;
+                        // This flat step lowers attackSpeedMultiplier. The scaled call on the next
+                        // line lowers it further.
+                        attackSpeedMultiplier -= 0.05f;
                         AddAttackSpeedMultiplierValue(-0.0015f);
                         if (rareItem)
                         {
