@@ -41,10 +41,12 @@ public class Joystick : Control
 	
 	protected void CalculateRect()
 	{
-		// Fixed values here replace the ones DoLayout computes, because DoLayout calls this method
-		// afterwards.
-		_halfSize = new Vector2( 115.0f, 115.0f );
-		_radiusSqr = 16000.0f;
+		// Fixed values here are only a fallback until DoLayout computes the real ones.
+		if( _halfSize == Vector2.zero )
+		{
+			_halfSize = new Vector2( 115.0f, 115.0f );
+			_radiusSqr = 16000.0f;
+		}
 
 		centerPoint = transform.position;
 		Vector3 TmpMax = new Vector3(
