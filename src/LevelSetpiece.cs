@@ -1159,11 +1159,12 @@ public class LevelSetpiece : MonoBehaviour
 		}
 
 		// The type is decided by the first entrance side present, checked in the order top,
-		// bottom, right, left. A second entrance on that side means a fork or U-bend. A room with
+		// bottom, right, left. A single top entrance with two bottom entrances is decided on the
+		// bottom side. A second entrance on that side means a fork or U-bend. A room with
 		// no entrances is NoEntrance.
 		type = SetpieceType.Error;
 
-		if (entranceTop != null)
+		if (entranceTop != null && (entranceBottom2 == null || entranceTop2 != null))
 		{
 			if (entranceTop2 == null)
 			{
