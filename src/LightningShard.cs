@@ -48,9 +48,9 @@ public class LightningShard : Projectile
 			xI = speedVector.x;
             zI = speedVector.y;
 			released = true;
-			SetCharge(charge);
+			SetCharge(chargeAmount);
 			transform.eulerAngles = new Vector3(90f, angle, 0f);
-			transform.position = new Vector3(x, y, z);
+			transform.position = new Vector3(position.x, position.y, position.z);
 		}
 		// The chain count comes from the projectile info on each restart, so chaining never
 		// carries over between uses.
