@@ -182,7 +182,7 @@ public class MacroMapSprite : ButtonSimple
 	{
 		// DestroyX has no effect while the unlock animation is still counting down. Once delay
 		// falls below zero, the marker is removed.
-		if(lockedObject != null && delay >= 0f)
+		if(lockedObject != null && delay <= 0f)
 		{
 			Destroy(lockedObject);
 		}
