@@ -179,15 +179,21 @@ public class MagicMissile : FireBall
                     float angle1 = angle - 25;
                     float angle2 = angle + 25;
                     
-                    // The spawn result is used without a null check here, unlike in Release.
+                    // The second child is only spawned when the first one was, as in Release.
                     Projectile splitProjectile = projectileController.SpawnSplitProjectile(ProjectileType.MagicMissile, info, damageObject, transform.parent, transform.position, angle1, false, charge * 0.33f);
-                    splitProjectile.SetCharge(charge * 0.33f);
-                    splitProjectile.Release(angle1);
-                    
-                    splitProjectile = projectileController.SpawnSplitProjectile(ProjectileType.MagicMissile, info, damageObject, transform.parent, transform.position, angle2, false, charge * 0.33f);
-                    splitProjectile.SetCharge(charge * 0.33f);
-                    splitProjectile.SplitRelease(angle2);
-                    SetCharge(charge * 0.4f);
+                    if (splitProjectile != null)
+                    {
+                        splitProjectile.SetCharge(charge * 0.33f);
+                        splitProjectile.Release(angle1);
+                        
+                        splitProjectile = projectileController.SpawnSplitProjectile(ProjectileType.MagicMissile, info, damageObject, transform.parent, transform.position, angle2, false, charge * 0.33f);
+                        if (splitProjectile != null)
+                        {
+                            splitProjectile.SetCharge(charge * 0.33f);
+                            splitProjectile.SplitRelease(angle2);
+                            SetCharge(charge * 0.4f);
+                        }
+                    }
                 }
                 else
                 {
@@ -202,9 +208,12 @@ public class MagicMissile : FireBall
                         angle -= 16.5f;
                     }
                     Projectile splitProjectile = projectileController.SpawnSplitProjectile(ProjectileType.MagicMissile, info, damageObject, transform.parent, transform.position, angle1, false, charge * 0.5f);
-                    splitProjectile.SetCharge(charge * 0.5f);
-                    splitProjectile.SplitRelease(angle1);
-                    SetCharge(charge * 0.5f);
+                    if (splitProjectile != null)
+                    {
+                        splitProjectile.SetCharge(charge * 0.5f);
+                        splitProjectile.SplitRelease(angle1);
+                        SetCharge(charge * 0.5f);
+                    }
                 }
 		}
 	    
