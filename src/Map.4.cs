@@ -764,13 +764,14 @@ public partial class Map : MonoBehaviour  //Handles Instantiates the LevelData, 
 			}
 		}//End Horizontal Speed above 0  Check
 		
+		rowNew = (int)xNew;
 		//Test Vertical speed, simialr as above
 		if(zSpeed < 0)
 		{
 			collumnNew = (int)(zNew - radius);
 			if(collumnNew != collumn){
-				// rowNew here is the edge row from the x step, not the centre row. So z is tested
-				// in the row the x edge reached.
+				// rowNew here is the centre row after the x step. So z is tested
+				// in the row the item ends up in.
 				if(collumnNew < 0 || !tiles[rowNew,collumnNew].walkable)
 				{
 					zNew = (((int)(zNew - radius)) + 1) + radius;
