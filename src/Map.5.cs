@@ -1043,7 +1043,7 @@ public partial class Map : MonoBehaviour
 				
 				// Knock reuses the angle field left over from the last angle computation; this
 				// overload never sets it.
-				targetUnit.Knock((int)Mathf.Ceil(damage*ratio), attackObject, Mathf.Clamp(xDiff/dist, 0, 10), Mathf.Clamp(zDiff/dist, 0, 10), 0, ratio, angle);
+				targetUnit.Knock((int)Mathf.Ceil(damage*ratio), attackObject, Mathf.Clamp(xDiff/dist, -10, 10), Mathf.Clamp(zDiff/dist, -10, 10), 0, ratio, angle);
 						
 				// Push strength per unit of offset is force/dist clamped to 0.1..force, so closer
 				// targets are pushed harder in the outward direction.
