@@ -26,10 +26,10 @@ public partial class Map : MonoBehaviour{
 				// mul is 0.75.
 				float mul		= 1f - dist / radius;
 
-				// Each direction component is clamped to 0..10, so a negative component (a target
-				// to the left or below the origin) becomes 0. The angle passed here is the shared
+				// Each direction component is clamped to -10..10, so a negative component (a target
+				// to the left or below the origin) keeps its sign. The angle passed here is the shared
 				// field, as last written elsewhere, not something computed in this call.
-				targetUnit.Knock(damage, attackObject, Mathf.Clamp(xDiff / dist, 0f, 10f), Mathf.Clamp(zDiff / dist, 0f, 10f), 0f, mul, angle);
+				targetUnit.Knock(damage, attackObject, Mathf.Clamp(xDiff / dist, -10f, 10f), Mathf.Clamp(zDiff / dist, -10f, 10f), 0f, mul, angle);
 				// The push scale is force / dist, clamped to at least 0.1 and at most force.
 				// Closer targets get a larger scale until dist falls below 1, where the cap
 				// applies. With force 2 and dist 0.5, the scale is capped at 2.
@@ -533,8 +533,8 @@ public partial class Map : MonoBehaviour{
 	/// Greedy breakdown into coins. After each large coin, the remainder is rounded down to a
 	/// multiple of 100, 25 or 5, so the total dropped can be less than moneys. For 130: a Gem
 	/// leaves 80, which rounds to 0, so only one coin drops. attempts is never incremented here, so
-	/// the loop ends only when moneys reaches 0. Coins already in the list are relaunched on every
-	/// pass.
+	/// the loop ends only when moneys reaches 0. Coins already in the list are launched only once,
+	/// on the pass that adds them.
 	/// </summary>
 	public void MakeCoins(float x, float z, int moneys, float radianAngle){
 		float startAngle	= Random.value * Mathf.PI * 2f;
@@ -616,9 +616,11 @@ public partial class Map : MonoBehaviour{
 				times++;
 			}
 			foreach(Coin coin in coinList){
-				// Every coin gets the same angle, which depends only on the count so far.
-				startAngle			= radianAngle + Mathf.PI / (float)times * 0.5f;
-				MakeCoin(coin, x, z, startAngle);
+				// Each coin gets an angle that depends on the count when it is launched.
+				if(!coin.gameObject.active){
+					startAngle			= radianAngle + Mathf.PI / (float)times * 0.5f;
+					MakeCoin(coin, x, z, startAngle);
+				}
 			}
 		}
 	}
@@ -934,15 +936,15 @@ public partial class Map : MonoBehaviour{
 			return 0f;
 		}
 		else if(direction == Direction.UpLeftLeft){
-			// UpLeftLeft, UpLeft and UpUpLeft give negative z here, unlike their x and the other
-			// Up entries, so those three point below the horizontal.
-			return -.25f;
+			// UpLeftLeft, UpLeft and UpUpLeft give positive z here, like the other Up entries,
+			// so those three point above the horizontal.
+			return .25f;
 		}
 		else if(direction == Direction.UpLeft){
-			return -.4f;
+			return .4f;
 		}
 		else if(direction == Direction.UpUpLeft){
-			return -.6f;
+			return .6f;
 		}
 		else if(direction == Direction.Random){
 			return Random.value * 2f - 1f;
