@@ -899,9 +899,9 @@ public partial class Map : MonoBehaviour
 	
 	public bool IsGroundSectionWall(int row, int collumn)
 	{
-		// The bounds check uses section coordinates against tile counts, so a row near the edge
-		// can still pass it while row*3+2 is beyond the grid.
-		if (row < 0 || row >= tileRows || collumn < 0 || collumn >= tileCollumns)
+		// The bounds check converts section coordinates to tiles, so a section whose last tile
+		// row*3+2 or collumn*3+2 is beyond the grid returns false.
+		if (row < 0 || row * 3 + 2 >= tileRows || collumn < 0 || collumn * 3 + 2 >= tileCollumns)
 		{
 			return false;
 		}
