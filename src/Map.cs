@@ -478,6 +478,7 @@ public partial class Map : MonoBehaviour
 		// Guards against a second run, which would rebuild the lists and drop anything registered
 		// so far. Awake calls this, and it can be called again later.
 		if (!isInitialized) {
+			isInitialized = true;
 			setHeroPosition = false;
 			// The tile grid has a fixed 600 by 600 size, and this is allocated on every first
 			// initialise.
