@@ -69,13 +69,13 @@ public class Margin : System.IEquatable<Margin>
     
     public static bool operator ==( Margin left, Margin right )
     {
-        // A null left side always gives false, for both == and !=, even when both sides are null.
+        // A null left side is equal only to a null right side.
         if( left is Margin )
         {
             return left.Equals( right );
         }
         
-        return false;
+        return !( right is Margin );
     }
 
     public static bool operator !=( Margin left, Margin right )			//If we define ==, we must define !=
@@ -85,6 +85,6 @@ public class Margin : System.IEquatable<Margin>
             return !left.Equals( right );
         }
         
-        return false;
+        return right is Margin;
     }
 }
