@@ -2370,7 +2370,7 @@ public class Minion : Enemy
 		}
 		else if(actionType == ActionType.Panicking)
 		{	
-			CalculateMovement();
+			CalculatePanicMovement();
 			RunMovement();
 			AnimateMovement();
 			
