@@ -63,7 +63,7 @@ public class MinionGremlin : MinionLog {
 	}
 	protected override void RunSpecialMove1() {
 		
-		if(y > yHeight || yI > 0) {
+		if(counter > 1 && (y > yHeight || yI > 0)) {
 			
 			xEuler += xEulerI * t;
 			
