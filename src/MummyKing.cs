@@ -294,6 +294,7 @@ public class MummyKing : GreaterEnemy
                 {
                     projectile.SetCharge(1.2f);
                     projectile.Release(base.transform.eulerAngles.y);
+                    projectile = null;
                     actionType = ActionType.Idle;
                     actionCounter = 0.7f;
                 }
