@@ -418,18 +418,20 @@ public static class PlayerData
             P31Prefs.SetInt("snipeKills_" + Map.heroType, Scoring.snipeKills);
             P31Prefs.SetInt("goldFoundInGame_" + Map.heroType, Scoring.goldFoundInGame);
             P31Prefs.SetInt("currentGameScore_" + Map.heroType, Scoring.currentGameScore);
-            // Only Count entries are written, from index 0 upward, to match the load loops that
-            // stop at the first empty name.
+            // Count entries are written, from index 0 upward, then an empty name at index Count,
+            // to match the load loops that stop at the first empty name.
             for (int wIndex = 0; wIndex < Scoring.weaponStatsInGame.Count; wIndex++)
             {
                 P31Prefs.SetString("weaponName_" + Map.heroType + "_" + wIndex, Scoring.weaponStatsInGame[wIndex].weaponName);
                 P31Prefs.SetInt("weaponAttacks_" + Map.heroType + "_" + wIndex, Scoring.weaponStatsInGame[wIndex].attacksWithWeapon);
             }
+            P31Prefs.SetString("weaponName_" + Map.heroType + "_" + Scoring.weaponStatsInGame.Count, "");
             for (int eIndex = 0; eIndex < Scoring.elementStatsInGame.Count; eIndex++)
             {
                 P31Prefs.SetString("elementName_" + Map.heroType + "_" + eIndex, Scoring.elementStatsInGame[eIndex].elementType.ToString());
                 P31Prefs.SetInt("elementAttacks_" + Map.heroType + "_" + eIndex, Scoring.elementStatsInGame[eIndex].attacksWithElement);
             }
+            P31Prefs.SetString("elementName_" + Map.heroType + "_" + Scoring.elementStatsInGame.Count, "");
             for (int aIndex = 0; aIndex < Scoring.achieved.Length; aIndex++)
             {
                 P31Prefs.SetInt("achievedInGame_" + Map.heroType + "_" + aIndex, Scoring.achieved[aIndex].hasAchievedInGame == true ? 1 : 0);
