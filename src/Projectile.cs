@@ -113,9 +113,8 @@ public class Projectile : MonoBehaviour {
             xI = speedVector.x;
             zI = speedVector.y;
             released = true;
-            // This reapplies the stored charge rather than chargeAmount, so damageM is recomputed
-            // from the previous value of charge.
-            SetCharge(charge);
+            // This applies chargeAmount, so damageM is recomputed from the given charge.
+            SetCharge(chargeAmount);
             PlaySoundRelease();
         }
         info = projectileInfo;
@@ -124,7 +123,7 @@ public class Projectile : MonoBehaviour {
         targetUnit = null;
         AdjustProjectileInfo();
         SetProjectileAngle((float)angle);
-        PlaySoundCharge();
+        if (!released) PlaySoundCharge();
         life = lifeTime;
         seekCounter = 0.1f;
     }
@@ -150,6 +149,10 @@ public class Projectile : MonoBehaviour {
         seekingPoint = false;
         //settings
         info = projectileInfo;
+        chains = info.chains;
+        hitEnemies = false;
+        xHit = zHit = 0;
+        life = lifeTime;
         //assigning pos
         x = position.x;
         z = position.z;
@@ -357,15 +360,15 @@ public class Projectile : MonoBehaviour {
             // turns the short way round.
             if (flyingAngle - angle < -180) flyingAngle += 360;
             if (flyingAngle - angle > 180) flyingAngle -= 360;
-            // The turn rate is clamped. Outside a band of seekAmount / 0.334 degrees the
+            // The turn rate is clamped. Outside a band of seekAmount * 0.334 degrees the
             // projectile turns at the full ±seekAmount and eases its speed toward 0.6 * speed.
             // Inside the band it turns proportionally, three times the error, and eases toward
             // full speed.
-            if (angle > flyingAngle + seekAmount / 0.334f) {
+            if (angle > flyingAngle + seekAmount * 0.334f) {
                 seekAmountCurrent = seekAmount;
                 seekSpeed = seekSpeed * (1 - t * 1) + speed * t * 0.6f;
             }
-            else if (angle < flyingAngle - seekAmount / 0.334f) {
+            else if (angle < flyingAngle - seekAmount * 0.334f) {
                 seekAmountCurrent = -seekAmount;
                 seekSpeed = seekSpeed * (1 - t * 1) + speed * t * 0.6f;
             }
