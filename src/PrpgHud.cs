@@ -452,6 +452,11 @@ public class PrpgHud : Control
 				// The resume button, Start on a gamepad, or Back all close the menu.
 				if (resumeButton.Clicked || ((Platform.usesGamepad && Input.GetKeyDown(XperiaPlay.Start)) || Input.GetKeyDown(Platform.BackButton)))
 				{
+					if (!IsVisible)
+					{
+						IsVisible = true;
+						notificationBar.IsVisible = false;
+					}
 					_menuTargetAlpha = 0f;
 					_menuIsFading = true;
 					sceneController.UnPause();
