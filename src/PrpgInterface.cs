@@ -183,7 +183,7 @@ public class PrpgInterface : InterfaceRoot
     private void SwitchToInventory()
     {
         // The panel and cropping bars are shown only if the scene controller accepts the open.
-        // Otherwise the notification bar is left as it was.
+        // Otherwise the interface falls back to the HUD.
         if (sceneController.OpenInventory()) {
             notificationBar.IsEnabled = false;
             notificationBar.IsVisible = false;
@@ -193,6 +193,10 @@ public class PrpgInterface : InterfaceRoot
             inventory.ShowToolTips();
             inventory.ForceSync();
             CroppingBars.Enable();
+        }
+        else {
+            mode = InterfaceMode.Hud;
+            SwitchToHUD();
         }
     }
 
@@ -219,6 +223,10 @@ public class PrpgInterface : InterfaceRoot
             shop.ForceSync();
             shop.ShowToolTips();
             CroppingBars.Enable();
+        }
+        else {
+            mode = InterfaceMode.Hud;
+            SwitchToHUD();
         }
     }
 
