@@ -485,8 +485,9 @@ public class PrpgShop : InterfaceInventory
 			{
 				// Just swap inventory items.
 				hero.GetInventory().SwapItems(fromSlot, toSlot);
-				// Selection stays on the source index, which now holds the swapped-in item.
-				SelectItem(fromSource, fromSlot);
+				// Selection stays on the source index, which now holds the swapped-in item, or
+				// follows the moved item when the source slot is left empty.
+				SelectItem(fromSource, IsSlotEmpty(fromSource, fromSlot) ? toSlot : fromSlot);
 				PlayItemSpecificDropSound(fromSource, fromSlot);
 				Refresh();
 				
