@@ -125,7 +125,7 @@ public class Spit : Projectile
 					trail.time += t;
 					
 				// fall down
-				if(y <= 0)
+				if(y <= 0 && !falling)
 				{	
 					// At ground level on a ground tile the glob splashes; over any other tile it
 					// keeps falling and fades away.
