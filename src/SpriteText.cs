@@ -68,13 +68,13 @@ public class SpriteText : MonoBehaviour {
 	public void Setup() {
 		if (!isSetup) {
 			isSetup = true;
-			// Only an ID that has already been stored is refreshed; -1 stays -1 so GetMesh still
-			// takes the reuse branch.
+			_renderer = GetComponent<MeshRenderer>();
+			GetMesh(false);
+			// The stored ID is refreshed only after GetMesh has compared it with this object's
+			// instance ID.
 			if (objectID != -1) {
 				objectID = gameObject.GetInstanceID();
 			}
-			_renderer = GetComponent<MeshRenderer>();
-			GetMesh(false);
 			if (Platform.language == LanguageCode.KO) {
 				justEnglishCharacters = false;
 				// Korean and Japanese use several materials, one submesh each; materialsCount must
@@ -443,6 +443,10 @@ public class SpriteText : MonoBehaviour {
 									actualX = 0;
 									startX -= lineHeight;
 									i++;
+									nextGlyph = null;
+									if (i < letters - 1 && text[i + 1]!=' ' && text[i + 1]!='\n' && text[i + 1]!='\r') {
+										nextGlyph = font.GetGlyph(text[i + 1]);
+									}
 									startIndex = i;
 									startWordX = actualX;
 									
