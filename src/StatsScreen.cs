@@ -571,6 +571,7 @@ public class StatsScreen : MonoBehaviour
                     {
                         Debug.Log("award scroll started " + Time.time);
                         awardScrollerHeld = true;
+                        lastFingerPos = touchPos;
                         fingerX = touchPos.x;
                         prevFingerX = fingerX;
                         fingerNum = touch.fingerId;
