@@ -290,7 +290,7 @@ public class Swarm : MonoBehaviour
         }
 
         // Nests claim the first spawn points, one per reserve leader. If there are fewer points
-        // than leaders, the whole leader reserve becomes minions instead.
+        // than leaders, the leaders beyond them become minions instead.
         if (nests)
         {
             if (spawnPoints.Length > 0)
@@ -302,7 +302,7 @@ public class Swarm : MonoBehaviour
             if (nestPoints.Count < reinforceLeaders)
             {
                 int diff = reinforceLeaders - nestPoints.Count;
-                reinforceLeaders = 0;
+                reinforceLeaders = nestPoints.Count;
                 reinforcementsCount += diff;
             }
 
@@ -426,7 +426,7 @@ public class Swarm : MonoBehaviour
             if (nestPoints.Count < reinforceLeaders)
             {
                 int diff = reinforceLeaders - nestPoints.Count;
-                reinforceLeaders = 0;
+                reinforceLeaders = nestPoints.Count;
                 reinforcementsCount += diff;
 
             }
@@ -1160,9 +1160,9 @@ public class Swarm : MonoBehaviour
         {
             while (tries < spawnPointsTenticle.Length)
             {
-                if (map.IsTileChasm(spawnPointsTenticle[spawnCounterTenticles % spawnPointsTenticle.Length]))
+                if (map.IsTileChasm(spawnPointsTenticle[(spawnCounterTenticles + tries) % spawnPointsTenticle.Length]))
                 {
-                    if(AddWaterLeader(spawnPointsTenticle[spawnCounterTenticles % spawnPointsTenticle.Length]))
+                    if(AddWaterLeader(spawnPointsTenticle[(spawnCounterTenticles + tries) % spawnPointsTenticle.Length]))
                         spawnCounterTenticles++;
 
                     return;
@@ -1181,7 +1181,7 @@ public class Swarm : MonoBehaviour
     {
         for (int i = 0; i < spawnPointsTenticle.Length; i++)
         {
-            Point point = spawnPointsTenticle[spawnCounterTenticles % spawnPointsTenticle.Length];
+            Point point = spawnPointsTenticle[(spawnCounterTenticles + i) % spawnPointsTenticle.Length];
 
             if (map.IsTileChasm(point))
             {
@@ -1242,7 +1242,7 @@ public class Swarm : MonoBehaviour
 
         int rand = Random.Range(0, spawnPointsChasm.Length);
 
-        while (tries < 3)
+        while (tries < 3 && spawnPointsChasm.Length > 0)
         {
             Point p = spawnPointsChasm[rand % spawnPointsChasm.Length];
 
