@@ -14,6 +14,8 @@ public class TextControl : Control
 	public TextAnchor textAnchor;
 
 	private MeshRenderer _renderer;
+
+	private Vector2 _appliedAnchorOffset = Vector2.zero;
 	
 	protected override void Awake()
 	{
@@ -48,8 +50,8 @@ public class TextControl : Control
 	}
 	
 	/// <summary>
-	/// The offset is added to the current position, not to a stored origin, so each call moves the
-	/// text again; calling layout twice with a centre anchor shifts it by two half-widths.
+	/// The offset replaces the one applied by the previous call, so calling layout again with the
+	/// same area leaves the text at the anchor instead of shifting it further.
 	/// </summary>
 	private void OffsetTextForAnchor(Rect availableArea)
 	{
@@ -99,8 +101,10 @@ public class TextControl : Control
 				break;
 		}
 
-		transform.position = new Vector3(transform.position.x + anchorOffset.x, transform.position.y + anchorOffset.y,
+		transform.position = new Vector3(transform.position.x - _appliedAnchorOffset.x + anchorOffset.x,
+		                                 transform.position.y - _appliedAnchorOffset.y + anchorOffset.y,
 		                                 transform.position.z);
+		_appliedAnchorOffset = anchorOffset;
 	}
 
 	/// <summary>
