@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The font materials and the character lookup are static, so every sheet shares whichever language
-/// was set up first.
+/// was set up last.
 /// </summary>
 public class TextSheet : MonoBehaviour{
 	public Vector2 sheetSize;
@@ -17,11 +17,12 @@ public class TextSheet : MonoBehaviour{
 	
 	public static Material[] fontMaterials;
 	protected static bool setupMaterials;
+	protected static LanguageCode materialsCode;
 	
 	public Material[] GetMaterials(LanguageCode code){
-		// The materials are loaded once, for the first code asked. If a later call asks for a
-		// language with more materials, indexing past the loaded array throws.
-		if(!setupMaterials)
+		// The materials are loaded for the code asked, and loaded again when a later call asks
+		// for a different code.
+		if(!setupMaterials || materialsCode != code)
 			SetupFontMaterials(code);
 		
 		if(code == LanguageCode.EN){
@@ -58,6 +59,7 @@ public class TextSheet : MonoBehaviour{
 	
 	public void SetupFontMaterials (LanguageCode code){
 		setupMaterials = true;
+		materialsCode = code;
 		
 		if(code == LanguageCode.KO){
 			fontMaterials = new Material[5];
