@@ -271,6 +271,7 @@ public class VictoryController : MonoBehaviour {
 	}
 	
 	private void ShowStats() {
+		StartCoroutine(LoadAchievements());
 		foreach(GameObject go in toBeActivated) {
 			if (go != null) {
 				go.SetActiveRecursively(true);
