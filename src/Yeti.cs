@@ -339,8 +339,8 @@ public class Yeti : GreaterEnemy
         actionType = ActionType.SpecialMove1;
         actionCounter = 0.6f;
         CrossfadeAnimation(animationChargeAnticipation, 0.4f);
-        // Damage resistance is raised to maxHealth for the whole charge. It is lowered again only
-        // when the roll ends through its final branch.
+        // Damage resistance is raised to maxHealth for the whole charge. It is lowered again
+        // when the charge returns to idle.
         damageResist = maxHealth;
         hitPlayer = false;
     }
@@ -383,6 +383,7 @@ public class Yeti : GreaterEnemy
                 CrossfadeAnimation(animationIdle, 0.3f);
                 actionCounter = 0.4f;
                 finishingCharge = false;
+                damageResist = minDamageRestist * 1.5f;
             }
             // Strong damping (20 per second) stops the boss quickly after the roll.
             xI *= 1f - t * 20f;
