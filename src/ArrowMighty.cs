@@ -13,10 +13,9 @@ public class ArrowMighty : Arrow
 	
 	public override void Restart (ProjectileInfo projectileInfo, DamageObject dObject, Transform castingObject, Vector3 position, float angle, bool releaseImmediately, float chargeAmount)
 	{
+		charge = chargeAmount;
 		base.Restart (projectileInfo, dObject, castingObject, position, angle, releaseImmediately, chargeAmount);
 		renderer.enabled = true;
-		
-		charge = chargeAmount;
 	}
 	
 	protected override bool CheckCollisionsWithEnemies()
