@@ -116,7 +116,7 @@ public class BoulderToss : Projectile {
 		if (!fading) {
 	        // At ground height it explodes over ground tiles; elsewhere it keeps falling and fades
 	        // out without damage.
-	        if (y <= 0) {
+	        if (y <= 0 && !falling) {
 		        if (map.IsTileGround(x, z)) {
 		        	PlaySoundHitTerrain();
 		            DeathEffect();
