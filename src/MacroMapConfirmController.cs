@@ -131,6 +131,7 @@ public class MacroMapConfirmController : MonoBehaviour
 			
 			frame.gameObject.SetActiveRecursively(true);
 			fadeIn = true;
+			fadeOut = false;
 			
 	        for (int i = 0; i < otherButtons.Length; i++) {
 	            if (otherButtons[i] != null) {
