@@ -356,7 +356,7 @@ public class PrpgInventory : InterfaceInventory
 		}
 		
 		hero.GetInventory().SwapItems(fromSlot, toSlot);
-		SelectItem(fromSource, fromSlot);
+		SelectItem(fromSource, IsSlotEmpty(fromSource, fromSlot) ? toSlot : fromSlot);
 		PlayItemSpecificDropSound(fromSource, fromSlot);
 		Refresh();
 	}
