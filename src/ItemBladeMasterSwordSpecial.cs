@@ -140,7 +140,7 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 						AddDamageValue(0.35f - (chanceControl * 0.2f));
 						this.damageIce = this.damageIce + 2;
 						AddIceDamageValue(0.4f +(chanceControl * 0.2f));
-						this.slowDownM = this.slowDownM + 0.9f;
+						this.slowDownM = 0.9f;
 						AddSlowDownMultiplierValue(-0.01f);
 						break;
 					case 1:
