@@ -224,7 +224,7 @@ public class ItemDarkRangerBowSpecial : ItemDarkRangerBowRandom
                         AddDamageMultiplierValue(0.032f - 0.005f * penaltyModifier);
                         criticalChance += 0.1f;
                         AddCriticalChanceValue(0.0035f + 0.002f * penaltyModifier);
-                        attackSpeedMultiplier += 0.05f;
+                        attackSpeedMultiplier -= 0.05f;
                         AddAttackSpeedMultiplierValue(-0.0015f);
                         break;
                 }
