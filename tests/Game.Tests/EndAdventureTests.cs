@@ -271,6 +271,67 @@ public class EndAdventureTests : GameTest
 		Assert.False(GameController.hasSavedProgress);
 	}
 
+	// J18 rule (EndAdventureController.cs:711-739): when the game just ended earned achievements, their
+	// rows are shown and the achievements button stays to open them.
+	[Fact]
+	public void TheAchievementsButtonStaysWhenAchievementRowsAreShown()
+	{
+		catalogue = new Item[0];
+		Played(2, 130f, 3f);
+		BuildScenesAsTheyLoad(false);
+
+		WinTheLastMap();
+		Assert.True(AchievementRowsWorth() > 0);
+		RunScoring();
+
+		Assert.True(controller.achievementsButton.gameObject.active);
+	}
+
+	// J18: the final victory screen: once the camera has climbed and paused, the results come up
+	// with a row for each achievement the game earned (VictoryController.cs:235-238, 273-318).
+	[Fact]
+	public void TheVictoryScreenShowsARowForEachAchievementEarned()
+	{
+		AchievementTests.FreshPlayer();
+		Map.heroType = HeroType.BladeMaster;
+		Scoring.ClearAchievementCache();
+		Scoring.gameAchievementsCache[0] = true;
+		GameObject results = Inactive("Results");
+		Transform scroller = Child(new GameObject("AchievementScroller").transform, results);
+		GameObject row = Inactive("AchievementVicSprite");
+		AchievementVicSprite rowPrefab = row.AddComponent<AchievementVicSprite>();
+		rowPrefab.title = Child(SceneBits.Text("Title"), row);
+		rowPrefab.description = Child(SceneBits.Text("Description"), row);
+		rowPrefab.tick = Child(Button<ButtonSimple>("Tick").GetComponent<Sprite>(), row);
+		rowPrefab.frame = Child(Button<ButtonSimple>("Frame").GetComponent<Sprite>(), row);
+		EngineHost.MakePrefab(row);
+		SceneBits.Make<VictoryController>("VictoryController", v => {
+			v.camTransform = new GameObject("Camera", typeof(Camera)).transform;
+			v.camTransform.position = new Vector3(10f, 0f, 0f);
+			v.endY = 0.5f;
+			v.startLookAt = v.endLookAtTransform = new GameObject("LookAt").transform;
+			v.bladeMaster = Inactive("BladeMaster").AddComponent<BladeMasterInventory>();
+			v.bladeMaster.gameObject.AddComponent<Animation>();
+			v.bladeMaster.unitRenderer = v.bladeMaster.gameObject.AddComponent<MeshRenderer>();
+			v.bladeMaster.unitRenderer.sharedMaterial = new Material((Shader)null);
+			v.dragon = new GameObject("Dragon", typeof(MeshRenderer));
+			v.dragon.renderer.sharedMaterial = new Material((Shader)null);
+			v.particles = SceneBits.Emitter("Particles");
+			v.lateParticles = SceneBits.Emitter("LateParticles");
+			v.toBeActivated = new[] { results };
+			v.achievementScroller = scroller;
+			v.achievementPrefab = rowPrefab;
+			v.storyText = SceneBits.Text("Story");
+			v.continueText = SceneBits.Text("ContinueText");
+			v.buttonContinue = Button<ButtonSimple>("Continue");
+		});
+
+		EngineHost.Run(240);
+
+		Assert.Equal(1, scroller.childCount);
+		Assert.True(scroller.GetChild(0).gameObject.active);
+	}
+
 	// J18 rule (EndAdventureController.cs:293-316, 298-310): a map won under par earns 100 plus 150 for
 	// each started 15 seconds under par; at or over par it earns nothing.
 	[Theory]

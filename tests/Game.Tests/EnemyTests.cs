@@ -61,6 +61,59 @@ public class EnemyTests : GameTest
 			director.GetSizeOfPool(EnemySpawnType.MiniBossPool3), director.GetSizeOfPool(EnemySpawnType.MiniBossPool4) });
 	}
 
+	// J10 rule: a map swarm that needs water is not one of the four dry swarms (GetSwarms :548);
+	// fewer than four dry ones are repeated to fill the four slots that AddSwarm takes in turn for
+	// the swarm markers of a level (Director.AddSwarm :791-902).
+	[Fact]
+	public void DrySwarmsFillTheFourSlotsWhenAMapSwarmNeedsWater()
+	{
+		Swarm water = SwarmPrefab(4, 14, 4);
+		water.requiresWater = true;
+		LevelScene level = LevelWithSwarms(7, SwarmPrefab(1, 11, 1), SwarmPrefab(2, 12, 2), SwarmPrefab(3, 13, 3), water).Load();
+		LevelSetpiece piece = (LevelSetpiece)Object.FindObjectOfType(typeof(LevelSetpiece));
+
+		for (int i = 0; i < 4; i++)
+			Assert.False(level.director.AddSwarm(246, 63, 10, piece, -1f, -1f, null, false, true, 1f).requiresWater);
+	}
+
+	/// <summary>The effects' gib pool of a level: one piece with a mesh and a renderer, awake (so free).</summary>
+	static Gib PoolGib()
+	{
+		GameObject go = LevelBuild.Object("Gib");
+		MeshFilter mesh = LevelBuild.Add<MeshFilter>(go);
+		LevelBuild.Add<MeshRenderer>(go);
+		Gib gib = LevelBuild.Add<Gib>(go, g => g.meshF = mesh);
+		go.SetActiveRecursively(true);
+		return gib;
+	}
+
+	// J10 rule: a frozen enemy shatters into the pieces of the ice gibs prefab, which a pooled
+	// holder takes (EffectsController.MakeIceGibs :1401-1410, GibHolder.Restart :31-70); the level's
+	// end destroys the holder (EffectsController.DestroySelf, SceneController.cs:1331) and the next
+	// level's ice gibs still find every piece of the prefab.
+	[Fact]
+	public void IceGibsOfTheNextLevelStillFindThePrefabsPieces()
+	{
+		GameObject iceGibs = LevelBuild.Object("IceGibs");
+		Gib piece = LevelBuild.Add<Gib>(LevelBuild.Object("Piece", iceGibs.transform));
+		GibHolder prefab = LevelBuild.Add<GibHolder>(iceGibs, h => h.gibs = new Gib[] { piece });
+		EngineHost.MakePrefab(iceGibs);
+		for (int map = 0; map < 2; map++)
+		{
+			LevelScene level = new LevelScene().Load();
+			EffectsController effects = (EffectsController)Object.FindObjectOfType(typeof(EffectsController));
+			effects.prefabGibsIce = prefab;
+			effects.gibs = new Gib[] { PoolGib() };
+
+			effects.MakeIceGibs(level.hero.transform.position, Vector3.one, Quaternion.identity, 1f, 0f, 0f);
+
+			Assert.True(effects.gibs[0].gameObject.active);
+			effects.DestroySelf();
+			Application.LoadLevel("LoadScoring_iPhone");
+			EngineHost.Step();
+		}
+	}
+
 	// J10 rule: the maggot and mummy chances that barrels and urns roll against are the director's
 	// own when it has that prefab, else 0, with pools of maxMaggotsCount and maxMummiesCount
 	// (Director.ChooseEnemies :470-490; GetMaggotChance/GetMummyChance :1329-1337).

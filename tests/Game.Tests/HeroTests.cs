@@ -46,6 +46,32 @@ public class HeroTests : GameTest
 		Assert.Equal(0f, hero.experience);
 	}
 
+	// J9 rule: a level-up recalculates the hero's attacks, and the new level is added to the
+	// weapon's damage, shared out by its elements (BladeMaster.CalculateStats :337-339,
+	// DamageObject.AddDamage :210-232): at level 5 the base sword's 3 becomes 8.
+	[Fact]
+	public void ALevelUpAddsTheNewLevelToTheWeaponsDamage()
+	{
+		Platform._currentPlatform = PlatformType.XperiaPlay;
+		LevelScene level = EnemyTests.LevelWithMinions(50, 0f);
+		Hero hero = level.hero;
+		hero.SetLevel(4);
+		hero.AddExperience(90);
+		Assert.Equal(5, hero.GetLevel());
+		EngineHost.SetAxis("Horizontal", 1f);
+		for (int frame = 0; frame < 300 && hero.x < 241f; frame++)
+			EngineHost.Step();
+		Enemy minion = EnemyTests.SpawnMinion(level, (int)hero.x + 1, (int)hero.z);
+
+		EngineHost.SetKey(XperiaPlay.Cross, true);
+		EngineHost.Step();
+		EngineHost.SetKey(XperiaPlay.Cross, false);
+		EngineHost.SetAxis("Horizontal", 0f);
+		LevelScene.RunFor(0.4f);
+
+		Assert.Equal(50 - 8, minion.health);
+	}
+
 	// J9 rule: surplus experience carries over into further levels, each at its own requirement
 	// (Hero.experience setter); a level-up refills health at the new level's maximum and saves
 	// the new level (Hero.level setter, Hero.cs:388-425; BladeMaster max health 35 + 4.2L +
@@ -147,5 +173,66 @@ public class HeroTests : GameTest
 		Assert.Equal(50 - 3, minion.health);
 		// Energy then drains slowly once 0.2 s have passed since the hit.
 		Assert.InRange(hero.energy, 0.07f, 0.0751f);
+	}
+
+	// J9 rule (Hero.FindShards :614-625; BladeMaster.CalculateDamageShardEffect :394-402): a level
+	// begun with a fully charged damage shard in the bag multiplies the sword's swing by the shard's
+	// extra damage.
+	[Fact]
+	public void AChargedDamageShardDoublesTheSwordsSwing()
+	{
+		Platform._currentPlatform = PlatformType.XperiaPlay;
+		LevelScene level = EnemyTests.LevelWithMinions(50, 0f);
+		Hero hero = level.hero;
+		SoulShard shard = LevelBuild.Scene<SoulShard>("Soul Shard", s =>
+		{
+			s.unlockableType = UnlockableType.SoulShard;
+			s.shardType = SoulShardType.Damage;
+			s.extraDamageMultiplier = 2f;
+			s.maxCharge = 40;
+		});
+		shard.SetCharge(40);
+		hero.GetInventory().AddItem(shard, 0);
+		hero.BeginLevel();
+		EngineHost.SetAxis("Horizontal", 1f);
+		for (int frame = 0; frame < 300 && hero.x < 241f; frame++)
+			EngineHost.Step();
+		Enemy minion = EnemyTests.SpawnMinion(level, (int)hero.x + 1, (int)hero.z);
+
+		EngineHost.SetKey(XperiaPlay.Cross, true);
+		EngineHost.Step();
+		EngineHost.SetKey(XperiaPlay.Cross, false);
+		EngineHost.SetAxis("Horizontal", 0f);
+		LevelScene.RunFor(0.4f);
+
+		Assert.Equal(50 - 3 * 2, minion.health);
+	}
+
+	// J9: an ice shard with a chain left keeps flying after a hit (IceShard.Update :325-341) and
+	// strikes the next enemy in line: charge 1 deals 10 x 2.15 to the first, the chain drops it to
+	// 0.5, and the second takes 10 x 1.15.
+	[Fact]
+	public void AnIceShardWithAChainLeftHitsTheNextEnemyToo()
+	{
+		LevelScene level = EnemyTests.LevelWithMinions(50, 0f);
+		Enemy first = EnemyTests.SpawnMinion(level, 244, 63);
+		Enemy second = EnemyTests.SpawnMinion(level, 248, 63);
+		GameObject go = LevelBuild.Object("IceShard");
+		LevelBuild.Add<MeshRenderer>(go, r => r.material = new Material(Shader.Find("IceShard")));
+		IceShard shard = LevelBuild.Add<IceShard>(go, s =>
+		{
+			s.trail1 = LevelBuild.Add<TrailRenderer>(LevelBuild.Object("Trail1", go.transform));
+			s.trail2 = LevelBuild.Add<TrailRenderer>(LevelBuild.Object("Trail2", go.transform));
+			s.trail3 = LevelBuild.Add<TrailRenderer>(LevelBuild.Object("Trail3", go.transform));
+			s.projectileSound = LevelBuild.Add<ProjectileSound>(go);
+		});
+		go.SetActiveRecursively(true);
+
+		shard.Restart(new ProjectileInfo(1f, 0f, 0f, 1f, false), new DamageObject(10, 0, 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, 0, false, 0, 0, 1, 1, 0, 0, 1, 1, false),
+			level.hero.transform, new Vector3(241f, 0f, first.z), 90f, true, 1f);
+		LevelScene.RunFor(1f);
+
+		Assert.Equal(50 - 22, first.health);
+		Assert.Equal(50 - 12, second.health);
 	}
 }

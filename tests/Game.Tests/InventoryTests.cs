@@ -311,4 +311,35 @@ public class InventoryTests : ItemJobsTest
 		Assert.Equal(2.4f, primary.damageM, 4);
 		Assert.Equal(0.15f, primary.criticalChance, 4);
 	}
+
+	// J13 rule (PrpgInterface.SwitchToInventory :183-201; SceneController.OpenInventory :197-237): while
+	// a full respawn shard revives the hero (Hero.Death :1865-1875, Respawn :1767-1790), his health is
+	// spent, so the inventory does not open, and the HUD stays shown.
+	[Fact]
+	public void InventoryButtonWhileTheHeroRespawnsLeavesTheHudShown()
+	{
+		LevelScene level = new LevelScene { startPieceContent = piece => LevelScene.Spikes(piece, 243.5f, 63.5f) }.Load();
+		PrpgInterface ui = MakeInterface();
+		SoulShard shard = LevelBuild.Scene<SoulShard>("Soul Shard", s =>
+		{
+			s.unlockableType = UnlockableType.SoulShard;
+			s.shardType = SoulShardType.Respawn;
+			s.maxCharge = 40;
+		});
+		shard.SetCharge(40);
+		level.hero.GetInventory().AddItem(shard, 0);
+		EngineHost.Step();
+		level.hero.health = 1;
+		level.WalkHeroEastTo(243.5f - 1.4f);
+		for (int frame = 0; frame < 300 && level.hero.health > 0; frame++)
+			EngineHost.Step();
+		Assert.True(level.hero.health <= 0, "the spikes hit the hero");
+
+		ui.hud.inventoryButton.SimulatePress(true);
+		ui.hud.inventoryButton.SimulatePress(false);
+		EngineHost.Step();
+
+		Assert.Equal(InterfaceMode.Hud, ui.mode);
+		Assert.True(ui.hud.IsVisible);
+	}
 }

@@ -511,6 +511,37 @@ public class LevelTests : GameTest
 		Assert.Equal(full - 4, hero.health);
 	}
 
+	static void Boulder(Transform piece, float x, float z)
+	{
+		GameObject go = LevelBuild.Object("Boulder", piece);
+		go.transform.localPosition = LevelScene.InPiece(x, z);
+		LevelBuild.Add<MeshRenderer>(go);
+		Transform trigger = LevelBuild.Object("Switch", go.transform).transform;
+		trigger.localPosition = new Vector3(-3f, 0f, 0f);
+		BoulderSound sounds = LevelBuild.Add<BoulderSound>(go);
+		LevelBuild.Add<BoulderTrap>(go, b => { b.tiggerObject = trigger; b.sound = sounds; });
+	}
+
+	// J11 rule: a released boulder rolls to a wall and, with no open way on, stops and walls off a
+	// 7 by 7 square around itself (BoulderTrap.CallBack, Stop :244-261); when the hero revives
+	// (Map.ReviveHero) the trap resets and that square is ground again (BoulderTrap.Reset :118-146).
+	[Fact]
+	public void BoulderWallsAreClearedWhereItStoppedWhenTheHeroRevives()
+	{
+		LevelScene level = new LevelScene { startPieceContent = piece => Boulder(piece, 246.5f, 74.5f) }.Load();
+		BoulderTrap boulder = (BoulderTrap)UnityEngine.Object.FindObjectOfType(typeof(BoulderTrap));
+		// Rolls +x to the room's edge; this wall closes the way back along -z there.
+		level.map.MakeTileWall(251, 72);
+
+		boulder.CallBack();
+		LevelScene.RunFor(2.5f);
+		Assert.True(level.map.IsTileWall(253, 74), "the boulder stopped at the edge and walled its square");
+		level.map.ReviveHero();
+
+		for (int row = 248; row <= 254; row++)
+			Assert.False(level.map.IsTileWall(row, 74), "row " + row);
+	}
+
 	static ExplodingBarrel Barrel(Transform piece, float x, float z, ElementType type)
 	{
 		GameObject go = LevelBuild.Object("Barrel", piece);

@@ -414,6 +414,30 @@ public class MenuTests : GameTest
 			Assert.Equal(0.25f, P31Prefs.GetFloat("musicVolume"));
 	}
 
+	// J3 rule (Credits.cs:19-41): a credits screen with no publisher names (a build without a
+	// publisher) still fills in the thanks and the version when the options show it.
+	[Fact]
+	public void Credits_WithoutPublisherNamesStillShowTheThanksAndVersion()
+	{
+		Settings(false);
+		MenuScene menu = MenuScene.Build();
+		EngineHost.Step();
+		TextSheet sheet = new GameObject("TextSheet").AddComponent<TextSheet>();
+		Credits credits = menu.credits.AddComponent<Credits>();
+		credits.developmentNames = Text(sheet, "Names");
+		credits.developmentDescriptions = Text(sheet, "Descriptions");
+		credits.specialThanksNames = Text(sheet, "Thanks");
+		credits.playerThanks = Text(sheet, "PlayerThanks");
+		credits.version = Text(sheet, "Version");
+		credits.version.text = "Version";
+
+		menu.options.ShowCredits(true);
+		EngineHost.Step();
+
+		Assert.EndsWith("All of our families and loved ones", credits.specialThanksNames.Text);
+		Assert.Equal("Version V1.10", credits.version.Text);
+	}
+
 	// J3 rule (:289-303): on its second frame the menu fades the main music in and, on a first run,
 	// sets up the achievement list.
 	[Fact]
@@ -434,6 +458,29 @@ public class MenuTests : GameTest
 		Assert.NotNull(Scoring.achievements[0]);
 		EngineHost.Run(60);
 		Assert.InRange(music.volume, 0.3f, 0.5f);
+	}
+
+	// J3 rule (ButtonSimple.cs:85-114): a menu button placed by screen margins, with its unset
+	// sides NaN as the layout's margins are (Control.cs:51-86), sits at the margin that is set: here
+	// 40 pixels from the right edge, at its own height.
+	[Fact]
+	public void MainMenu_ButtonPinnedToTheRightEdgeSitsAtItsMargin()
+	{
+		Settings(false);
+		Camera ui = new GameObject("UICamera").AddComponent<Camera>();
+		ui.isOrthoGraphic = true;
+		ui.transform.position = new Vector3(0, 0, -10);
+		GameObject go = new GameObject("ButtonOptions", typeof(Sprite));
+		go.active = false;
+		ButtonSimple button = go.AddComponent<ButtonSimple>();
+		button.forceScreenPosition = true;
+		button.screenMargin = new Margin(float.NaN, float.NaN, 40, float.NaN);
+		button.uiCamera = ui;
+		go.active = true;
+
+		Vector3 onScreen = ui.WorldToScreenPoint(button.transform.position);
+		Assert.Equal(Screen.width - 40, onScreen.x, 3);
+		Assert.Equal(Screen.height / 2, onScreen.y, 3);
 	}
 
 	// J3 rule (ButtonContinue.cs:10-17, GameController.CheckSavedProgress): a full build offers

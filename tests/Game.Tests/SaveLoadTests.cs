@@ -283,4 +283,23 @@ public class SaveLoadTests : GameTest
 		Assert.True(ContentController.IsUnlocked(UnlockableType.Sword, ElementType.Physical));
 		Assert.Equal(-1, P31Prefs.GetInt("Unlocked_UnlockableType_Plenty_Arrows"));
 	}
+
+	// J20 rule (Scoring.SetInitialGameStats; PlayerData.SaveStats :421-434, LoadStats :107-137): a new
+	// game saves its empty weapon and element lists over the last game's, so none of those load back.
+	[Fact]
+	public void ANewGameLoadsNoWeaponsOrElementsOfTheLastGame()
+	{
+		Scoring.SetInitialAchievements(new bool[Scoring.achievements.Length, 3]);
+		Scoring.totalTime = 100f;
+		Scoring.weaponStatsInGame = new List<WeaponStat> { new WeaponStat("Sword") };
+		Scoring.elementStatsInGame = new List<ElementStat> { new ElementStat(ElementType.Fire) };
+		PlayerData.SaveStats();
+		Scoring.SetInitialGameStats();
+
+		Restart();
+		PlayerData.LoadStats();
+
+		Assert.Empty(Scoring.weaponStatsInGame);
+		Assert.Empty(Scoring.elementStatsInGame);
+	}
 }
