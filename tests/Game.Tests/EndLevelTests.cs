@@ -92,7 +92,7 @@ public class EndLevelTests : GameTest
 
 	/// <summary>
 	/// The first map of adventure 1 with a level-end TriggerMaker for the door on tiles 242 to 245 of
-	/// the hero's row (TriggerMaker.cs:26-29), and the hero walked into it (Map.4.cs:124-133) after
+	/// the hero's row (TriggerMaker.cs:26-29), and the hero walked into it (Map.Movement.cs:124-133) after
 	/// 95.4 s of play.
 	/// </summary>
 	void WalkIntoTheLevelEnd(DoorType door)

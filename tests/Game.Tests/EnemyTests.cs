@@ -187,7 +187,7 @@ public class EnemyTests : GameTest
 		return enemy;
 	}
 
-	// J10 rule: a unit hit by an area attack (Map.DamageArea, Map.2.cs:618) takes each element's
+	// J10 rule: a unit hit by an area attack (Map.DamageArea, Map.SetupAndCollisions.cs:618) takes each element's
 	// damage times the falloff (R - d)/R, where R is the area's radius plus the unit's, less its
 	// resistance to that element, rounded and summed (Enemy.ReduceHealth, Enemy.cs:282-330).
 	[Theory]

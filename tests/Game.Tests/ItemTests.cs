@@ -11,7 +11,7 @@ public class ItemTests : ItemJobsTest
 		return item;
 	}
 
-	// J13 (item generation): at the start of a level Map.CollectItems (Map.2.cs:37-96) clones the
+	// J13 (item generation): at the start of a level Map.CollectItems (Map.SetupAndCollisions.cs:37-96) clones the
 	// catalogue's items for the shop and the drops: the cheap offer priced from the hero's budget
 	// (spendable gold + 8*L*L, L the item drop level), the first special offer from 8 * (budget + 50),
 	// the drops set up at level L; each clone takes the next of the five variations, kept in the prefs

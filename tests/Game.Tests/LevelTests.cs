@@ -452,7 +452,7 @@ public class LevelTests : GameTest
 		}
 	}
 
-	// J8 rule: Map.CollectItems (Map.2.cs:37-95) prices the shop from the budget g = expendable
+	// J8 rule: Map.CollectItems (Map.SetupAndCollisions.cs:37-95) prices the shop from the budget g = expendable
 	// gold (gold + 25 per treasure level T, the inventory not yet built) + 8 L^2 (L: item drop
 	// level): cheap items at g and level min(1 + (int)(g - 30)^0.35, L) + 1; quest items at level L;
 	// special item i of n at (g + 50)(8 - i)/n + (g' + 5T^2 + 250) i/n with g' = g + 7 L^2, level

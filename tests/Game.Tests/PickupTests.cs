@@ -74,7 +74,7 @@ public class PickupTests : ItemJobsTest
 		Assert.Equal(healthCounted, Scoring.perMapHealthUsed);
 	}
 
-	// J11/J12 rule (Map.MakeCoinsAround, Map.6.cs:626-659, called when a statue breaks): each open tile
+	// J11/J12 rule (Map.MakeCoinsAround, Map.AttacksAndDrops.cs:626-659, called when a statue breaks): each open tile
 	// around gets a coin that starts most of the way to the tile and flies on out toward it (the
 	// statue's own tile, at no distance, has no direction to check).
 	[Fact]
