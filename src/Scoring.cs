@@ -135,8 +135,8 @@ public static class Scoring {
     /// <summary>
     /// Evaluates one achievement's condition. Points are added and the platform-update flag is set
     /// only the first time an overall achievement is earned; per-map ones never add points. Every
-    /// success is appended to achievementCache, so a condition that stays true adds the same entry
-    /// again on each call.
+    /// success is appended to achievementCache. Achievement.Check fails once the achievement is held in
+    /// its scope (map, game or overall), so a condition that stays true succeeds once in that scope.
     /// </summary>
     private static bool CheckAchievement(int achievementIndex, bool display) {
         if (achievements[achievementIndex].Check()) {
