@@ -37,12 +37,12 @@ public class BladeMasterInventory : BladeMaster
 			if (map != null)
 			{
 				Map.SetInventoryHero(this);
-				x = base.transform.position.x;
-				z = base.transform.position.z;
+				x = transform.position.x;
+				z = transform.position.z;
 				// Idle runs at a third of its speed and loops until an antic or victory
 				// cross-fades over it.
-				base.animation["Idle"].speed = 0.33f;
-				base.animation["Idle"].wrapMode = WrapMode.Loop;
+				animation["Idle"].speed = 0.33f;
+				animation["Idle"].wrapMode = WrapMode.Loop;
 				attackVariation = -1;
 				leftSwipe.time = 0f;
 				rightSwipe.time = 0f;
@@ -104,32 +104,32 @@ public class BladeMasterInventory : BladeMaster
 				{
 					if (anticCounter % 2 == 0)
 					{
-						base.animation.CrossFade("Victory1", 0.2f);
+						animation.CrossFade("Victory1", 0.2f);
 						// Waits out the clip's real duration less a 0.1 s margin, e.g. length 2 at
 						// speed 1 gives 1.9 s.
-						animationIdleCounter = base.animation["Victory1"].length / base.animation["Victory1"].speed - 0.1f;
+						animationIdleCounter = animation["Victory1"].length / animation["Victory1"].speed - 0.1f;
 					}
 					else
 					{
-						base.animation.CrossFade("Victory2", 0.2f);
-						animationIdleCounter = base.animation["Victory2"].length / base.animation["Victory2"].speed - 0.1f;
+						animation.CrossFade("Victory2", 0.2f);
+						animationIdleCounter = animation["Victory2"].length / animation["Victory2"].speed - 0.1f;
 					}
 				}
 				else if (anticCounter % 2 == 0)
 				{
-					base.animation["InventoryAntic1"].speed = 0.7f;
-					base.animation.CrossFade("InventoryAntic1", 0.2f);
-					animationIdleCounter = base.animation["InventoryAntic1"].length / base.animation["InventoryAntic1"].speed - 0.05f;
+					animation["InventoryAntic1"].speed = 0.7f;
+					animation.CrossFade("InventoryAntic1", 0.2f);
+					animationIdleCounter = animation["InventoryAntic1"].length / animation["InventoryAntic1"].speed - 0.05f;
 				}
 				else
 				{
-					base.animation["InventoryAntic2"].speed = 0.7f;
-					base.animation.CrossFade("InventoryAntic2", 0.2f);
-					animationIdleCounter = base.animation["InventoryAntic2"].length / base.animation["InventoryAntic2"].speed - 0.05f;
+					animation["InventoryAntic2"].speed = 0.7f;
+					animation.CrossFade("InventoryAntic2", 0.2f);
+					animationIdleCounter = animation["InventoryAntic2"].length / animation["InventoryAntic2"].speed - 0.05f;
 				}
 				// A negative start adds a pause, so the next antic comes between about 4 and 8 s
 				// later with the 2 s threshold.
-				animationCounter = 0f - UnityEngine.Random.value * 4f - 2f;
+				animationCounter = -UnityEngine.Random.value * 4f - 2f;
 			}
 		}
 		else
@@ -137,13 +137,13 @@ public class BladeMasterInventory : BladeMaster
 			animationIdleCounter -= t;
 			if (animationIdleCounter <= 0f)
 			{
-				base.animation.CrossFade("Idle", 0.5f);
+				animation.CrossFade("Idle", 0.5f);
 			}
 		}
 	}
 
 	public void PlayVictoryAnimation()
 	{
-		base.animation.CrossFade("Victory2", 0.2f);
+		animation.CrossFade("Victory2", 0.2f);
 	}
 }
