@@ -41,8 +41,8 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 	protected void AddElementValues(ElementType eType) {
 
 		// Same chanceControl and damageLevelControl formulas as the single-element setup.
-		float chanceControl = 1 - ((float) randomVariation * 0.25f);
-		float damageLevelControl = Mathf.Clamp(1 - ((float) randomLevel * 0.05f), 0f, 1f);
+		float chanceControl = 1 - (randomVariation * 0.25f);
+		float damageLevelControl = Mathf.Clamp(1 - (randomLevel * 0.05f), 0f, 1f);
 
 		switch(eType) {
 
@@ -54,7 +54,7 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 				switch(randomVariation % 2) {
 					case 0:
 						//Striker
-						this.damage = this.damage + 3;
+						this.damage += 3;
 						AddDamageValue(1.05f - (chanceControl * 0.1f));
 						this.criticalChance = this.criticalChance + 0.05f + (chanceControl * 0.04f);
 						AddCriticalChanceValue(0.005f +(chanceControl * 0.005f));
@@ -63,7 +63,7 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 						break;
 					default:
 						//Cutter
-						this.damage = this.damage + 3;
+						this.damage += 3;
 						AddDamageValue(1.1f - (chanceControl * 0.2f));
 						this.criticalChance = this.criticalChance + 0.05f + (chanceControl * 0.03f);
 						AddCriticalChanceValue(0.005f +(chanceControl * 0.004f));
@@ -76,31 +76,31 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 				switch(randomVariation % 3) {
 					case 0:
 						//Flamer
-						this.damage = this.damage + 2;
+						this.damage += 2;
 						AddDamageValue(0.6f - (chanceControl * 0.2f));
-						this.fireDOT = this.fireDOT + 1;
+						this.fireDOT += 1;
 						AddFireDamageValue(0.48f +(chanceControl * 0.3f));
-						this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.05f;
+						this.attackSpeedMultiplier -= 0.05f;
 						AddAttackSpeedMultiplierValue(-0.0011f);
 						this.comboGainMultiplier += 0.05f;
 						AddComboGainMultiplierValue(0.02f);
 						break;
 					case 1:
 						//Ember
-						this.damageFire = this.damageFire + 1;
+						this.damageFire += 1;
 						AddFireDamageValue(0.2f - (chanceControl * 0.1f));
-						this.fireDOT = this.fireDOT + 2;
+						this.fireDOT += 2;
 						AddFireDOTValue(0.9f + (chanceControl * 0.2f));
 						this.comboGainMultiplier += 0.05f;
 						AddComboGainMultiplierValue(0.03f);
 						break;
 					default:
 						//Scalder
-						this.damage = this.damage + 1;
+						this.damage += 1;
 						AddDamageValue(0.4f - (chanceControl * 0.1f));
-						this.fireDOT = this.fireDOT + 2;
+						this.fireDOT += 2;
 						AddFireDOTValue(0.6f + (chanceControl * 0.2f));
-						this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.05f; 
+						this.attackSpeedMultiplier -= 0.05f; 
 						AddAttackSpeedMultiplierValue(-0.001f);
 						this.comboGainMultiplier += 0.05f;
 						AddComboGainMultiplierValue(0.024f);
@@ -113,9 +113,9 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 						//Firey
 						this.damage += 1;
 						AddDamageValue(0.6f - (chanceControl * 0.2f));
-						this.fireDOT = this.fireDOT + 2;
+						this.fireDOT += 2;
 						AddFireDamageValue(0.5f +(chanceControl * 0.2f));
-						this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.04f;
+						this.attackSpeedMultiplier -= 0.04f;
 						AddAttackSpeedMultiplierValue(-0.0012f);
 
 						this.fireyExplodingCorpses = true;
@@ -125,7 +125,7 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 						//burnous
 						this.damage += 1;
 						AddDamageValue(0.2f - (chanceControl * 0.1f));
-						this.fireDOT = this.fireDOT + 3;
+						this.fireDOT += 3;
 						AddFireDOTValue(1f + (chanceControl * 0.2f));
 						this.fireyExplodingCorpses = true;
 						break;
@@ -136,16 +136,16 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 				switch(randomVariation % 3) {
 					case 0:
 						//Freezer
-						this.damage = this.damage + 1;
+						this.damage += 1;
 						AddDamageValue(0.35f - (chanceControl * 0.2f));
-						this.damageIce = this.damageIce + 2;
+						this.damageIce += 2;
 						AddIceDamageValue(0.4f +(chanceControl * 0.2f));
 						this.slowDownM = 0.9f;
 						AddSlowDownMultiplierValue(-0.01f);
 						break;
 					case 1:
 						//Chiller
-						this.damage = this.damage + 1;
+						this.damage += 1;
 						AddDamageValue(0.4f - (chanceControl * 0.2f));
 						this.damageIce = 2;
 						AddIceDamageValue(0.6f +(chanceControl * 0.2f));
@@ -154,9 +154,9 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 						break;
 					default:
 						//Icicle
-						this.damage = this.damage + 1;
+						this.damage += 1;
 						AddDamageValue(0.2f);
-						this.damageIce = this.damageIce + 1;
+						this.damageIce += 1;
 						AddIceDamageValue(0.5f);
 						this.slowDownM = 0.75f;
 						AddSlowDownMultiplierValue(-0.01f);
@@ -170,23 +170,23 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 				AddVampirismValue(0.0004f + 0.002f * chanceControl);
 
 				if(randomVariation % 3 == 0) {
-					this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.04f;
+					this.attackSpeedMultiplier -= 0.04f;
 					AddAttackSpeedMultiplierValue(-0.0015f);
 				}
 				else {
-					this.auraVampirism = this.auraVampirism +0.002f;
+					this.auraVampirism += 0.002f;
 				}
 				break;
 			case ElementType.Poison:
-				this.damage = this.damage + 1;
+				this.damage += 1;
 				AddDamageValue(0.5f - (chanceControl * 0.25f));
-				this.poisonDOT = this.poisonDOT + 2;
+				this.poisonDOT += 2;
 				AddPoisonDamageValue(0.64f + (chanceControl * 0.33f));
 				if(randomVariation % 2 == 0) {
 					AddPoisonDamageValue(0.3f);
 				}
 				else {
-					this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.04f;
+					this.attackSpeedMultiplier -= 0.04f;
 					AddAttackSpeedMultiplierValue(-0.0015f - 0.001f * chanceControl);
 				}
 				break;
@@ -194,20 +194,20 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 				switch(randomVariation % 2) {
 					case 0:
 						//Phaser
-						this.damage = this.damage + 1;
+						this.damage += 1;
 						AddDamageValue(0.5f - (chanceControl * 0.2f));
-						this.damageEthereal = this.damageEthereal + 1;
+						this.damageEthereal += 1;
 						AddEtherealDamageValue(0.65f + (chanceControl * 0.2f));
-						this.weakenChance = this.weakenChance + 0.03f;
+						this.weakenChance += 0.03f;
 						AddWeakenChanceValue(0.0035f);
 						break;
 					default:
 						//stricter
-						this.damage = this.damage + 1;
+						this.damage += 1;
 						AddDamageValue(0.5f - (chanceControl * 0.2f));
-						this.damageEthereal = this.damageEthereal + 1;
+						this.damageEthereal += 1;
 						AddEtherealDamageValue(0.55f + (chanceControl * 0.2f));
-						this.weakenChance = this.weakenChance + 0.04f;
+						this.weakenChance += 0.04f;
 						AddWeakenChanceValue(0.004f);
 						break;
 				}
@@ -222,26 +222,26 @@ public class ItemBladeMasterSwordSpecial: ItemBladeMasterSwordRandom {
 					break;
 				default:
 					//Shocker			  
-					this.damage = this.damage + 3;
+					this.damage += 3;
 					AddDamageValue(1.2f - (chanceControl * 0.2f));
-					this.knockBack = this.knockBack + 0.1f;
+					this.knockBack += 0.1f;
 					AddKnockBackValue(0.01f + (0.025f * chanceControl));
 					break;
 				}
 				// This runs after the Lightning switch with the same parity, giving even
 				// variations extra speed and odd ones more damage.
 				if(randomVariation % 2 == 0) {
-					this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.04f;
+					this.attackSpeedMultiplier -= 0.04f;
 					AddAttackSpeedMultiplierValue(-0.0008f);
 				}
 				else {
-					this.damage = this.damage + 2;
+					this.damage += 2;
 					AddDamageValue(0.2f);
 				}
 				break;
 			default:
-				this.damage = this.damage + 2 + (int)Mathf.Round((float) this.randomLevel * 0.87f);
-				this.criticalChance = 0.0125f * (float)this.randomLevel;
+				this.damage = this.damage + 2 + (int)Mathf.Round(this.randomLevel * 0.87f);
+				this.criticalChance = 0.0125f * this.randomLevel;
 				break;
 		}
 
