@@ -14,10 +14,10 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 
 		// chanceControl falls as the variation rises: 0 gives 1, 1 gives 0.75, 4 gives 0.
 		// Variations above 4 make it negative, which flips the sign of every term it scales.
-		float chanceControl = 1 - ((float) randomVariation * 0.25f);
+		float chanceControl = 1 - (randomVariation * 0.25f);
 		// damageLevelControl shrinks with level and is clamped to 0..1, e.g. level 10 gives 0.5,
 		// and level 20 and above gives 0.
-		float damageLevelControl = Mathf.Clamp(1 - ((float) randomLevel * 0.05f), 0f, 1f);
+		float damageLevelControl = Mathf.Clamp(1 - (randomLevel * 0.05f), 0f, 1f);
 
 		switch(elementType) {
 			case ElementType.Physical:
@@ -30,7 +30,7 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						this.damage = 2;
 						AddDamageValue(1f - 0.03f * damageLevelControl);
 						AddCriticalChanceValue(0.003f);
-						this.criticalChance = this.criticalChance + 0.02f;
+						this.criticalChance += 0.02f;
 								
 						//rare
 						if(this.rareItem) {
@@ -51,7 +51,7 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						if(this.rareItem) {
 							// A lower attackSpeedMultiplier is the speed bonus here, so rares
 							// subtract from it.
-							this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.02f;
+							this.attackSpeedMultiplier -= 0.02f;
 							AddAttackSpeedMultiplierValue(-0.002f);
 						}
 						SetSpeedSuffix(randomLevel);
@@ -61,24 +61,24 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						this.damage = 2;
 						AddDamageValue(0.9f - 0.03f * damageLevelControl);
 						AddCriticalChanceValue(0.003f);
-						this.criticalChance = this.criticalChance + 0.02f;
+						this.criticalChance += 0.02f;
 
 						//rare
 						if(this.rareItem) {
-							this.criticalsMultiplier = this.criticalsMultiplier + 0.025f * (float) randomLevel;
+							this.criticalsMultiplier += 0.025f * randomLevel;
 						}
 						break;
 					case 3:
 						//Pommel
 						this.damage = 3;
 						AddDamageValue(0.93f);
-						this.comboGainMultiplier = 1.05f + ((float) randomLevel * 0.05f);
+						this.comboGainMultiplier = 1.05f + (randomLevel * 0.05f);
 						
 						//New Naming
 						SetRageSuffix(randomLevel);
 						//Rares
 						if(this.rareItem) {
-							this.knockBack = this.knockBack + (0.0125f * (float) randomLevel);
+							this.knockBack += 0.0125f * randomLevel;
 						}
 						break;
 					default:
@@ -90,7 +90,7 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						SetSpeedSuffix(randomLevel);
 						//rare
 						if(this.rareItem) {
-							this.criticalChance = this.criticalChance + 0.01f;
+							this.criticalChance += 0.01f;
 							AddCriticalChanceValue(0.0037f);
 						}
 						break;
@@ -113,11 +113,11 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 							// never runs; the same applies to the odd Cutter case below, where
 							// only the else branch can run.
 							if(randomVariation %2 == 0) {
-								this.criticalChance = this.criticalChance + 0.05f;
+								this.criticalChance += 0.05f;
 								AddCriticalsMultiplierValue(0.03f);
 							}
 							else {
-								this.damageMultiplier = this.damageMultiplier + 0.15f;
+								this.damageMultiplier += 0.15f;
 								AddDamageMultiplierValue(0.02f);
 							}
 						}
@@ -132,11 +132,11 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						//rare
 						if(this.rareItem) {
 							if(randomVariation %2 == 0) {
-								this.criticalChance = this.criticalChance + 0.05f;
+								this.criticalChance += 0.05f;
 								AddCriticalChanceValue(0.007f);
 							}
 							else {
-								this.damageMultiplier = this.damageMultiplier + 0.15f;
+								this.damageMultiplier += 0.15f;
 								AddDamageMultiplierValue(0.02f);
 							}
 						}
@@ -154,7 +154,7 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						AddDamageValue(0.55f - (chanceControl * 0.2f) - (0.02f * damageLevelControl));
 						this.damageFire = 1;
 						AddFireDamageValue(0.48f + (chanceControl * 0.2f));
-						this.criticalChance = this.criticalChance + 0.02f;
+						this.criticalChance += 0.02f;
 						AddCriticalChanceValue(0.003f);
 						//rare
 						if(this.rareItem) {
@@ -199,7 +199,7 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						this.slowDownM = 0.9f;
 						AddSlowDownMultiplierValue(-0.01f);
 						AddCriticalChanceValue(0.0025f);
-						this.criticalChance = this.criticalChance + 0.02f;
+						this.criticalChance += 0.02f;
 						break;
 					case 1:
 						//Chiller
@@ -235,26 +235,26 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 				// Variation modulo 3 picks crit (1), speed (0) or extra vampirism (2).
 				if(randomVariation % 3 == 1) {
 					AddCriticalChanceValue(0.005f);
-					this.criticalChance = this.criticalChance + 0.02f;
+					this.criticalChance += 0.02f;
 					if(this.rareItem) {
-						this.criticalChance = this.criticalChance + 0.02f;
+						this.criticalChance += 0.02f;
 						AddCriticalChanceValue(0.005f);
 					}
 				}
 				else if(randomVariation % 3 == 0) {
-					this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.08f;
+					this.attackSpeedMultiplier -= 0.08f;
 					AddAttackSpeedMultiplierValue(-0.002f);
 					if(this.rareItem) {
-						this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.08f;
+						this.attackSpeedMultiplier -= 0.08f;
 						AddAttackSpeedMultiplierValue(-0.003f);
 					}
 				}
 				else {
-					this.auraVampirism = this.auraVampirism +0.002f;
+					this.auraVampirism += 0.002f;
 					// In the vampirism branch the extra bonus is given only when the sword is not
 					// rare.
 					if(!this.rareItem) {
-						this.auraVampirism = this.auraVampirism +0.004f;
+						this.auraVampirism += 0.004f;
 						AddVampirismValue(0.0003f);
 					}
 				}
@@ -272,7 +272,7 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 				if(this.rareItem) {
 					switch(randomVariation % 3) {
 						case 0:
-							this.attackSpeedMultiplier = this.attackSpeedMultiplier + -0.02f;
+							this.attackSpeedMultiplier += -0.02f;
 							AddAttackSpeedMultiplierValue(-0.003f);
 							break;
 						case 1:
@@ -296,7 +296,7 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						AddDamageValue(0.5f - (chanceControl * 0.2f));
 						this.damageEthereal = 1;
 						AddEtherealDamageValue(0.65f + (chanceControl * 0.2f));
-						this.weakenChance = this.weakenChance + 0.03f;
+						this.weakenChance += 0.03f;
 						AddWeakenChanceValue(0.0035f);
 
 						if(this.rareItem) {
@@ -310,10 +310,10 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						AddDamageValue(0.5f - (chanceControl * 0.2f));
 						this.damageEthereal = 1;
 						AddEtherealDamageValue(0.55f  + (chanceControl * 0.2f));
-						this.weakenChance = this.weakenChance + 0.04f;
+						this.weakenChance += 0.04f;
 						AddWeakenChanceValue(0.004f);
 						if(this.rareItem) {
-							this.weakenChance = this.weakenChance + 0.03f;
+							this.weakenChance += 0.03f;
 							AddWeakenChanceValue(0.002f);
 							AddEtherealDamageValue(0.3f);
 						}
@@ -329,9 +329,9 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 						AddDamageValue(0.8f - (chanceControl * 0.2f));
 						AddStunValue(0.002f + (0.002f * chanceControl));
 
-						this.attackSpeedMultiplier = this.attackSpeedMultiplier - (0.05f + (0.05f * chanceControl));
+						this.attackSpeedMultiplier -= 0.05f + (0.05f * chanceControl);
 						if(this.rareItem) {
-							this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.1f;
+							this.attackSpeedMultiplier -= 0.1f;
 						}
 						SetStunSuffix(randomLevel);
 						
@@ -340,14 +340,14 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 					//Shocker			  
 					this.damage = 3;
 					AddDamageValue(1.2f - (chanceControl * 0.2f));
-					this.knockBack = this.knockBack + 0.1f;
+					this.knockBack += 0.1f;
 					AddKnockBackValue(0.01f + (0.025f * chanceControl));
 
 					this.attackSpeedMultiplier = 1.1f + (chanceControl * 0.14f);
 					AddAttackSpeedMultiplierValue(-0.01f);
 					if (this.rareItem) {
 						AddKnockBackValue(0.05f);
-						this.attackSpeedMultiplier = this.attackSpeedMultiplier - 0.05f;
+						this.attackSpeedMultiplier -= 0.05f;
 					}
 					SetKnockBackSuffix(randomLevel);
 					
@@ -358,8 +358,8 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 			default:
 				// Elements with no case here get flat level scaling, e.g. level 10 gives 2 +
 				// round(8.7) = 11 damage and 0.125 critical chance.
-				this.damage = 2 + (int)Mathf.Round((float) this.randomLevel * 0.87f);
-				this.criticalChance = 0.0125f * (float)this.randomLevel;
+				this.damage = 2 + (int)Mathf.Round(this.randomLevel * 0.87f);
+				this.criticalChance = 0.0125f * this.randomLevel;
 				break;
 		}
 
@@ -390,22 +390,22 @@ public class ItemBladeMasterSwordRandom: ItemBladeMaster {
 	/// subtract.
 	/// </summary>
 	protected override void AddDamageValue(float amount) {
-		this.damage += (int) Mathf.Round( (float)this.randomLevel * amount * 0.9f);
+		this.damage += (int) Mathf.Round( this.randomLevel * amount * 0.9f);
 	}
 	protected override void AddFireDamageValue(float amount) {
-		this.damageFire += (int) Mathf.Round( (float)this.randomLevel * amount * 0.9f);
+		this.damageFire += (int) Mathf.Round( this.randomLevel * amount * 0.9f);
 	}
 	protected override void AddIceDamageValue(float amount) {
-		this.damageIce += (int) Mathf.Round( (float)this.randomLevel * amount * 0.9f);
+		this.damageIce += (int) Mathf.Round( this.randomLevel * amount * 0.9f);
 	}
 	protected override void AddEtherealDamageValue(float amount){
-			this.damageEthereal += (int) Mathf.Round( (float)this.randomLevel * amount * 1.06f);
+			this.damageEthereal += (int) Mathf.Round( this.randomLevel * amount * 1.06f);
 	}
 	protected override void AddPoisonDamageValue(float amount) {
-		this.poisonDOT += (int) Mathf.Round( (float)this.randomLevel * amount * 1.2f);
+		this.poisonDOT += (int) Mathf.Round( this.randomLevel * amount * 1.2f);
 	}
 	protected override void AddFireDOTValue(float amount) {
-		this.fireDOT += (int) Mathf.Round( (float)this.randomLevel * amount * 1.25f);
+		this.fireDOT += (int) Mathf.Round( this.randomLevel * amount * 1.25f);
 	}
 	/// <summary>
 	/// The level band picks the tier of words and randomVariation % 5 picks the word inside it.
