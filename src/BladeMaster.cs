@@ -221,33 +221,33 @@ public class BladeMaster : Hero
         base.SetInventory(isInInventory);
         facingAngle = transform.eulerAngles.y;
         attackAngle = facingAngle;
-        int num;
+        int layer;
         // Weapons go on the Hero layer while shown in the inventory and on Enemies in play.
         if (isInInventory)
         {
-            num = LayerMask.NameToLayer("Hero");
+            layer = LayerMask.NameToLayer("Hero");
             if (primaryWeapon != null)
             {
-                primaryWeapon.gameObject.layer = num;
+                primaryWeapon.gameObject.layer = layer;
             }
 
             if (secondaryWeapon != null)
             {
-                secondaryWeapon.gameObject.layer = num;
+                secondaryWeapon.gameObject.layer = layer;
             }
 
             return;
         }
 
-        num = LayerMask.NameToLayer("Enemies");
+        layer = LayerMask.NameToLayer("Enemies");
         if (primaryWeapon != null)
         {
-            primaryWeapon.gameObject.layer = num;
+            primaryWeapon.gameObject.layer = layer;
         }
 
         if (secondaryWeapon != null)
         {
-            secondaryWeapon.gameObject.layer = num;
+            secondaryWeapon.gameObject.layer = layer;
         }
     }
 
@@ -334,19 +334,19 @@ public class BladeMaster : Hero
             }
         }
 
-        int num = (int)(level * 1f);
-        damageObjectAttackLeft.AddDamage(num);
-        damageObjectAttackRight.AddDamage(num);
+        int levelDamage = (int)(level * 1f);
+        damageObjectAttackLeft.AddDamage(levelDamage);
+        damageObjectAttackRight.AddDamage(levelDamage);
         // Without the perk the shared damageObject (charged, spin-finish, slam-in-air, dash and
         // power hits) gets 80% of the level bonus and is then scaled to 75%.
         if (!ContentController.IsUnlocked(PerkType.MorePowerfulPowerStrikes))
         {
-            damageObject.AddDamage((int)(num * 0.8f));
+            damageObject.AddDamage((int)(levelDamage * 0.8f));
             damageObject = new DamageObject(damageObject, 0.75f);
         }
         else
         {
-            damageObject.AddDamage(num);
+            damageObject.AddDamage(levelDamage);
         }
 
         // Blade waves copy the final damageObject at a third of its damage. This must come after
@@ -446,41 +446,35 @@ public class BladeMaster : Hero
         calculatedStatsCount++;
         calculatedStats = string.Empty;
         float criticalChance = damageObject.criticalChance;
-        float num = damageObject.criticalsM - 1f + ContentController.GetCriticalsMultiplier();
+        float criticalsBonus = damageObject.criticalsM - 1f + ContentController.GetCriticalsMultiplier();
         float weakenChance = damageObject.weakenChance;
-        string text = calculatedStats;
-        calculatedStats = text + hpString + " " + maxHealth + "\n";
-        string text2 = calculatedStats;
+        calculatedStats += hpString + " " + maxHealth + "\n";
         // The shown damage estimate includes speed, crits and weaken. The speed factor is (1 + 2 /
         // multiplier) * 0.334, which is about 1.0 at multiplier 1 and about 1.67 at 0.5. Each
         // element line is shown only when it rounds above zero.
-        calculatedStats = text2 + dmgString + " " + (int)(damageObject.damageNormal * damageObject.damageM * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * num) * (1f + weakenChance * 0.5f)) + "\n";
-        int num2 = (int)((inventory.GetTotalDamageFire() + inventory.GetTotalDamageFireDOT()) * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * num) * (1f + weakenChance * 0.5f));
-        int num3 = (int)(inventory.GetTotalDamageEthereal() * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * num) * (1f + weakenChance * 0.5f));
-        int num4 = (int)(inventory.GetTotalDamageIce() * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * num) * (1f + weakenChance * 0.5f));
-        int num5 = (int)(inventory.GetTotalDamagePoison() * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * num) * (1f + weakenChance * 0.5f));
-        if (num2 > 0)
+        calculatedStats += dmgString + " " + (int)(damageObject.damageNormal * damageObject.damageM * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * criticalsBonus) * (1f + weakenChance * 0.5f)) + "\n";
+        int fireDamage = (int)((inventory.GetTotalDamageFire() + inventory.GetTotalDamageFireDOT()) * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * criticalsBonus) * (1f + weakenChance * 0.5f));
+        int etherealDamage = (int)(inventory.GetTotalDamageEthereal() * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * criticalsBonus) * (1f + weakenChance * 0.5f));
+        int iceDamage = (int)(inventory.GetTotalDamageIce() * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * criticalsBonus) * (1f + weakenChance * 0.5f));
+        int poisonDamage = (int)(inventory.GetTotalDamagePoison() * ((1f + 1f / totalAttackSpeedMultiplier * 2f) * 0.334f) * (1f + criticalChance * criticalsBonus) * (1f + weakenChance * 0.5f));
+        if (fireDamage > 0)
         {
-            text2 = calculatedStats;
-            calculatedStats = text2 + "<fire>" + fireString + " " + num2 + "\n<>";
+            calculatedStats += "<fire>" + fireString + " " + fireDamage + "\n<>";
         }
 
-        if (num4 > 0)
+        if (iceDamage > 0)
         {
-            text2 = calculatedStats;
-            calculatedStats = text2 + "<ice>" + iceString + " " + num4 + "\n<>";
+            calculatedStats += "<ice>" + iceString + " " + iceDamage + "\n<>";
         }
 
-        if (num3 > 0)
+        if (etherealDamage > 0)
         {
-            text2 = calculatedStats;
-            calculatedStats = text2 + "<ethereal>" + etherealString + " " + num3 + "\n<>";
+            calculatedStats += "<ethereal>" + etherealString + " " + etherealDamage + "\n<>";
         }
 
-        if (num5 > 0)
+        if (poisonDamage > 0)
         {
-            text2 = calculatedStats;
-            calculatedStats = text2 + "<poison>" + poisonString + " " + num5 + "\n<>";
+            calculatedStats += "<poison>" + poisonString + " " + poisonDamage + "\n<>";
         }
 
         if (inventoryWindow != null)
@@ -553,7 +547,7 @@ public class BladeMaster : Hero
                 attackHeldDown = true;
                 // The aim angle comes from the current movement input and is recomputed every
                 // frame the button is held, so the player can steer the charge.
-                attackAngle = Math.GetAngle(-xMovement, zMovement) / 3.1415927f * 180f - 90f;
+                attackAngle = Math.GetAngle(-xMovement, zMovement) / Mathf.PI * 180f - 90f;
             }
 
             if (mustAttack && actionType != ActionType.Attacking && actionType != ActionType.Hurt)
@@ -566,17 +560,17 @@ public class BladeMaster : Hero
                 // With no movement input the swing goes straight ahead along the current facing.
                 if (xMovement == 0f && zMovement == 0f)
                 {
-                    Vector2 vector = Math.Point2OnCircle(transform.eulerAngles.y / 180f * 3.1415927f, 1f);
-                    xMovement = vector.x;
-                    zMovement = vector.y;
+                    Vector2 direction = Math.Point2OnCircle(transform.eulerAngles.y / 180f * Mathf.PI, 1f);
+                    xMovement = direction.x;
+                    zMovement = direction.y;
                 }
 
-                float num = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
+                float distance = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
                 bool isDangerKey = false;
                 // Aim assist: the nearest enemy within a 45 degree cone and 7 units is targeted,
                 // or a usable object within 75 degrees and 5 units. The lunge covers 70% of the
                 // gap. With no target, the swing points three units along the input.
-                if (map.GetTargetEnemy(x, z, ref xTarget, ref zTarget, ref attackAngle, ref num, 45f, 7f, ref isDangerKey) || map.GetTargetUsable(x, z, ref xTarget, ref zTarget, ref attackAngle, 75f, 5f))
+                if (map.GetTargetEnemy(x, z, ref xTarget, ref zTarget, ref attackAngle, ref distance, 45f, 7f, ref isDangerKey) || map.GetTargetUsable(x, z, ref xTarget, ref zTarget, ref attackAngle, 75f, 5f))
                 {
                     // Both axes must differ from the target, so a target exactly in line on one
                     // axis keeps the raw input direction.
@@ -598,7 +592,7 @@ public class BladeMaster : Hero
                     zAttackVector = zTarget - z;
                     xAttackOffset = xTarget - x;
                     zAttackOffset = zTarget - z;
-                    num = Mathf.Sqrt(xAttackVector * xAttackVector + zAttackVector * zAttackVector);
+                    distance = Mathf.Sqrt(xAttackVector * xAttackVector + zAttackVector * zAttackVector);
                 }
 
                 attackVariation++;
@@ -611,7 +605,7 @@ public class BladeMaster : Hero
                 mustAttack = false;
                 // The lunge distance is kept between 0.01 and 3.3 units. The lower bound keeps
                 // attackVelocityMag from being zero.
-                num = Mathf.Clamp(num, 0.01f, 3.3f);
+                distance = Mathf.Clamp(distance, 0.01f, 3.3f);
                 if (attackVariation == 0)
                 {
                     CrossfadeAnimation(animationAttack1Anticipation, attack1Delay);
@@ -663,7 +657,7 @@ public class BladeMaster : Hero
                 y = 0f;
                 // Lunge speed is distance over windup time, times 1.5, because it decays by 5 * t
                 // every frame.
-                attackVelocityMag = num / actionTime * 1.5f;
+                attackVelocityMag = distance / actionTime * 1.5f;
                 // The initial push covers the offset in about 0.2 s before the per-frame lunge
                 // update replaces it.
                 xI = xAttackOffset * 1f / 0.2f;
@@ -872,7 +866,7 @@ public class BladeMaster : Hero
         bool isDangerKey = false;
         // Search radius for the somersault target. It is passed by reference and overwritten with
         // the distance found.
-        float num = Mathf.Sqrt(7f);
+        float distance = Mathf.Sqrt(7f);
         leftSwipe.gameObject.active = true;
         rightSwipe.gameObject.active = true;
         leftSwipe.time = 0.37f;
@@ -903,9 +897,9 @@ public class BladeMaster : Hero
 
         // With a target in reach, the leap is aimed to land on it in about 0.3 s. Otherwise it
         // leaps along the input direction at 7 / 0.6 times its length.
-        if (map.GetTargetEnemy(x, z, ref xTarget, ref zTarget, ref attackAngle, ref num, 45f, 7f, ref isDangerKey))
+        if (map.GetTargetEnemy(x, z, ref xTarget, ref zTarget, ref attackAngle, ref distance, 45f, 7f, ref isDangerKey))
         {
-            attackVelocityMag = num / actionTime;
+            attackVelocityMag = distance / actionTime;
             xAttackOffset = xTarget - x;
             zAttackOffset = zTarget - z;
             xI = xAttackOffset * 1f / 0.3f;
@@ -981,7 +975,7 @@ public class BladeMaster : Hero
             actionType = ActionType.Hurt;
             CrossfadeAnimation(animationHurt, 0.5f);
             // The hero turns to face back along the last movement step.
-            facingAngle = Math.GetAngle(-xIT, zIT) / 3.1415927f * 180f - 90f;
+            facingAngle = Math.GetAngle(-xIT, zIT) / Mathf.PI * 180f - 90f;
             actionCounter = baseAttackTimeActual * 2f;
             xI += xForce;
             zI += zForce;
@@ -1009,15 +1003,15 @@ public class BladeMaster : Hero
             pushResist += 2f;
             actionType = ActionType.Hurt;
             CrossfadeAnimation(animationHurt, 0.4f);
-            facingAngle = Math.GetAngle(-xIT, zIT) / 3.1415927f * 180f - 90f;
+            facingAngle = Math.GetAngle(-xIT, zIT) / Mathf.PI * 180f - 90f;
             actionCounter = baseAttackTimeActual * 2f;
-            float num = Mathf.Abs(xForce) + Mathf.Abs(zForce);
+            float totalForce = Mathf.Abs(xForce) + Mathf.Abs(zForce);
             // Force is scaled down so |x| + |z| is at most 8, keeping its direction. For example,
             // (12, 4) becomes (6, 2).
-            if (num > 8f)
+            if (totalForce > 8f)
             {
-                xForce = xForce / num * 8f;
-                zForce = zForce / num * 8f;
+                xForce = xForce / totalForce * 8f;
+                zForce = zForce / totalForce * 8f;
             }
 
             xI = xForce;
@@ -1233,7 +1227,7 @@ public class BladeMaster : Hero
 
         if (t > 0f)
         {
-            float y2 = Mathf.LerpAngle(transform.eulerAngles.y, facingAngle, t * 12f);
+            float yAngle = Mathf.LerpAngle(transform.eulerAngles.y, facingAngle, t * 12f);
             // Animations are advanced and sampled in fixed steps of animationIncrement (0.003 s)
             // rather than once per frame, so the weapon trails get evenly spaced points. For
             // example, a 0.016 s frame gives five or six samples. The time left over, or overshot,
@@ -1279,7 +1273,7 @@ public class BladeMaster : Hero
             // This keeps only the overshoot of the last fixed step, so the next frame starts that
             // much ahead and no time is lost or counted twice.
             tempT -= t;
-            transform.eulerAngles = new Vector3(0f, y2, 0f);
+            transform.eulerAngles = new Vector3(0f, yAngle, 0f);
             if (rightSwipe.time > 0f)
             {
                 rightSwipe.UpdateTrail(Time.time);
@@ -1424,9 +1418,9 @@ public class BladeMaster : Hero
                         // the lunge bends with the aim.
                         attackVelocityMag *= 1f - t * 5f;
                         facingAngle = Mathf.LerpAngle(facingAngle, attackAngle, t * 11f);
-                        Vector2 vector = Math.Point2OnCircle(facingAngle / 180f * 3.1415927f, attackVelocityMag);
-                        xI = vector.x;
-                        zI = vector.y;
+                        Vector2 velocity = Math.Point2OnCircle(facingAngle / 180f * Mathf.PI, attackVelocityMag);
+                        xI = velocity.x;
+                        zI = velocity.y;
                     }
                     else
                     {
@@ -1491,7 +1485,7 @@ public class BladeMaster : Hero
                             attackCount++;
                             heroAttackObject.id = attackCount;
                             heroAttackObject.bladeMasterAttackType = BladeMasterAttackType.Attack1;
-                            bool flag = true;
+                            bool missed = true;
                             if (!chargedAttack)
                             {
                                 if (attackVariation == 0)
@@ -1499,7 +1493,7 @@ public class BladeMaster : Hero
                                     // Uncharged hits use the weapon-specific damage object and a
                                     // 55 degree arc. A charged hit below uses the shared
                                     // damageObject with a 130 degree arc.
-                                    if (map.BladeMasterAttack(damageObjectAttackLeft, heroAttackObject, x, z, 2.5f, xAttackVector * 12f, zAttackVector * 12f, 50f, base.transform.eulerAngles.y, 55f, EffectType.Slice))
+                                    if (map.BladeMasterAttack(damageObjectAttackLeft, heroAttackObject, x, z, 2.5f, xAttackVector * 12f, zAttackVector * 12f, 50f, transform.eulerAngles.y, 55f, EffectType.Slice))
                                     {
                                         // Energy gain from a light hit is skipped when already
                                         // full. The charged branch clamps instead, with the same
@@ -1510,7 +1504,7 @@ public class BladeMaster : Hero
                                         }
 
                                         focusCooldown = 2.2f;
-                                        flag = false;
+                                        missed = false;
                                     }
                                 }
                                 else
@@ -1523,7 +1517,7 @@ public class BladeMaster : Hero
                                         }
 
                                         focusCooldown = 2.2f;
-                                        flag = false;
+                                        missed = false;
                                     }
                                 }
                             }
@@ -1533,16 +1527,16 @@ public class BladeMaster : Hero
                                 {
                                     energy = Mathf.Clamp(energy + 0.075f, 0f, maxEnergy);
                                     focusCooldown = 2.2f;
-                                    flag = false;
+                                    missed = false;
                                 }
                             }
 
                             if (map.CheckUsableObjects(x, z, transform.eulerAngles.y))
                             {
-                                flag = false;
+                                missed = false;
                             }
 
-                            if (flag)
+                            if (missed)
                             {
                                 Scoring.RegisterMiss();
                             }
@@ -1555,9 +1549,9 @@ public class BladeMaster : Hero
                         {
                             attackVelocityMag *= 1f - t * 5f;
                             facingAngle = Mathf.LerpAngle(facingAngle, attackAngle, t * 11f);
-                            Vector2 vector = Math.Point2OnCircle(facingAngle / 180f * 3.1415927f, attackVelocityMag);
-                            xI = vector.x;
-                            zI = vector.y;
+                            Vector2 velocity = Math.Point2OnCircle(facingAngle / 180f * Mathf.PI, attackVelocityMag);
+                            xI = velocity.x;
+                            zI = velocity.y;
                         }
                     }
                 }
@@ -1624,11 +1618,11 @@ public class BladeMaster : Hero
                     if (yI != 0f || y > 0f)
                     {
                         y += yI * t;
-                        float num = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
-                        if (num > 0f)
+                        float movementLength = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
+                        if (movementLength > 0f)
                         {
-                            xMovement = xMovement / num * movementSpeed * 0.6f;
-                            zMovement = zMovement / num * movementSpeed * 0.6f;
+                            xMovement = xMovement / movementLength * movementSpeed * 0.6f;
+                            zMovement = zMovement / movementLength * movementSpeed * 0.6f;
                         }
                         else
                         {
@@ -1638,7 +1632,7 @@ public class BladeMaster : Hero
 
                         xI = xI * (1f - t * 6f) + xMovement * t * 6f;
                         zI = zI * (1f - t * 6f) + zMovement * t * 6f;
-                        facingAngle = (attackAngle = Math.GetAngle(-xIT, zIT) / 3.1415927f * 180f - 90f);
+                        facingAngle = (attackAngle = Math.GetAngle(-xIT, zIT) / Mathf.PI * 180f - 90f);
                         // On landing the hero becomes vulnerable again and does a 360 degree slash
                         // using the charged clip. A low-energy somersault, the minor one, deals
                         // 80% damage.
@@ -1661,7 +1655,7 @@ public class BladeMaster : Hero
                             heroAttackObject.bladeMasterAttackType = BladeMasterAttackType.Somersault;
                             if (!minorAttack)
                             {
-                                if (map.BladeMasterAttack(damageObject, heroAttackObject, x, z, 2.5f, xAttackVector * 12f, zAttackVector * 12f, 50f, base.transform.eulerAngles.y, 360f, EffectType.Slice))
+                                if (map.BladeMasterAttack(damageObject, heroAttackObject, x, z, 2.5f, xAttackVector * 12f, zAttackVector * 12f, 50f, transform.eulerAngles.y, 360f, EffectType.Slice))
                                 {
                                     energy = Mathf.Clamp(energy + 0.075f, 0f, maxEnergy);
                                     focusCooldown = 2.2f;
@@ -1669,7 +1663,7 @@ public class BladeMaster : Hero
                             }
                             else
                             {
-                                if (map.BladeMasterAttack(new DamageObject(damageObject, 0.8f), heroAttackObject, x, z, 2.5f, xAttackVector * 12f, zAttackVector * 12f, 50f, base.transform.eulerAngles.y, 360f, EffectType.Slice))
+                                if (map.BladeMasterAttack(new DamageObject(damageObject, 0.8f), heroAttackObject, x, z, 2.5f, xAttackVector * 12f, zAttackVector * 12f, 50f, transform.eulerAngles.y, 360f, EffectType.Slice))
                                 {
                                     energy = Mathf.Clamp(energy + 0.075f, 0f, maxEnergy);
                                     focusCooldown = 2.2f;
@@ -1696,11 +1690,11 @@ public class BladeMaster : Hero
                         // objects using whirlwindCount.
                         if (!windingDown)
                         {
-                            float num2 = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
-                            if (num2 > 0f)
+                            float movementLength = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
+                            if (movementLength > 0f)
                             {
-                                xMovement = xMovement / num2 * movementSpeed * 0.6f;
-                                zMovement = zMovement / num2 * movementSpeed * 0.6f;
+                                xMovement = xMovement / movementLength * movementSpeed * 0.6f;
+                                zMovement = zMovement / movementLength * movementSpeed * 0.6f;
                             }
                             else
                             {
@@ -1780,7 +1774,7 @@ public class BladeMaster : Hero
                                             heroAttackObject.id = attackCount;
                                             heroAttackObject.bladeMasterAttackType = BladeMasterAttackType.Whirlwind;
                                             sound.PlaySoundHero(sounds.whirlwind, 0.3f);
-                                            if (map.BladeMasterAttack(damageObject, heroAttackObject, x, z, 2.5f, xAttackVector * 12f, zAttackVector * 12f, 50f, base.transform.eulerAngles.y, 360f, EffectType.Slice))
+                                            if (map.BladeMasterAttack(damageObject, heroAttackObject, x, z, 2.5f, xAttackVector * 12f, zAttackVector * 12f, 50f, transform.eulerAngles.y, 360f, EffectType.Slice))
                                             {
                                                 energy = Mathf.Clamp(energy + 0.005f, 0f, maxEnergy);
                                                 // Later hits only raise focusCooldown to 0.5 and
@@ -1800,16 +1794,16 @@ public class BladeMaster : Hero
                                     }
                                     else
                                     {
-                                        xI = xI * (1f - t * 3f);
-                                        zI = zI * (1f - t * 3f);
+                                        xI *= 1f - t * 3f;
+                                        zI *= 1f - t * 3f;
                                         rightSwipe.time -= t * 0.7f;
                                         leftSwipe.time -= t * 0.7f;
-                                        float num3 = Mathf.Repeat(animationWhirlwind.normalizedTime, 1f);
+                                        float loopPosition = Mathf.Repeat(animationWhirlwind.normalizedTime, 1f);
                                         // The wind-down starts only inside this window of the
                                         // loop, so the blend to Attack1 happens at a matching
                                         // pose. actionCounter is set to -0.8 * attackWhirlwindTime
                                         // and counts up to 0 in the winding-down branch.
-                                        if (num3 > 0.75f && num3 < 0.85f)
+                                        if (loopPosition > 0.75f && loopPosition < 0.85f)
                                         {
                                             windingDown = true;
                                             actionCounter = -attackWhirlwindTime * 0.8f;
@@ -1817,7 +1811,7 @@ public class BladeMaster : Hero
                                             PlayAnimation(animationAttack1);
                                             heroAttackObject.id = attackCount;
                                             heroAttackObject.bladeMasterAttackType = BladeMasterAttackType.Whirlwind;
-                                            if (map.BladeMasterAttack(damageObject, heroAttackObject, x, z, 2.5f, xI, zI, 50f, base.transform.eulerAngles.y, 25f, EffectType.Slice))
+                                            if (map.BladeMasterAttack(damageObject, heroAttackObject, x, z, 2.5f, xI, zI, 50f, transform.eulerAngles.y, 25f, EffectType.Slice))
                                             {
                                                 energy = Mathf.Clamp(energy + 0.005f, 0f, maxEnergy);
                                                 if (focusCooldown < 0.5f)
@@ -1832,11 +1826,11 @@ public class BladeMaster : Hero
                         }
                         else
                         {
-                            float num4 = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
-                            if (num4 > 0f)
+                            float movementLength = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
+                            if (movementLength > 0f)
                             {
-                                xMovement = xMovement / num4 * movementSpeed * 0.6f;
-                                zMovement = zMovement / num4 * movementSpeed * 0.6f;
+                                xMovement = xMovement / movementLength * movementSpeed * 0.6f;
+                                zMovement = zMovement / movementLength * movementSpeed * 0.6f;
                             }
                             else
                             {
@@ -1912,7 +1906,7 @@ public class BladeMaster : Hero
                                         sound.PlaySoundHero(sounds.powerAttack, 0.4f);
                                         if (!minorAttack)
                                         {
-                                            Projectile projectile = projectileController.SpawnProjectile(ProjectileType.BladeWave, new ProjectileInfo(1), damageObjectBladeWave, transform, base.transform.position, facingAngle * 3.1415927f / 180f, true, 1.5f);
+                                            projectileController.SpawnProjectile(ProjectileType.BladeWave, new ProjectileInfo(1), damageObjectBladeWave, transform, transform.position, facingAngle * Mathf.PI / 180f, true, 1.5f);
                                             energy -= maxEnergy * 0.15f;
                                             // powerStrikesM scales this hit. For example, at level
                                             // 1 it is 5x damage and at level 16 or above it is 2x.
@@ -1928,7 +1922,7 @@ public class BladeMaster : Hero
                                         {
                                             if (energyM > 0.1f)
                                             {
-                                                Projectile projectile2 = projectileController.SpawnProjectile(ProjectileType.BladeWave, new ProjectileInfo(1), damageObject, transform, base.transform.position, facingAngle * 3.1415927f / 180f, true, 0.5f);
+                                                projectileController.SpawnProjectile(ProjectileType.BladeWave, new ProjectileInfo(1), damageObject, transform, transform.position, facingAngle * Mathf.PI / 180f, true, 0.5f);
                                                 energy -= maxEnergy * 0.05f;
                                                 if (map.BladeMasterAttack(new DamageObject(damageObject, powerStrikesM), heroAttackObject, x, z, 4f, xAttackVector * 12f, zAttackVector * 12f, 50f, transform.eulerAngles.y, 25f, EffectType.Slice))
                                                 {
@@ -1938,9 +1932,9 @@ public class BladeMaster : Hero
                                             }
                                             else
                                             {
-                                                Vector2 vector2 = Math.Point2OnCircle(facingAngle * 3.1415927f / 180f, 2f);
-                                                effectsController.MakePuff(x + vector2.x - vector2.y * 0.3f, 0f, z + vector2.y + vector2.x * 0.3f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 20f, 1f);
-                                                effectsController.MakePuff(x + vector2.x + vector2.y * 0.3f, 0f, z + vector2.y - vector2.x * 0.3f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle + 20f, -1f);
+                                                Vector2 ahead = Math.Point2OnCircle(facingAngle * Mathf.PI / 180f, 2f);
+                                                effectsController.MakePuff(x + ahead.x - ahead.y * 0.3f, 0f, z + ahead.y + ahead.x * 0.3f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 20f, 1f);
+                                                effectsController.MakePuff(x + ahead.x + ahead.y * 0.3f, 0f, z + ahead.y - ahead.x * 0.3f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle + 20f, -1f);
                                                 if (map.BladeMasterAttack(new DamageObject(damageObject, powerStrikesM), heroAttackObject, x, z, 3f, xAttackVector * 12f, zAttackVector * 12f, 50f, transform.eulerAngles.y, 25f, EffectType.Slice))
                                                 {
                                                     energy = Mathf.Clamp(energy + 0.075f, 0f, maxEnergy);
@@ -2003,16 +1997,16 @@ public class BladeMaster : Hero
                                             sound.PlaySoundHero(sounds.charge, 0.4f);
                                             if (!minorAttack)
                                             {
-                                                Vector2 vector3 = Math.Point2OnCircle(facingAngle / 180f * 3.1415927f, 63f);
-                                                xI = vector3.x;
-                                                zI = vector3.y;
+                                                Vector2 dashVelocity = Math.Point2OnCircle(facingAngle / 180f * Mathf.PI, 63f);
+                                                xI = dashVelocity.x;
+                                                zI = dashVelocity.y;
                                                 // The side offsets for the puffs are divided by |xI|
                                                 // + |zI|, which is never zero here because the
                                                 // velocity was just set from a circle of radius 63
                                                 // or 33.
-                                                float num5 = Mathf.Abs(xI) + Mathf.Abs(zI);
-                                                effectsController.MakePuff(x - zI / num5 * 0.5f, 0f, z + xI / num5 * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, -1f);
-                                                effectsController.MakePuff(x + zI / num5 * 0.5f, 0f, z - xI / num5 * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, 1f);
+                                                float speedSum = Mathf.Abs(xI) + Mathf.Abs(zI);
+                                                effectsController.MakePuff(x - zI / speedSum * 0.5f, 0f, z + xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, -1f);
+                                                effectsController.MakePuff(x + zI / speedSum * 0.5f, 0f, z - xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, 1f);
                                                 unitRenderer.material = materialGlowing;
                                                 invulnerable = true;
                                                 sceneController.SlowTime(0.5f);
@@ -2025,12 +2019,12 @@ public class BladeMaster : Hero
                                             }
                                             else
                                             {
-                                                Vector2 vector4 = Math.Point2OnCircle(facingAngle / 180f * 3.1415927f, 33f);
-                                                xI = vector4.x;
-                                                zI = vector4.y;
-                                                float num6 = Mathf.Abs(xI) + Mathf.Abs(zI);
-                                                effectsController.MakePuff(x - zI / num6 * 0.5f, 0f, z + xI / num6 * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, -1f);
-                                                effectsController.MakePuff(x + zI / num6 * 0.5f, 0f, z - xI / num6 * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, 1f);
+                                                Vector2 dashVelocity = Math.Point2OnCircle(facingAngle / 180f * Mathf.PI, 33f);
+                                                xI = dashVelocity.x;
+                                                zI = dashVelocity.y;
+                                                float speedSum = Mathf.Abs(xI) + Mathf.Abs(zI);
+                                                effectsController.MakePuff(x - zI / speedSum * 0.5f, 0f, z + xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, -1f);
+                                                effectsController.MakePuff(x + zI / speedSum * 0.5f, 0f, z - xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, 1f);
                                                 sceneController.SlowTime(0.6f);
                                                 if (map.BladeMasterAttack(new DamageObject(damageObject, 1f), heroAttackObject, x, z, 3.5f, xAttackVector * 12f, zAttackVector * 12f, 50f, transform.eulerAngles.y, 15f, EffectType.Slice))
                                                 {
@@ -2051,9 +2045,9 @@ public class BladeMaster : Hero
                                         if (effectsCounter > 0.0334f)
                                         {
                                             effectsCounter -= 0.0334f;
-                                            float num7 = Mathf.Abs(xI) + Mathf.Abs(zI);
-                                            effectsController.MakePuff(x - zI / num7 * 0.5f, 0f, z + xI / num7 * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, -1f);
-                                            effectsController.MakePuff(x + zI / num7 * 0.5f, 0f, z - xI / num7 * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, 1f);
+                                            float speedSum = Mathf.Abs(xI) + Mathf.Abs(zI);
+                                            effectsController.MakePuff(x - zI / speedSum * 0.5f, 0f, z + xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, -1f);
+                                            effectsController.MakePuff(x + zI / speedSum * 0.5f, 0f, z - xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.7f, 1.2f, 1f, facingAngle - 180f, 1f);
                                         }
 
                                         if (actionCounter >= 0.07f)
@@ -2188,7 +2182,7 @@ public class BladeMaster : Hero
                                             {
                                                 y = 0f;
                                                 yI = 0f;
-                                                Vector2 vector5 = Math.Point2OnCircle(facingAngle * 3.1415927f / 180f, 1f);
+                                                Vector2 slamOffset = Math.Point2OnCircle(facingAngle * Mathf.PI / 180f, 1f);
                                                 heroAttackObject.id = attackCount;
                                                 heroAttackObject.bladeMasterAttackType = BladeMasterAttackType.GroundSlam;
                                                 XperiaPlay.Vibrate();
@@ -2198,8 +2192,8 @@ public class BladeMaster : Hero
                                                 // powerStrikesM 4 and 0.5 s held, that is 1 + 1 + 3
                                                 // = 5x over a radius of 2.35 * 1.5 = 3.525. The slam
                                                 // centre sits one unit ahead of the hero.
-                                                map.DamageArea(new DamageObject(damageObjectGroundSlam, 1f + powerStrikesM * 0.25f + attackHeldTime * (2f + powerStrikesM)), heroAttackObject, x + vector5.x, z + vector5.y, groundSlamRadius + attackHeldTime * groundSlamRadius, true, true);
-                                                effectsController.MakeSpiralSmokeBlast(x + vector5.x, 0.5f, z + vector5.y, Color.white, Color.grey, 2.3f, 3.2f, 0.5f, 400f);
+                                                map.DamageArea(new DamageObject(damageObjectGroundSlam, 1f + powerStrikesM * 0.25f + attackHeldTime * (2f + powerStrikesM)), heroAttackObject, x + slamOffset.x, z + slamOffset.y, groundSlamRadius + attackHeldTime * groundSlamRadius, true, true);
+                                                effectsController.MakeSpiralSmokeBlast(x + slamOffset.x, 0.5f, z + slamOffset.y, Color.white, Color.grey, 2.3f, 3.2f, 0.5f, 400f);
                                                 if (attackHeldTime > 0.2f)
                                                 {
                                                     effectsController.MakeLineParticles(x, 0.5f, z, 1.7f, new Vector3(0f, 0.2f, 0f), 6f, 0.45f, 0.7f, (int)(attackHeldTime * 44f), new Color(0.5f, 0.24f, 0f, 1f), new Vector3(0f, 14f, 0f));
@@ -2210,9 +2204,9 @@ public class BladeMaster : Hero
                                                     energy -= maxEnergy * 0.14f * attackHeldTime / 0.35f;
                                                     for (int i = 0; i < 8; i++)
                                                     {
-                                                        float num8 = 6.2831855f * i / 8f;
-                                                        Vector2 vector6 = Math.Point2OnCircle(num8, 0.8f);
-                                                        effectsController.MakeBladeWave(x + vector5.x + vector6.x, z + vector5.y + vector6.y, num8, 0.8f * attackHeldTime / 0.5f);
+                                                        float waveAngle = 6.2831855f * i / 8f;
+                                                        Vector2 waveOffset = Math.Point2OnCircle(waveAngle, 0.8f);
+                                                        effectsController.MakeBladeWave(x + slamOffset.x + waveOffset.x, z + slamOffset.y + waveOffset.y, waveAngle, 0.8f * attackHeldTime / 0.5f);
                                                     }
                                                 }
 
@@ -2326,7 +2320,7 @@ public class BladeMaster : Hero
             transform.position = new Vector3(x, 0f, z);
             // While hurt the hero faces against the travel direction (+90 rather than -90), so
             // knockback looks like being pushed backwards.
-            facingAngle = Math.GetAngle(-xIT, zIT) / 3.1415927f * 180f + 90f;
+            facingAngle = Math.GetAngle(-xIT, zIT) / Mathf.PI * 180f + 90f;
             actionCounter -= t;
             if (actionCounter <= 0f)
             {
@@ -2352,11 +2346,11 @@ public class BladeMaster : Hero
                     // Input is normalised to movementSpeed, so diagonal input is not faster.
                     // Velocity eases toward it at 15 * t per frame. Input is cleared after each
                     // step, so Move() must be called every frame to keep walking.
-                    float num9 = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
-                    if (num9 > 0f)
+                    float movementLength = Mathf.Sqrt(xMovement * xMovement + zMovement * zMovement);
+                    if (movementLength > 0f)
                     {
-                        xMovement = xMovement / num9 * movementSpeed;
-                        zMovement = zMovement / num9 * movementSpeed;
+                        xMovement = xMovement / movementLength * movementSpeed;
+                        zMovement = zMovement / movementLength * movementSpeed;
                         if (actionType == ActionType.Idle)
                         {
                             stepTimeAlready = 0f;
@@ -2382,7 +2376,7 @@ public class BladeMaster : Hero
                     z += zIT;
                     map.CheckPickupables(x, z, 1f, suckRadius);
                     transform.position = new Vector3(x, 0f, z);
-                    facingAngle = Math.GetAngle(-xIT, zIT) / 3.1415927f * 180f - 90f;
+                    facingAngle = Math.GetAngle(-xIT, zIT) / Mathf.PI * 180f - 90f;
                     xMovement = 0f;
                     zMovement = 0f;
                 }
