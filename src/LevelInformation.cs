@@ -230,65 +230,64 @@ public class LevelSetpiecesManager : MonoBehaviour
 	{
 		if (this.setpieces != null && this.setpieces.Length > 0 && i < this.setpieces.Length)
 		{
-			LevelSetpiece result = this.setpieces[i];
-			return result;
+			return this.setpieces[i];
 		}
 		return null;
 	}
 
 	public SetpieceInfo GetSetpieceInfoOfType(SetpieceType type, ref int setpieceIndex)
 	{
-		List<SetpieceInfo> list = new List<SetpieceInfo>();
+		List<SetpieceInfo> candidates = new List<SetpieceInfo>();
 		// Gathers every remaining entry of the requested type. Entries set to null by an earlier
 		// call are skipped, so a piece handed out once is not offered again by this manager.
 		for (int i = 0; i < this.setpieceInfos.Length; i++)
 		{
 			if (this.setpieceInfos[i] != null && this.setpieceInfos[i].type == type)
 			{
-				list.Add(this.setpieceInfos[i]);
+				candidates.Add(this.setpieceInfos[i]);
 			}
 		}
-		if (list.Count > 0)
+		if (candidates.Count > 0)
 		{
-			int[] array = new int[list.Count];
-			for (int j = 0; j < list.Count; j++)
+			int[] useCounts = new int[candidates.Count];
+			for (int j = 0; j < candidates.Count; j++)
 			{
-				array[j] = P31Prefs.GetInt("LevelGeneration_Count_" + list[j].name, 0);
+				useCounts[j] = P31Prefs.GetInt("LevelGeneration_Count_" + candidates[j].name, 0);
 			}
 			// Picks the candidate with the lowest stored use count. The test is strictly
 			// less-than, so on a tie the earliest entry in setpieceInfos wins. Example: counts [3,
 			// 1, 1] pick index 1.
-			int num = 9999999;
-			int num2 = -1;
-			for (int k = 0; k < list.Count; k++)
+			int lowestCount = 9999999;
+			int lowestIndex = -1;
+			for (int k = 0; k < candidates.Count; k++)
 			{
-				if (array[k] < num)
+				if (useCounts[k] < lowestCount)
 				{
-					num2 = k;
-					num = array[k];
+					lowestIndex = k;
+					lowestCount = useCounts[k];
 				}
 			}
 			SetpieceInfo setpieceInfo;
-			if (num2 >= 0)
+			if (lowestIndex >= 0)
 			{
-				setpieceInfo = list[num2];
-				Debug.Log("Found oiece for " + type + " priority " + num2);
+				setpieceInfo = candidates[lowestIndex];
+				Debug.Log("Found oiece for " + type + " priority " + lowestIndex);
 			}
 			else
 			{
-				Debug.LogError("Faileed to find piece for " + type + " pieces " + list.Count);
-				setpieceInfo = list[UnityEngine.Random.Range(0, list.Count)];
+				Debug.LogError("Faileed to find piece for " + type + " pieces " + candidates.Count);
+				setpieceInfo = candidates[UnityEngine.Random.Range(0, candidates.Count)];
 			}
 			// The stored count goes up on every pick, so the next generation leans towards pieces
 			// used less often.
-			int @int = P31Prefs.GetInt("LevelGeneration_Count_" + setpieceInfo.name, 0);
-			P31Prefs.SetInt("LevelGeneration_Count_" + setpieceInfo.name, @int + 1);
+			int timesUsed = P31Prefs.GetInt("LevelGeneration_Count_" + setpieceInfo.name, 0);
+			P31Prefs.SetInt("LevelGeneration_Count_" + setpieceInfo.name, timesUsed + 1);
 			if (setpieceInfo != null)
 			{
 				setpieceIndex = setpieceInfo.setpieceIndex;
 				// The chosen entry is removed only when other candidates of the type remain. A
 				// type with a single piece keeps it, so that piece can be returned again.
-				if (list.Count > 1)
+				if (candidates.Count > 1)
 				{
 					for (int l = 0; l < this.setpieceInfos.Length; l++)
 					{
@@ -301,13 +300,7 @@ public class LevelSetpiecesManager : MonoBehaviour
 				return setpieceInfo;
 			}
 		}
-		Debug.LogWarning(string.Concat(new object[]
-		{
-			"No Prefab ",
-			type,
-			", set pieces are broken! Pieces found ",
-			list.Count
-		}));
+		Debug.LogWarning("No Prefab " + type + ", set pieces are broken! Pieces found " + candidates.Count);
 		return null;
 	}
 
@@ -329,38 +322,38 @@ public class LevelSetpiecesManager : MonoBehaviour
 		// Builds a shuffled order of indices by swapping each slot with a random one. The first
 		// entry in that order that matches a rule below decides the result, so the returned type
 		// varies between calls.
-		int num = UnityEngine.Random.Range(0, this.setpieceInfos.Length);
-		int[] array = new int[this.setpieceInfos.Length];
+		int index = UnityEngine.Random.Range(0, this.setpieceInfos.Length);
+		int[] order = new int[this.setpieceInfos.Length];
 		for (int i = 0; i < this.setpieceInfos.Length; i++)
 		{
-			array[i] = i;
+			order[i] = i;
 		}
 		for (int j = 0; j < this.setpieceInfos.Length; j++)
 		{
-			int num2 = UnityEngine.Random.Range(0, array.Length);
-			int num3 = array[num2];
-			array[num2] = array[j];
-			array[j] = num3;
+			int swapIndex = UnityEngine.Random.Range(0, order.Length);
+			int swapped = order[swapIndex];
+			order[swapIndex] = order[j];
+			order[j] = swapped;
 		}
 		for (int k = 0; k < this.setpieceInfos.Length; k++)
 		{
-			num = array[k];
+			index = order[k];
 			// Entries nulled by GetSetpieceInfoOfType are skipped, so only types that still have
 			// an unused piece can be returned.
-			if (this.setpieceInfos[num] != null)
+			if (this.setpieceInfos[index] != null)
 			{
 				switch (type)
 				{
 				case SetpieceType.Start:
-					if (this.setpieceInfos[num].type == SetpieceType.StartUp)
+					if (this.setpieceInfos[index].type == SetpieceType.StartUp)
 					{
 						return SetpieceType.StartUp;
 					}
-					if (this.setpieceInfos[num].type == SetpieceType.StartLeft)
+					if (this.setpieceInfos[index].type == SetpieceType.StartLeft)
 					{
 						return SetpieceType.StartLeft;
 					}
-					if (this.setpieceInfos[num].type == SetpieceType.StartRight)
+					if (this.setpieceInfos[index].type == SetpieceType.StartRight)
 					{
 						return SetpieceType.StartRight;
 					}
@@ -369,49 +362,49 @@ public class LevelSetpiecesManager : MonoBehaviour
 					switch (exitDirection)
 					{
 					case Direction.Right:
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionDown)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionDown)
 						{
 							return SetpieceType.TJunctionDown;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionLeft)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionLeft)
 						{
 							return SetpieceType.TJunctionLeft;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionUp)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionUp)
 						{
 							return SetpieceType.TJunctionUp;
 						}
 						break;
 					case Direction.Left:
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionDown)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionDown)
 						{
 							return SetpieceType.TJunctionDown;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionRight)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionRight)
 						{
 							return SetpieceType.TJunctionRight;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionUp)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionUp)
 						{
 							return SetpieceType.TJunctionUp;
 						}
 						break;
 					case Direction.Down:
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionRight)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionRight)
 						{
 							return SetpieceType.TJunctionRight;
 						}
 						break;
 					default:
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionDown)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionDown)
 						{
 							return SetpieceType.TJunctionDown;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionRight)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionRight)
 						{
 							return SetpieceType.TJunctionRight;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.TJunctionLeft)
+						if (this.setpieceInfos[index].type == SetpieceType.TJunctionLeft)
 						{
 							return SetpieceType.TJunctionLeft;
 						}
@@ -422,29 +415,29 @@ public class LevelSetpiecesManager : MonoBehaviour
 					switch (exitDirection)
 					{
 					case Direction.Right:
-						if (this.setpieceInfos[num].type == SetpieceType.RoomHorizontalRight)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomHorizontalRight)
 						{
 							return SetpieceType.RoomHorizontalRight;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.RoomHorizontal)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomHorizontal)
 						{
 							return SetpieceType.RoomHorizontal;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.LBendUpAndLeft)
+						if (this.setpieceInfos[index].type == SetpieceType.LBendUpAndLeft)
 						{
 							return SetpieceType.LBendUpAndLeft;
 						}
 						break;
 					case Direction.Left:
-						if (this.setpieceInfos[num].type == SetpieceType.RoomHorizontalLeft)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomHorizontalLeft)
 						{
 							return SetpieceType.RoomHorizontalLeft;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.RoomHorizontal)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomHorizontal)
 						{
 							return SetpieceType.RoomHorizontal;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.LBendUpAndRight)
+						if (this.setpieceInfos[index].type == SetpieceType.LBendUpAndRight)
 						{
 							return SetpieceType.LBendUpAndRight;
 						}
@@ -453,21 +446,21 @@ public class LevelSetpiecesManager : MonoBehaviour
 						// For a downward exit the bend is chosen by horizontal position. Above 300
 						// it bends right, below 300 it bends left. An x of exactly 300 matches
 						// neither, so this case can return None.
-						if (this.setpieceInfos[num].type == SetpieceType.LBendUpAndRight && x > 300f)
+						if (this.setpieceInfos[index].type == SetpieceType.LBendUpAndRight && x > 300f)
 						{
 							return SetpieceType.LBendUpAndRight;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.LBendUpAndLeft && x < 300f)
+						if (this.setpieceInfos[index].type == SetpieceType.LBendUpAndLeft && x < 300f)
 						{
 							return SetpieceType.LBendUpAndLeft;
 						}
 						break;
 					default:
-						if (this.setpieceInfos[num].type == SetpieceType.RoomVertical)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomVertical)
 						{
 							return SetpieceType.RoomVertical;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.LBendDownAndRight)
+						if (this.setpieceInfos[index].type == SetpieceType.LBendDownAndRight)
 						{
 							// While fewer than 2 setpieces have been placed, either bend is
 							// allowed wherever x is.
@@ -476,7 +469,7 @@ public class LevelSetpiecesManager : MonoBehaviour
 								return SetpieceType.LBendDownAndRight;
 							}
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.LBendDownAndLeft)
+						if (this.setpieceInfos[index].type == SetpieceType.LBendDownAndLeft)
 						{
 							if (x < 300f || setpieceCount < 2)
 							{
@@ -492,41 +485,41 @@ public class LevelSetpiecesManager : MonoBehaviour
 					case Direction.Right:
 						// A single entrance (entrancesCount <= 1) gets a plain horizontal or
 						// vertical shop. More entrances get a shop room variant.
-						if (this.setpieceInfos[num].type == SetpieceType.ShopKeeperHorizontal && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.ShopKeeperHorizontal && entrancesCount <= 1)
 						{
 							return SetpieceType.ShopKeeperHorizontal;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.ShopKeeperRoomLeft && entrancesCount > 1)
+						if (this.setpieceInfos[index].type == SetpieceType.ShopKeeperRoomLeft && entrancesCount > 1)
 						{
 							return SetpieceType.ShopKeeperRoomLeft;
 						}
 						break;
 					case Direction.Left:
-						if (this.setpieceInfos[num].type == SetpieceType.ShopKeeperHorizontal && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.ShopKeeperHorizontal && entrancesCount <= 1)
 						{
 							return SetpieceType.ShopKeeperHorizontal;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.ShopKeeperRoomRight && entrancesCount > 1)
+						if (this.setpieceInfos[index].type == SetpieceType.ShopKeeperRoomRight && entrancesCount > 1)
 						{
 							return SetpieceType.ShopKeeperRoomRight;
 						}
 						break;
 					case Direction.Down:
-						if (this.setpieceInfos[num].type == SetpieceType.ShopKeeperVertical && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.ShopKeeperVertical && entrancesCount <= 1)
 						{
 							return SetpieceType.ShopKeeperVertical;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.ShopKeeperRoomUp && entrancesCount > 1)
+						if (this.setpieceInfos[index].type == SetpieceType.ShopKeeperRoomUp && entrancesCount > 1)
 						{
 							return SetpieceType.ShopKeeperRoomUp;
 						}
 						break;
 					default:
-						if (this.setpieceInfos[num].type == SetpieceType.ShopKeeperVertical && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.ShopKeeperVertical && entrancesCount <= 1)
 						{
 							return SetpieceType.ShopKeeperVertical;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.ShopKeeperRoomDown && entrancesCount > 1)
+						if (this.setpieceInfos[index].type == SetpieceType.ShopKeeperRoomDown && entrancesCount > 1)
 						{
 							return SetpieceType.ShopKeeperRoomDown;
 						}
@@ -539,49 +532,49 @@ public class LevelSetpiecesManager : MonoBehaviour
 					case Direction.Right:
 						// With more than one entrance the boss branch returns a dead end. With one
 						// or none it returns a boss room.
-						if (this.setpieceInfos[num].type == SetpieceType.DeadEndLeft && entrancesCount > 1)
+						if (this.setpieceInfos[index].type == SetpieceType.DeadEndLeft && entrancesCount > 1)
 						{
 							return SetpieceType.DeadEndLeft;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.RoomHorizontalBoss && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomHorizontalBoss && entrancesCount <= 1)
 						{
 							return SetpieceType.RoomHorizontalBoss;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.RoomHorizontalBossRight && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomHorizontalBossRight && entrancesCount <= 1)
 						{
 							return SetpieceType.RoomHorizontalBossRight;
 						}
 						break;
 					case Direction.Left:
-						if (this.setpieceInfos[num].type == SetpieceType.DeadEndRight && entrancesCount > 1)
+						if (this.setpieceInfos[index].type == SetpieceType.DeadEndRight && entrancesCount > 1)
 						{
 							return SetpieceType.DeadEndRight;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.RoomHorizontalBoss && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomHorizontalBoss && entrancesCount <= 1)
 						{
 							return SetpieceType.RoomHorizontalBoss;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.RoomHorizontalBossLeft && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomHorizontalBossLeft && entrancesCount <= 1)
 						{
 							return SetpieceType.RoomHorizontalBossLeft;
 						}
 						break;
 					case Direction.Down:
-						if (this.setpieceInfos[num].type == SetpieceType.DeadEndDown && entrancesCount > 1)
+						if (this.setpieceInfos[index].type == SetpieceType.DeadEndDown && entrancesCount > 1)
 						{
 							return SetpieceType.DeadEndDown;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.RoomVerticalBossDown && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomVerticalBossDown && entrancesCount <= 1)
 						{
 							return SetpieceType.RoomVerticalBossDown;
 						}
 						break;
 					default:
-						if (this.setpieceInfos[num].type == SetpieceType.DeadEndUp && entrancesCount > 1)
+						if (this.setpieceInfos[index].type == SetpieceType.DeadEndUp && entrancesCount > 1)
 						{
 							return SetpieceType.DeadEndUp;
 						}
-						if (this.setpieceInfos[num].type == SetpieceType.RoomVerticalBoss && entrancesCount <= 1)
+						if (this.setpieceInfos[index].type == SetpieceType.RoomVerticalBoss && entrancesCount <= 1)
 						{
 							return SetpieceType.RoomVerticalBoss;
 						}
@@ -610,62 +603,62 @@ public class LevelSetpiecesManager : MonoBehaviour
 			}
 			// Rebuilding drops every null slot before appending, so entries after a gap move to
 			// lower positions.
-			List<LevelSetpiece> list = new List<LevelSetpiece>();
+			List<LevelSetpiece> pieces = new List<LevelSetpiece>();
 			for (int j = 0; j < this.setpieces.Length; j++)
 			{
 				if (this.setpieces[j] != null)
 				{
-					list.Add(this.setpieces[j]);
+					pieces.Add(this.setpieces[j]);
 				}
 			}
-			list.Add(setpiece);
-			this.setpieces = list.ToArray();
+			pieces.Add(setpiece);
+			this.setpieces = pieces.ToArray();
 		}
 	}
 
 	public void AquireAllSelectedScenes(UnityEngine.Object[] objs)
 	{
-		List<SetpieceInfo> list = new List<SetpieceInfo>();
+		List<SetpieceInfo> newInfos = new List<SetpieceInfo>();
 		for (int i = 0; i < objs.Length; i++)
 		{
-			GameObject x = objs[i] as GameObject;
+			GameObject asGameObject = objs[i] as GameObject;
 			// Only assets that are not GameObjects and whose name contains "Setpiece_" are taken.
-			if (x == null && objs[i].name.Contains("Setpiece_"))
+			if (asGameObject == null && objs[i].name.Contains("Setpiece_"))
 			{
 				// Types are looked up in the current infos before they are replaced, so known
 				// names keep their type. New names get SetpieceType.Error.
-				SetpieceType setpieceInfoInInfo = this.GetSetpieceInfoInInfo(objs[i].name);
-				list.Add(new SetpieceInfo(objs[i].name, setpieceInfoInInfo));
+				SetpieceType knownType = this.GetSetpieceInfoInInfo(objs[i].name);
+				newInfos.Add(new SetpieceInfo(objs[i].name, knownType));
 			}
 		}
 		// An empty result leaves the existing infos unchanged.
-		if (list.Count > 0)
+		if (newInfos.Count > 0)
 		{
-			this.setpieceInfos = list.ToArray();
+			this.setpieceInfos = newInfos.ToArray();
 		}
 	}
 
 	public void AddAllSelectedScenes(UnityEngine.Object[] objs)
 	{
-		List<SetpieceInfo> list = new List<SetpieceInfo>();
+		List<SetpieceInfo> newInfos = new List<SetpieceInfo>();
 		for (int i = 0; i < this.setpieceInfos.Length; i++)
 		{
-			list.Add(this.setpieceInfos[i]);
+			newInfos.Add(this.setpieceInfos[i]);
 		}
 		for (int j = 0; j < objs.Length; j++)
 		{
-			GameObject x = objs[j] as GameObject;
+			GameObject asGameObject = objs[j] as GameObject;
 			// Names that already have an entry are skipped, so the existing types and order are
 			// kept.
-			if (x == null && objs[j].name.Contains("Setpiece_") && !this.AllreadyHasInfo(objs[j].name))
+			if (asGameObject == null && objs[j].name.Contains("Setpiece_") && !this.AllreadyHasInfo(objs[j].name))
 			{
-				SetpieceType setpieceInfoInInfo = this.GetSetpieceInfoInInfo(objs[j].name);
-				list.Add(new SetpieceInfo(objs[j].name, setpieceInfoInInfo));
+				SetpieceType knownType = this.GetSetpieceInfoInInfo(objs[j].name);
+				newInfos.Add(new SetpieceInfo(objs[j].name, knownType));
 			}
 		}
-		if (list.Count > 0)
+		if (newInfos.Count > 0)
 		{
-			this.setpieceInfos = list.ToArray();
+			this.setpieceInfos = newInfos.ToArray();
 		}
 	}
 
@@ -712,7 +705,7 @@ public class LevelSetpiecesManager : MonoBehaviour
 		}
 		this.setpieceInfos = null;
 		UnityEngine.Object.Destroy(this);
-		UnityEngine.Object.Destroy(base.gameObject);
+		UnityEngine.Object.Destroy(this.gameObject);
 	}
 }
 
@@ -837,13 +830,13 @@ public class LevelSegment : MonoBehaviour
 		Map map = SingletonLoader.GetMap();
 		if (map != null)
 		{
-			base.renderer.sharedMaterial = map.GetWaterMaterial();
+			this.renderer.sharedMaterial = map.GetWaterMaterial();
 		}
-		MeshFilter meshFilter = (MeshFilter)base.GetComponent(typeof(MeshFilter));
+		MeshFilter meshFilter = (MeshFilter)this.GetComponent(typeof(MeshFilter));
 		// In Unity, reading MeshFilter.mesh gives this renderer its own mesh instance, so the
 		// wobble does not change the shared asset.
 		Mesh mesh = meshFilter.mesh;
-		LevelGenerator.WobbleMesh(ref mesh, base.transform, base.transform.position, this.upperLeftTile, this.upperTile, this.upperRightTile, this.leftTile, this.centreTile, this.rightTile, this.lowerLeftTile, this.lowerTile, this.lowerRightTile);
+		LevelGenerator.WobbleMesh(ref mesh, this.transform, this.transform.position, this.upperLeftTile, this.upperTile, this.upperRightTile, this.leftTile, this.centreTile, this.rightTile, this.lowerLeftTile, this.lowerTile, this.lowerRightTile);
 	}
 }
 
@@ -887,18 +880,18 @@ public class LevelLavaBall : MonoBehaviour
 		if (hero != null && this.effectsController != null)
 		{
 			this.map = SingletonLoader.GetMap();
-			this.z = base.transform.position.z;
-			this.x = base.transform.position.x;
+			this.z = this.transform.position.z;
+			this.x = this.transform.position.x;
 			// The first jump waits 3 to 9 s. Later jumps wait 6 to 13 s.
 			this.asleepCounter = 3f + UnityEngine.Random.value * 6f;
-			base.transform.position = new Vector3(this.x, this.y, this.z);
+			this.transform.position = new Vector3(this.x, this.y, this.z);
 			this.jumping = false;
 			this.originalX = this.x;
 			this.originalZ = this.z;
 		}
 		else
 		{
-			base.gameObject.SetActiveRecursively(false);
+			this.gameObject.SetActiveRecursively(false);
 		}
 	}
 
@@ -918,11 +911,11 @@ public class LevelLavaBall : MonoBehaviour
 				this.y = -5f;
 				// Each jump lands within ±2 of the original spot, then is pulled back into water
 				// with a 0.55 margin.
-				float num = this.originalX + UnityEngine.Random.value * 4f - 2f;
-				float num2 = this.originalZ + UnityEngine.Random.value * 4f - 2f;
-				this.map.ConstrainPointToWater(ref num, ref num2, 0.55f);
-				this.x = num;
-				this.z = num2;
+				float landingX = this.originalX + UnityEngine.Random.value * 4f - 2f;
+				float landingZ = this.originalZ + UnityEngine.Random.value * 4f - 2f;
+				this.map.ConstrainPointToWater(ref landingX, ref landingZ, 0.55f);
+				this.x = landingX;
+				this.z = landingZ;
 			}
 		}
 		else
@@ -934,7 +927,7 @@ public class LevelLavaBall : MonoBehaviour
 			// Motion uses frame time capped at 0.0667 s, so a stalled frame cannot fling the ball
 			// far.
 			this.t = Mathf.Clamp(Time.deltaTime, 0f, 0.0667f);
-			base.transform.Rotate(34f * this.t, 93f * this.t, 6f * this.t);
+			this.transform.Rotate(34f * this.t, 93f * this.t, 6f * this.t);
 			if (this.yI > 0f)
 			{
 				this.yI -= 45f * this.t;
@@ -983,9 +976,9 @@ public class LevelLavaBall : MonoBehaviour
 				// Subtracting the rate instead of resetting to zero keeps the leftover time, so
 				// particles come out about every 0.0667 s.
 				this.effectsCounter -= this.effectsRate;
-				this.effectsController.SpawnFireParticle(base.transform.position, 2);
+				this.effectsController.SpawnFireParticle(this.transform.position, 2);
 			}
-			base.transform.position = new Vector3(this.x, this.y, this.z);
+			this.transform.position = new Vector3(this.x, this.y, this.z);
 		}
 	}
 
@@ -998,7 +991,7 @@ public class LevelLavaBall : MonoBehaviour
 			this.map = null;
 			// Disabling the component stops Update, so the cleared map and effects references are
 			// never used. The destroyed flag makes repeat calls do nothing.
-			base.enabled = false;
+			this.enabled = false;
 		}
 	}
 }
