@@ -225,7 +225,7 @@ public class ContentController : MonoBehaviour
             {
                 return false;
             }
-            return (Random.value < dropChance) ? true : false;
+            return Random.value < dropChance;
         }
         if (unlockableType == UnlockableType.Bow && elementType == ElementType.Physical)
         {
@@ -464,49 +464,49 @@ public class ContentController : MonoBehaviour
     public Item[] GetSpecialItems(HeroType heroType)
     {
         // Shop level is (drop level + 3) * 1.2, truncated. A drop level of 10 gives 15.
-        int maxLevel = (int)((float)(GameController.GetItemDropsLevel() + 3) * 1.2f);
+        int maxLevel = (int)((GameController.GetItemDropsLevel() + 3) * 1.2f);
         return FindSuitableItems(heroType, maxLevel, 8, true, "Shop");
     }
 
     protected float GetItemLevelDifference(int level, int minLevel, int maxLevel)
     {
-        float mid = (float)(maxLevel - minLevel) * 0.5f;
-        float diff = Mathf.Abs(mid - (float)minLevel);
+        float mid = (maxLevel - minLevel) * 0.5f;
+        float diff = Mathf.Abs(mid - minLevel);
         if (diff <= 0f)
         {
             return 0f;
         }
-        float dist = Mathf.Abs((float)level - mid);
+        float dist = Mathf.Abs(level - mid);
         return dist / diff;
     }
 
     public Item[] FindSuitableItems(HeroType heroType, int level, int count, bool canBeRare, string itemNamePrefix)
     {
-        List<Item> arrayList = new List<Item>();
-        List<Item> arrayList2 = new List<Item>();
-        List<Item> arrayList3 = new List<Item>();
-        List<Item> arrayList4 = new List<Item>();
+        List<Item> amuletsAndTrinkets = new List<Item>();
+        List<Item> rings = new List<Item>();
+        List<Item> primaryWeapons = new List<Item>();
+        List<Item> secondaryWeapons = new List<Item>();
         Hero player = SingletonLoader.GetHero();
         Map map = SingletonLoader.GetMap();
         // Caps per slot group, rounded up. For count 10 the caps are 6 weapons when primary and
         // secondary are pooled, 3 primary, 3 secondary, 3 amulets/trinkets and 3 rings. BattleMage
         // gets 4 primary and 3 secondary. For count 4 the caps are 3, 2, 2, 1 and 1.
-        int weaponRange = (int)Mathf.Ceil((float)count * 0.6f);
-        int weaponMin = (int)Mathf.Ceil((float)count * 0.3f);
-        int weaponMax = (int)Mathf.Ceil((float)count * 0.3f);
+        int weaponRange = (int)Mathf.Ceil(count * 0.6f);
+        int weaponMin = (int)Mathf.Ceil(count * 0.3f);
+        int weaponMax = (int)Mathf.Ceil(count * 0.3f);
         if (heroType == HeroType.BattleMage)
         {
-            weaponMin = (int)Mathf.Ceil((float)count * 0.375f);
-            weaponMax = (int)Mathf.Ceil((float)count * 0.225f);
+            weaponMin = (int)Mathf.Ceil(count * 0.375f);
+            weaponMax = (int)Mathf.Ceil(count * 0.225f);
         }
-        int armorRange = (int)Mathf.Ceil((float)count * 0.225f);
-        int ringRange = (int)Mathf.Ceil((float)count * 0.225f);
+        int armorRange = (int)Mathf.Ceil(count * 0.225f);
+        int ringRange = (int)Mathf.Ceil(count * 0.225f);
         float chanceModifier = (IsUnlocked(PerkType.FindMoreItems) ? 1.25f : 0.85f);
         for (int i = 0; i < items.Length; i++)
         {
             // Skips empty slots, items still locked for the current hero, and items whose level
             // band excludes the requested level.
-            if (!(items[i] != null) || !items[i].unlocked || level < items[i].GetMinLevel() || level > items[i].GetMaxLevel())
+            if (items[i] == null || !items[i].unlocked || level < items[i].GetMinLevel() || level > items[i].GetMaxLevel())
             {
                 continue;
             }
@@ -517,25 +517,25 @@ public class ContentController : MonoBehaviour
                 // roll uses 1.25 times the item's drop chance, otherwise 0.85 times, so a 0.4
                 // chance becomes 0.5 or 0.34. When canBeRare is false, rare items and any quality
                 // other than the default or Silver are dropped.
-                if (!(UnityEngine.Random.value < item.itemDropChance * chanceModifier) || (item.rareItem && !canBeRare) || (!canBeRare && item.itemQuality != 0 && item.itemQuality != ItemQuality.Silver) || !Inventory.IsCompatible(item.heroType, heroType))
+                if (!(UnityEngine.Random.value < item.itemDropChance * chanceModifier) || (item.rareItem && !canBeRare) || (!canBeRare && item.itemQuality != ItemQuality.Iron && item.itemQuality != ItemQuality.Silver) || !Inventory.IsCompatible(item.heroType, heroType))
                 {
                     continue;
                 }
                 if (item.itemType == ItemType.Amulet || item.itemType == ItemType.Trinket)
                 {
-                    arrayList.Add(item);
+                    amuletsAndTrinkets.Add(item);
                 }
                 else if (item.itemType == ItemType.Ring)
                 {
-                    arrayList2.Add(item);
+                    rings.Add(item);
                 }
                 else if (item.itemType == ItemType.PrimaryWeapon)
                 {
-                    arrayList3.Add(item);
+                    primaryWeapons.Add(item);
                 }
                 else if (item.itemType == ItemType.SecondaryWeapon)
                 {
-                    arrayList4.Add(item);
+                    secondaryWeapons.Add(item);
                 }
             }
             else
@@ -543,223 +543,223 @@ public class ContentController : MonoBehaviour
                 Debug.LogError("LOLZ! WTF Did Morgan do?");
             }
         }
-        for (int j = 0; j < arrayList3.Count; j++)
+        for (int j = 0; j < primaryWeapons.Count; j++)
         {
-            int rand = UnityEngine.Random.Range(0, arrayList3.Count);
-            Item tempObject = arrayList3[rand];
-            arrayList3[rand] = arrayList3[j];
-            arrayList3[j] = tempObject;
+            int rand = UnityEngine.Random.Range(0, primaryWeapons.Count);
+            Item tempObject = primaryWeapons[rand];
+            primaryWeapons[rand] = primaryWeapons[j];
+            primaryWeapons[j] = tempObject;
         }
-        for (int k = 0; k < arrayList4.Count; k++)
+        for (int k = 0; k < secondaryWeapons.Count; k++)
         {
-            int rand2 = UnityEngine.Random.Range(0, arrayList4.Count);
-            Item tempObject2 = arrayList4[rand2];
-            arrayList4[rand2] = arrayList4[k];
-            arrayList4[k] = tempObject2;
+            int rand = UnityEngine.Random.Range(0, secondaryWeapons.Count);
+            Item tempObject = secondaryWeapons[rand];
+            secondaryWeapons[rand] = secondaryWeapons[k];
+            secondaryWeapons[k] = tempObject;
         }
-        for (int l = 0; l < arrayList.Count; l++)
+        for (int l = 0; l < amuletsAndTrinkets.Count; l++)
         {
-            int rand3 = UnityEngine.Random.Range(0, arrayList.Count);
-            Item tempObject3 = arrayList[rand3];
-            arrayList[rand3] = arrayList[l];
-            arrayList[l] = tempObject3;
+            int rand = UnityEngine.Random.Range(0, amuletsAndTrinkets.Count);
+            Item tempObject = amuletsAndTrinkets[rand];
+            amuletsAndTrinkets[rand] = amuletsAndTrinkets[l];
+            amuletsAndTrinkets[l] = tempObject;
         }
         // Pruning only starts when the group is over its cap, and each removal rechecks the cap,
         // so a group never drops below it here. Items the hero or map already has go first, then
         // items IsAwesome rejects, and a plain truncation removes the rest. The shuffle above
         // makes that truncation random.
-        if (arrayList.Count > armorRange)
+        if (amuletsAndTrinkets.Count > armorRange)
         {
-            for (int m = 0; m < arrayList.Count; m++)
+            for (int m = 0; m < amuletsAndTrinkets.Count; m++)
             {
                 // With no hero loaded nothing is pruned by preference, and the truncation below
                 // decides alone.
-                if (player != null && arrayList.Count > armorRange && (player.HasItem(arrayList[m]) || map.HasItem(arrayList[m])))
+                if (player != null && amuletsAndTrinkets.Count > armorRange && (player.HasItem(amuletsAndTrinkets[m]) || map.HasItem(amuletsAndTrinkets[m])))
                 {
-                    arrayList.RemoveAt(m);
+                    amuletsAndTrinkets.RemoveAt(m);
                     // Steps back so the element that moved into this index after RemoveAt is
                     // checked too.
                     m--;
                 }
             }
-            for (int l2 = 0; l2 < arrayList.Count; l2++)
+            for (int i = 0; i < amuletsAndTrinkets.Count; i++)
             {
-                if (player != null && arrayList.Count > armorRange && !IsAwesome(arrayList[l2].unlockableType, arrayList[l2].elementType, arrayList[l2].rareItem, arrayList[l2].itemDropChance))
+                if (player != null && amuletsAndTrinkets.Count > armorRange && !IsAwesome(amuletsAndTrinkets[i].unlockableType, amuletsAndTrinkets[i].elementType, amuletsAndTrinkets[i].rareItem, amuletsAndTrinkets[i].itemDropChance))
                 {
-                    arrayList.RemoveAt(l2);
-                    l2--;
+                    amuletsAndTrinkets.RemoveAt(i);
+                    i--;
                 }
             }
         }
-        if (arrayList.Count > armorRange)
+        if (amuletsAndTrinkets.Count > armorRange)
         {
-            arrayList.RemoveRange(armorRange, arrayList.Count - armorRange);
+            amuletsAndTrinkets.RemoveRange(armorRange, amuletsAndTrinkets.Count - armorRange);
         }
-        for (int n = 0; n < arrayList2.Count; n++)
+        for (int n = 0; n < rings.Count; n++)
         {
-            int rand4 = UnityEngine.Random.Range(0, arrayList2.Count);
-            Item tempObject4 = arrayList2[rand4];
-            arrayList2[rand4] = arrayList2[n];
-            arrayList2[n] = tempObject4;
+            int rand = UnityEngine.Random.Range(0, rings.Count);
+            Item tempObject = rings[rand];
+            rings[rand] = rings[n];
+            rings[n] = tempObject;
         }
-        if (arrayList2.Count > ringRange)
+        if (rings.Count > ringRange)
         {
-            for (int num = 0; num < arrayList2.Count; num++)
+            for (int i = 0; i < rings.Count; i++)
             {
-                if (player != null && arrayList2.Count > ringRange && (player.HasItem(arrayList2[num]) || map.HasItem(arrayList2[num])))
+                if (player != null && rings.Count > ringRange && (player.HasItem(rings[i]) || map.HasItem(rings[i])))
                 {
-                    arrayList2.RemoveAt(num);
-                    num--;
+                    rings.RemoveAt(i);
+                    i--;
                 }
             }
-            for (int num2 = 0; num2 < arrayList2.Count; num2++)
+            for (int i = 0; i < rings.Count; i++)
             {
-                if (player != null && arrayList2.Count > ringRange && !IsAwesome(arrayList2[num2].unlockableType, arrayList2[num2].elementType, arrayList2[num2].rareItem, arrayList2[num2].itemDropChance))
+                if (player != null && rings.Count > ringRange && !IsAwesome(rings[i].unlockableType, rings[i].elementType, rings[i].rareItem, rings[i].itemDropChance))
                 {
-                    arrayList2.RemoveAt(num2);
-                    num2--;
+                    rings.RemoveAt(i);
+                    i--;
                 }
             }
         }
-        if (arrayList2.Count > ringRange)
+        if (rings.Count > ringRange)
         {
-            arrayList2.RemoveRange(ringRange, arrayList2.Count - ringRange);
+            rings.RemoveRange(ringRange, rings.Count - ringRange);
         }
         // BladeMaster pools secondary weapons into the primary list under one combined cap. The
         // other heroes cap primary and secondary separately.
         if (heroType == HeroType.BladeMaster)
         {
-            arrayList3.AddRange(arrayList4);
-            arrayList4.Clear();
-            if (arrayList3.Count > weaponRange)
+            primaryWeapons.AddRange(secondaryWeapons);
+            secondaryWeapons.Clear();
+            if (primaryWeapons.Count > weaponRange)
             {
-                for (int num3 = 0; num3 < arrayList3.Count; num3++)
+                for (int i = 0; i < primaryWeapons.Count; i++)
                 {
-                    if (player != null && arrayList3.Count > weaponRange && (player.HasItem(arrayList3[num3]) || map.HasItem(arrayList3[num3])))
+                    if (player != null && primaryWeapons.Count > weaponRange && (player.HasItem(primaryWeapons[i]) || map.HasItem(primaryWeapons[i])))
                     {
-                        arrayList3.RemoveAt(num3);
-                        num3--;
+                        primaryWeapons.RemoveAt(i);
+                        i--;
                     }
                 }
-                for (int num4 = 0; num4 < arrayList3.Count; num4++)
+                for (int i = 0; i < primaryWeapons.Count; i++)
                 {
-                    if (player != null && arrayList3.Count > weaponRange && !IsAwesome(arrayList3[num4].unlockableType, arrayList3[num4].elementType, arrayList3[num4].rareItem, arrayList3[num4].itemDropChance))
+                    if (player != null && primaryWeapons.Count > weaponRange && !IsAwesome(primaryWeapons[i].unlockableType, primaryWeapons[i].elementType, primaryWeapons[i].rareItem, primaryWeapons[i].itemDropChance))
                     {
-                        arrayList3.RemoveAt(num4);
-                        num4--;
+                        primaryWeapons.RemoveAt(i);
+                        i--;
                     }
                 }
-                if (arrayList3.Count > weaponRange)
+                if (primaryWeapons.Count > weaponRange)
                 {
-                    arrayList3.RemoveRange(weaponRange, arrayList3.Count - weaponRange);
+                    primaryWeapons.RemoveRange(weaponRange, primaryWeapons.Count - weaponRange);
                 }
             }
         }
         else
         {
-            if (arrayList3.Count > weaponMin)
+            if (primaryWeapons.Count > weaponMin)
             {
-                for (int num5 = 0; num5 < arrayList3.Count; num5++)
+                for (int i = 0; i < primaryWeapons.Count; i++)
                 {
-                    if (player != null && arrayList3.Count > weaponMin && (player.HasItem(arrayList3[num5]) || map.HasItem(arrayList3[num5])))
+                    if (player != null && primaryWeapons.Count > weaponMin && (player.HasItem(primaryWeapons[i]) || map.HasItem(primaryWeapons[i])))
                     {
-                        arrayList3.RemoveAt(num5);
-                        num5--;
+                        primaryWeapons.RemoveAt(i);
+                        i--;
                     }
                 }
-                for (int num6 = 0; num6 < arrayList3.Count; num6++)
+                for (int i = 0; i < primaryWeapons.Count; i++)
                 {
-                    if (player != null && arrayList3.Count > weaponMin && !IsAwesome(arrayList3[num6].unlockableType, arrayList3[num6].elementType, arrayList3[num6].rareItem, arrayList3[num6].itemDropChance))
+                    if (player != null && primaryWeapons.Count > weaponMin && !IsAwesome(primaryWeapons[i].unlockableType, primaryWeapons[i].elementType, primaryWeapons[i].rareItem, primaryWeapons[i].itemDropChance))
                     {
-                        arrayList3.RemoveAt(num6);
-                        num6--;
+                        primaryWeapons.RemoveAt(i);
+                        i--;
                     }
                 }
-                if (arrayList3.Count > weaponMin)
+                if (primaryWeapons.Count > weaponMin)
                 {
-                    arrayList3.RemoveRange(weaponMin, arrayList3.Count - weaponMin);
+                    primaryWeapons.RemoveRange(weaponMin, primaryWeapons.Count - weaponMin);
                 }
             }
-            if (arrayList4.Count > weaponMax)
+            if (secondaryWeapons.Count > weaponMax)
             {
-                for (int num7 = 0; num7 < arrayList4.Count; num7++)
+                for (int i = 0; i < secondaryWeapons.Count; i++)
                 {
-                    if (player != null && arrayList4.Count > weaponMax && (player.HasItem(arrayList4[num7]) || map.HasItem(arrayList4[num7])))
+                    if (player != null && secondaryWeapons.Count > weaponMax && (player.HasItem(secondaryWeapons[i]) || map.HasItem(secondaryWeapons[i])))
                     {
-                        arrayList4.RemoveAt(num7);
-                        num7--;
+                        secondaryWeapons.RemoveAt(i);
+                        i--;
                     }
                 }
-                for (int num8 = 0; num8 < arrayList4.Count; num8++)
+                for (int i = 0; i < secondaryWeapons.Count; i++)
                 {
-                    if (player != null && arrayList4.Count > weaponMax && !IsAwesome(arrayList4[num8].unlockableType, arrayList4[num8].elementType, arrayList4[num8].rareItem, arrayList4[num8].itemDropChance))
+                    if (player != null && secondaryWeapons.Count > weaponMax && !IsAwesome(secondaryWeapons[i].unlockableType, secondaryWeapons[i].elementType, secondaryWeapons[i].rareItem, secondaryWeapons[i].itemDropChance))
                     {
-                        arrayList4.RemoveAt(num8);
-                        num8--;
+                        secondaryWeapons.RemoveAt(i);
+                        i--;
                     }
                 }
-                if (arrayList4.Count > weaponMax)
+                if (secondaryWeapons.Count > weaponMax)
                 {
-                    arrayList4.RemoveRange(weaponMax, arrayList4.Count - weaponMax);
+                    secondaryWeapons.RemoveRange(weaponMax, secondaryWeapons.Count - weaponMax);
                 }
             }
         }
-        List<Item> arrayList5 = new List<Item>();
-        arrayList5.AddRange(arrayList3);
-        arrayList5.AddRange(arrayList4);
-        arrayList5.AddRange(arrayList);
-        arrayList5.AddRange(arrayList2);
+        List<Item> selected = new List<Item>();
+        selected.AddRange(primaryWeapons);
+        selected.AddRange(secondaryWeapons);
+        selected.AddRange(amuletsAndTrinkets);
+        selected.AddRange(rings);
         // Shuffles the merged groups so the offer order doesn't follow slot type.
-        for (int num9 = 0; num9 < arrayList5.Count; num9++)
+        for (int i = 0; i < selected.Count; i++)
         {
-            int rand5 = UnityEngine.Random.Range(0, arrayList5.Count);
-            Item tempObject5 = arrayList5[rand5];
-            arrayList5[rand5] = arrayList5[num9];
-            arrayList5[num9] = tempObject5;
+            int rand = UnityEngine.Random.Range(0, selected.Count);
+            Item tempObject = selected[rand];
+            selected[rand] = selected[i];
+            selected[i] = tempObject;
         }
-        List<Item> arrayList6 = new List<Item>();
+        List<Item> offers = new List<Item>();
         int offset = 0;
-        if (arrayList5.Count > 0)
+        if (selected.Count > 0)
         {
             // Every selected template is cloned exactly once. Offset advances in step with
             // created, so it always equals created here. Clones are tracked so DestroySelf can
             // remove them later.
-            for (int created = 0; created < arrayList5.Count; created++)
+            for (int created = 0; created < selected.Count; created++)
             {
-                Item item2 = UnityEngine.Object.Instantiate(arrayList5[offset]) as Item;
-                if (item2 != null)
+                Item clone = UnityEngine.Object.Instantiate(selected[offset]) as Item;
+                if (clone != null)
                 {
                     // Gives the clone a name built from the caller's prefix, count and index, e.g.
                     // "Item Shop 8 2 <original name>".
-                    item2.name = "Item " + itemNamePrefix + " " + count + " " + created + " " + item2.name;
-                    arrayList6.Add(item2);
-                    instantiatedItems.Add(item2);
+                    clone.name = "Item " + itemNamePrefix + " " + count + " " + created + " " + clone.name;
+                    offers.Add(clone);
+                    instantiatedItems.Add(clone);
                 }
-                offset = (offset + 1) % arrayList5.Count;
+                offset = (offset + 1) % selected.Count;
             }
         }
         // Moves the first weapon found to the front. Secondary weapons count only when the current
         // Map.heroType is not BattleMage. If index 0 is already a weapon, or there is no weapon,
         // the order stays as it is.
-        if (arrayList6.Count > 0)
+        if (offers.Count > 0)
         {
             int swapWeapon = 0;
-            for (int num10 = 0; num10 < arrayList6.Count; num10++)
+            for (int i = 0; i < offers.Count; i++)
             {
-                if (arrayList6[num10].itemType == ItemType.PrimaryWeapon || (arrayList6[num10].itemType == ItemType.SecondaryWeapon && Map.heroType != HeroType.BattleMage))
+                if (offers[i].itemType == ItemType.PrimaryWeapon || (offers[i].itemType == ItemType.SecondaryWeapon && Map.heroType != HeroType.BattleMage))
                 {
-                    swapWeapon = num10;
+                    swapWeapon = i;
                     break;
                 }
             }
             if (swapWeapon > 0)
             {
-                Item tempObject6 = arrayList6[swapWeapon];
-                arrayList6[swapWeapon] = arrayList6[0];
-                arrayList6[0] = tempObject6;
+                Item tempObject = offers[swapWeapon];
+                offers[swapWeapon] = offers[0];
+                offers[0] = tempObject;
             }
         }
-        return arrayList6.ToArray();
+        return offers.ToArray();
     }
 
     protected static int GetItemGoldDifference(int gold, int itemGold)
@@ -838,6 +838,6 @@ public class ContentController : MonoBehaviour
                 instantiatedItems[i].DestroySelf();
             }
         }
-        UnityEngine.Object.Destroy(base.gameObject);
+        UnityEngine.Object.Destroy(gameObject);
     }
 }
