@@ -81,7 +81,7 @@ public class PrpgHud : Control
 		LoadSettings();
 		// Subscribed on every Awake, and DestroySelf never unsubscribes, so a destroyed HUD keeps
 		// receiving notifications.
-		Interface.NotificationReceived += (Interface.NotificationReceivedDelegate)NotificationReceived;
+		Interface.NotificationReceived += NotificationReceived;
 		hero = SingletonLoader.GetHero();
 		sceneController = SingletonLoader.GetSceneController();
 		director = SingletonLoader.GetDirector();
@@ -144,36 +144,35 @@ public class PrpgHud : Control
 		// Width of the visible area in layout units at the fixed layout height. Example: a
 		// 1136x640 screen with a 320 layout height gives 568; against a 480 layout width each side
 		// gains (568-480)/2 = 44.
-		float num = (float)Screen.width / (float)Screen.height * Platform.screenHeight;
+		float visibleWidth = (float)Screen.width / (float)Screen.height * Platform.screenHeight;
 		// Half the extra width, used to push left-anchored items further left and right-anchored
 		// items further right. It is negative on screens narrower than the layout.
-		float num2 = (num - Platform.screenWidth) / 2f;
+		float sideShift = (visibleWidth - Platform.screenWidth) / 2f;
 		// Advanced-controls joysticks are not edge-anchored, so they are left where they are.
 		if (!advancedControls)
 		{
-			leftJoystick.transform.Translate(0f - num2, 0f, 0f);
-			leftJoystickBorder.transform.Translate(0f - num2, 0f, 0f);
-			rightJoystick.transform.Translate(num2, 0f, 0f);
-			rightJoystickBorder.transform.Translate(num2, 0f, 0f);
-			attackButton.transform.Translate(num2, 0f, 0f);
+			leftJoystick.transform.Translate(-sideShift, 0f, 0f);
+			leftJoystickBorder.transform.Translate(-sideShift, 0f, 0f);
+			rightJoystick.transform.Translate(sideShift, 0f, 0f);
+			rightJoystickBorder.transform.Translate(sideShift, 0f, 0f);
+			attackButton.transform.Translate(sideShift, 0f, 0f);
 		}
-		inventoryButton.Translate(new Vector3(num2, 0f, 0f));
-		menuButton.Translate(new Vector3(0f - num2, 0f, 0f));
-		UnityEngine.Object[] array = UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
-		foreach (GameObject gameObject in array)
+		inventoryButton.Translate(new Vector3(sideShift, 0f, 0f));
+		menuButton.Translate(new Vector3(-sideShift, 0f, 0f));
+		foreach (GameObject hudObject in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
 		{
 			// Matched by object name; renaming these objects in the scene silently stops them from
 			// being moved.
-			if (gameObject.name == "Frill" || gameObject.name == "Exp Health Bar" || gameObject.name == "Energy Bar")
+			if (hudObject.name == "Frill" || hudObject.name == "Exp Health Bar" || hudObject.name == "Energy Bar")
 			{
 				// The object's side of the screen decides which way it is pushed.
-				if (gameObject.transform.localPosition.x < (float)(Platform.screenWidth / 2))
+				if (hudObject.transform.localPosition.x < Platform.screenWidth / 2)
 				{
-					gameObject.transform.Translate(0f - num2, 0f, 0f);
+					hudObject.transform.Translate(-sideShift, 0f, 0f);
 				}
 				else
 				{
-					gameObject.transform.Translate(num2, 0f, 0f);
+					hudObject.transform.Translate(sideShift, 0f, 0f);
 				}
 			}
 		}
@@ -203,22 +202,22 @@ public class PrpgHud : Control
 				}
 				else
 				{
-					Vector3 onUnitSphere = UnityEngine.Random.onUnitSphere;
+					Vector3 direction = UnityEngine.Random.onUnitSphere;
 					// Flattened onto the screen plane, so the offsets and velocities are no longer
 					// unit length.
-					onUnitSphere.z = 0f;
+					direction.z = 0f;
 					if (advancedControls)
 					{
-						Vector3 vector;
+						Vector3 offset;
 						if (Platform.currentPlatform == PlatformType.iPhone || Platform.currentPlatform == PlatformType.AndroidPhone)
 						{
-							vector = new Vector3(inventoryButton.size.x / 2f, (0f - inventoryButton.size.y) / 2f, 25f);
+							offset = new Vector3(inventoryButton.size.x / 2f, -inventoryButton.size.y / 2f, 25f);
 						}
 						else
 						{
-							vector = new Vector3(0f, 0f, 25f);
+							offset = new Vector3(0f, 0f, 25f);
 						}
-						highlightParticles.Emit(inventoryButton.transform.position + vector + onUnitSphere * 16f, onUnitSphere * 90f, 14f, 2f, Color.white);
+						highlightParticles.Emit(inventoryButton.transform.position + offset + direction * 16f, direction * 90f, 14f, 2f, Color.white);
 					}
 					else
 					{
@@ -226,7 +225,7 @@ public class PrpgHud : Control
 						{
 							arrowBounce.Appear();
 						}
-						highlightParticles.Emit(inventoryButton.transform.position + new Vector3(inventoryButton.size.x / 2f, (0f - inventoryButton.size.y) / 2f, 25f) + onUnitSphere * 16f, onUnitSphere * 90f, 14f, 2f, Color.white);
+						highlightParticles.Emit(inventoryButton.transform.position + new Vector3(inventoryButton.size.x / 2f, -inventoryButton.size.y / 2f, 25f) + direction * 16f, direction * 90f, 14f, 2f, Color.white);
 					}
 				}
 			}
