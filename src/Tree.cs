@@ -160,7 +160,7 @@ public class Tree : UsableObject {
 			float xx = hero.x - x;
 			float zz = hero.z - z;
 			// The tree turns to face the hero before the wobble starts.
-			angle =  (Math.GetAngle(-xx, zz)/3.1415927f)*180 - 90;
+			angle =  (Math.GetAngle(-xx, zz)/Mathf.PI)*180 - 90;
 			transform.eulerAngles = new Vector3(5, angle, 0);
 			xWobbleI = -115;
 			effectsController.MakeSmokeEffect(x + UnityEngine.Random.value*0.2f-0.1f,
@@ -196,7 +196,7 @@ public class Tree : UsableObject {
 					if (!energyPotionMade) {
 						if (randomValue > potionChance) {
 							// The coin is thrown within ±45° of the free loot angle.
-							map.MakeCoin(x, z, lootRadianAngle + ((-0.25f + UnityEngine.Random.value*0.5f))*3.1415927f, coinsWorth[UnityEngine.Random.Range(0, coinsWorth.Length)]);
+							map.MakeCoin(x, z, lootRadianAngle + ((-0.25f + UnityEngine.Random.value*0.5f))*Mathf.PI, coinsWorth[UnityEngine.Random.Range(0, coinsWorth.Length)]);
 						} else {
 							
 							
