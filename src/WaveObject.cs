@@ -100,7 +100,7 @@ public class WaveObject : MonoBehaviour {
 		
 		growAmountM = scaleBase*charge;
 		
-		transform.eulerAngles = new Vector3(33f+UnityEngine.Random.value*4, (radianAngle/3.1415927f)*180, 0);
+		transform.eulerAngles = new Vector3(33f+UnityEngine.Random.value*4, (radianAngle/Mathf.PI)*180, 0);
 		
 		transform.position = new Vector3(x, y, z);
 		
