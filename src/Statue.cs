@@ -86,7 +86,7 @@ public class Statue : UsableObject
 			sound = SingletonLoader.GetSound();
 		}
 		// The health of 2 is a placeholder that SetStatueHealth replaces straight away.
-		statueUnit = base.gameObject.AddComponent<StatueUnit>();
+		statueUnit = gameObject.AddComponent<StatueUnit>();
 		statueUnit.health = 2;
 		SetStatueHealth();
 		map = SingletonLoader.GetMap();
@@ -101,28 +101,28 @@ public class Statue : UsableObject
 			setup = true;
 			SnapPosition();
 			used = false;
-			base.gameObject.SetActiveRecursively(true);
-			x = base.transform.position.x;
-			z = base.transform.position.z;
-			int num = (int)x;
-			int num2 = (int)z;
+			gameObject.SetActiveRecursively(true);
+			x = transform.position.x;
+			z = transform.position.z;
+			int tileX = (int)x;
+			int tileZ = (int)z;
 			// Marks a tilesWide by tilesDeep block of walls centred on the statue tile. For
 			// example, a width of 3 covers offsets -1 to 1.
 			for (int i = -tilesWide / 2; i < -tilesWide / 2 + tilesWide; i++)
 			{
 				for (int j = -tilesDeep / 2; j < -tilesDeep / 2 + tilesDeep; j++)
 				{
-					map.MakeTileWall(num + i, num2 + j);
+					map.MakeTileWall(tileX + i, tileZ + j);
 				}
 			}
-			pos = base.transform.position;
+			pos = transform.position;
 			statueUnit.radius = radius;
 			statueUnit.weight = 0.1f;
 			statueUnit.x = x;
 			statueUnit.z = z;
-			if (base.transform.parent != null)
+			if (transform.parent != null)
 			{
-				LevelSetpiece levelSetpiece = base.transform.parent.gameObject.GetComponent<LevelSetpiece>();
+				LevelSetpiece levelSetpiece = transform.parent.gameObject.GetComponent<LevelSetpiece>();
 				if (levelSetpiece != null)
 				{
 					// Both swarms need a LevelSetpiece parent. Without one they stay null, and
@@ -134,7 +134,7 @@ public class Statue : UsableObject
 				}
 				else
 				{
-					Debug.LogError("Could not find setpeice in " + base.transform.parent.name);
+					Debug.LogError("Could not find setpeice in " + transform.parent.name);
 				}
 			}
 			else
@@ -194,7 +194,7 @@ public class Statue : UsableObject
 	protected virtual void SetStatueHealth()
 	{
 		// Health is 200 plus 120 per monster level, so level 3 gives 560.
-		currentHealth = (totalHealth = 200 + GameController.GetMonsterLevel() * 120);
+		currentHealth = totalHealth = 200 + GameController.GetMonsterLevel() * 120;
 		statueUnit.maxHealth = totalHealth;
 		statueUnit.health = totalHealth;
 	}
@@ -262,18 +262,18 @@ public class Statue : UsableObject
 		Direction direction = (Direction)UnityEngine.Random.Range(1, 9);
 		// Payout is 10*L plus 0 to 14 times L. It is raised by a third, rounded up, when the saved
 		// skin is the dark ranger armour.
-		int num = 10 * GameController.GetTreasureLevel() + UnityEngine.Random.Range(0, 15) * GameController.GetTreasureLevel();
+		int coins = 10 * GameController.GetTreasureLevel() + UnityEngine.Random.Range(0, 15) * GameController.GetTreasureLevel();
 		if (P31Prefs.GetInt("Saved_Hero_Skin_" + Map.heroType, -1) > 0 && P31Prefs.GetString("Hero_Skin_" + Map.heroType) == SkinType.SkinDarkRanger_Armour1.ToString())
 		{
-			num = (int)Mathf.Ceil((float)num * 1.33f);
+			coins = (int)Mathf.Ceil(coins * 1.33f);
 		}
-		map.MakeCoinsAround(x, z, tilesWide + 2, tilesDeep + 2, num);
+		map.MakeCoinsAround(x, z, tilesWide + 2, tilesDeep + 2, coins);
 		if (statueUnit.health > statueUnit.health / 2)
 		{
 			map.MakeSwagSackNearby((int)x, (int)z, x, z, ref direction);
 		}
 		// Adding 8 gives the second sack a direction value different from the first.
-		direction = (Direction)(direction + 8);
+		direction += 8;
 		map.MakeSwagSackNearby((int)x, (int)z, x, z, ref direction);
 		PlaySound();
 		usedCounter = 0f;
@@ -351,19 +351,19 @@ public class Statue : UsableObject
 	protected virtual void MakeGib(Gib gib)
 	{
 		gib.enabled = true;
-		gib.Restart(base.transform.position, 5f, 180f);
-		gib.gameObject.layer = base.gameObject.layer;
+		gib.Restart(transform.position, 5f, 180f);
+		gib.gameObject.layer = gameObject.layer;
 	}
 
 	protected virtual void MakeExplosion(Vector3 pos)
 	{
 		effectsController.MakeSparkBlast(pos.x, pos.y, pos.z, 0.3f, Vector3.up * 5f, 10f, 24, new Color(1f, 0.5f, 0f, 1f));
-		Color beginColor = new Color(0.7f, 0.45f, 0f, 0.6f);
-		Color endColor = new Color(0.5f, 0.05f, 0f, 0f);
-		Color beginColor2 = new Color(0.65f, 0.35f, 0.16f, 0.5f);
-		Color endColor2 = new Color(0f, 0f, 0f, 0f);
-		effectsController.MakeSpiralSmokeBlast(pos.x, pos.y, pos.z, beginColor2, endColor2, 2.2f, 3f, 2.2f, 400f);
-		effectsController.MakeSpiralFireBlast(pos.x, pos.y, pos.z, beginColor, endColor, 2f, 4f, 1.2f, -400f);
+		Color fireBeginColor = new Color(0.7f, 0.45f, 0f, 0.6f);
+		Color fireEndColor = new Color(0.5f, 0.05f, 0f, 0f);
+		Color smokeBeginColor = new Color(0.65f, 0.35f, 0.16f, 0.5f);
+		Color smokeEndColor = new Color(0f, 0f, 0f, 0f);
+		effectsController.MakeSpiralSmokeBlast(pos.x, pos.y, pos.z, smokeBeginColor, smokeEndColor, 2.2f, 3f, 2.2f, 400f);
+		effectsController.MakeSpiralFireBlast(pos.x, pos.y, pos.z, fireBeginColor, fireEndColor, 2f, 4f, 1.2f, -400f);
 		map.ShakeY(9f, 9f);
 		PlayBreakSound();
 	}
@@ -450,10 +450,10 @@ public class Statue : UsableObject
 					swarms1.CallMoreMinions(3, swarms1.minionsCount);
 					enemyWaves++;
 				}
-				int num = 1 + (int)Mathf.Floor((float)swarms1.leadersCount / 2.5f);
+				int leadersToCall = 1 + (int)Mathf.Floor(swarms1.leadersCount / 2.5f);
 				if (swarms1.HasRoomForLeaders(1))
 				{
-					swarms1.CallMoreLeaders(num, swarms1.leadersCount);
+					swarms1.CallMoreLeaders(leadersToCall, swarms1.leadersCount);
 				}
 			}
 			else if (swarms2 != null)
@@ -463,10 +463,10 @@ public class Statue : UsableObject
 					swarms2.CallMoreMinions(3, swarms2.minionsCount);
 					enemyWaves++;
 				}
-				int num2 = 1 + (int)Mathf.Floor((float)swarms2.leadersCount / 2.5f);
+				int leadersToCall = 1 + (int)Mathf.Floor(swarms2.leadersCount / 2.5f);
 				if (swarms2.HasRoomForLeaders(1))
 				{
-					swarms2.CallMoreLeaders(num2, swarms2.leadersCount);
+					swarms2.CallMoreLeaders(leadersToCall, swarms2.leadersCount);
 				}
 			}
 			swarms1.SetEnemiesNotDeactivate();
@@ -492,8 +492,8 @@ public class Statue : UsableObject
 		jiggling = true;
 		// Jiggle grows by 0.3 per point of damage, capped at 15 degrees. A random sign picks the
 		// swing direction.
-		jiggleAmount = Mathf.Clamp(jiggleAmount + (float)damage * 0.3f, 0f, 15f);
-		jiggleCounter = 1.45f * (float)(UnityEngine.Random.Range(0, 2) * 2 - 1);
+		jiggleAmount = Mathf.Clamp(jiggleAmount + damage * 0.3f, 0f, 15f);
+		jiggleCounter = 1.45f * (UnityEngine.Random.Range(0, 2) * 2 - 1);
 	}
 
 	protected virtual void Damage(int oldHealth, int newHealth)
@@ -504,21 +504,21 @@ public class Statue : UsableObject
 		}
 		StartJiggle(oldHealth - newHealth);
 		ShowGibs();
-		int num = gibsDamageStages.Length;
-		if (num > 1)
+		int stageCount = gibsDamageStages.Length;
+		if (stageCount > 1)
 		{
 			// Health is split into equal bands, one per stage. Every stage from the new band
 			// upward bursts, so a big hit can break several at once.
-			int num2 = totalHealth / num;
-			int num3 = Mathf.RoundToInt((float)oldHealth / (float)num2);
-			int num4 = Mathf.RoundToInt((float)newHealth / (float)num2);
-			if (num4 < num3)
+			int healthPerStage = totalHealth / stageCount;
+			int oldStage = Mathf.RoundToInt((float)oldHealth / healthPerStage);
+			int newStage = Mathf.RoundToInt((float)newHealth / healthPerStage);
+			if (newStage < oldStage)
 			{
-				if (num4 < 0)
+				if (newStage < 0)
 				{
-					num4 = 0;
+					newStage = 0;
 				}
-				for (int i = num4; i < num; i++)
+				for (int i = newStage; i < stageCount; i++)
 				{
 					if (gibsDamageStages[i] != null && !gibsDamageStages[i].enabled)
 					{
@@ -528,7 +528,7 @@ public class Statue : UsableObject
 				}
 			}
 		}
-		else if (num > 0 && newHealth <= totalHealth / 7 && oldHealth > totalHealth / 7)
+		else if (stageCount > 0 && newHealth <= totalHealth / 7 && oldHealth > totalHealth / 7)
 		{
 			MakeGib(gibsDamageStages[0]);
 		}
@@ -541,13 +541,13 @@ public class Statue : UsableObject
 		{
 			return;
 		}
-		if ((double)jiggleAmount < 0.002)
+		if (jiggleAmount < 0.002)
 		{
 			jiggling = false;
 			return;
 		}
 		jiggleCounter += t * 20f;
-		jiggleTransform.localEulerAngles = new Vector3(0f, 0f, (float)Math.Sin(jiggleCounter) * jiggleAmount);
+		jiggleTransform.localEulerAngles = new Vector3(0f, 0f, Math.Sin(jiggleCounter) * jiggleAmount);
 		jiggleAmount *= 1f - t * 5f;
 	}
 
@@ -564,10 +564,10 @@ public class Statue : UsableObject
 				{
 					RunJiggling();
 					spiralCounter += t;
-					Vector2 vector = Math.Point2OnCircle(spiralCounter * 5f, 1.5f);
-					float num = (float)Math.Sin(spiralCounter * 0.33f);
-					spiral1.transform.position = new Vector3(x + vector.x, 1.75f + num * 0.6f, z + vector.y);
-					spiral2.transform.position = new Vector3(x - vector.x, 1.75f - num * 0.6f, z - vector.y);
+					Vector2 circleOffset = Math.Point2OnCircle(spiralCounter * 5f, 1.5f);
+					float bob = Math.Sin(spiralCounter * 0.33f);
+					spiral1.transform.position = new Vector3(x + circleOffset.x, 1.75f + bob * 0.6f, z + circleOffset.y);
+					spiral2.transform.position = new Vector3(x - circleOffset.x, 1.75f - bob * 0.6f, z - circleOffset.y);
 					// Damage is found by comparing statueUnit.health to the last value seen,
 					// because the unit takes hits without telling the statue.
 					if (statueUnit.health != currentHealth)
@@ -601,10 +601,10 @@ public class Statue : UsableObject
 					usedCounter += t * 2f + usedCounter * t * 0.5f;
 					if (usedCounter < 4f)
 					{
-						Vector2 vector2 = Math.Point2OnCircle(spiralCounter * 7f, 1.5f);
-						float num2 = (float)Math.Sin(spiralCounter * 0.33f);
-						spiral1.transform.position = new Vector3(x + vector2.x, 1.75f + num2 * 0.6f + usedCounter, z + vector2.y);
-						spiral2.transform.position = new Vector3(x - vector2.x, 1.75f - num2 * 0.6f + usedCounter, z - vector2.y);
+						Vector2 circleOffset = Math.Point2OnCircle(spiralCounter * 7f, 1.5f);
+						float bob = Math.Sin(spiralCounter * 0.33f);
+						spiral1.transform.position = new Vector3(x + circleOffset.x, 1.75f + bob * 0.6f + usedCounter, z + circleOffset.y);
+						spiral2.transform.position = new Vector3(x - circleOffset.x, 1.75f - bob * 0.6f + usedCounter, z - circleOffset.y);
 					}
 					else
 					{
@@ -617,7 +617,7 @@ public class Statue : UsableObject
 						{
 							Debug.LogError("Cannot Use Gate ! ");
 						}
-						base.enabled = false;
+						enabled = false;
 					}
 				}
 			}
