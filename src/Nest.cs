@@ -41,9 +41,9 @@ public class Nest : Enemy
     protected override void Awake()
     {
         base.Awake();
-        yScale = base.transform.localScale.y;
-        xScale = base.transform.localScale.x;
-        zScale = base.transform.localScale.z;
+        yScale = transform.localScale.y;
+        xScale = transform.localScale.x;
+        zScale = transform.localScale.z;
         point = new Point((int)x, (int)z);
     }
 
@@ -55,7 +55,7 @@ public class Nest : Enemy
         {
             x += xI;
             z += zI;
-            base.transform.position = new Vector3(x, 0f, z);
+            transform.position = new Vector3(x, 0f, z);
             p = new Point((int)x, (int)z);
         }
         x = p.x;
@@ -69,7 +69,7 @@ public class Nest : Enemy
         map.ConstrainGreaterEnemyVelocityToOthers(ref xI, ref zI, x, z, radius, null);
         x += xI;
         z += zI;
-        base.transform.position = new Vector3(x, 0f, z);
+        transform.position = new Vector3(x, 0f, z);
         base.Restart(p, heroPoint, sPoint, swarm);
         if (map == null)
         {
@@ -78,14 +78,14 @@ public class Nest : Enemy
         map.AddEnemy(this);
         map.AddGreaterEnemy(this);
         point = p;
-        base.transform.localScale = new Vector3(xScale, yScale, zScale);
+        transform.localScale = new Vector3(xScale, yScale, zScale);
         y = 0f;
         invulnerable = false;
         if (effectsController == null)
         {
             // Without an effects controller the component disables itself, since Hurt and Gib
             // depend on it.
-            base.enabled = false;
+            enabled = false;
             return true;
         }
         return true;
@@ -176,7 +176,7 @@ public class Nest : Enemy
         invulnerable = true;
         Gib();
         Deactivate();
-        base.gameObject.SetActiveRecursively(false);
+        gameObject.SetActiveRecursively(false);
         // Always returns false, even though the nest has just died.
         return false;
     }
@@ -196,11 +196,11 @@ public class Nest : Enemy
         if (!experienceGiven)
         {
             experienceGiven = true;
-            int num = CalculateExperience(swarm);
-            hero.AddExperience(num);
+            int xp = CalculateExperience(swarm);
+            hero.AddExperience(xp);
             if (swarm != null)
             {
-                swarm.RemoveExperience(num);
+                swarm.RemoveExperience(xp);
             }
         }
     }
@@ -214,20 +214,20 @@ public class Nest : Enemy
     protected void Gib()
     {
         effectsController.MakeSlimeParticles(x, 0.8f, z, 1.5f, Vector3.up * 9.5f, 2f, 24, bloodColor);
-        float num = UnityEngine.Random.value * 360f;
-        float f = num / 180f * 3.1415927f;
-        Vector2 vector = Math.Point2OnCircle(f, 1.5f);
-        effectsController.MakeGroundSplatter(x + vector.x, z + vector.y, num, 0.7f, bloodColor);
-        vector = Math.Point2OnCircle(f + 1.57f, 1.5f);
-        effectsController.MakeGroundSplatter(x + vector.x, z + vector.y, num + 90f, 0.7f, bloodColor);
-        vector = Math.Point2OnCircle(f + 3.145f, 1.5f);
-        effectsController.MakeGroundSplatter(x + vector.x, z + vector.y, num + 180f, 0.7f, bloodColor);
-        vector = Math.Point2OnCircle(f + 4.69f, 1.5f);
-        effectsController.MakeGroundSplatter(x + vector.x, z + vector.y, num + 270f, 0.7f, bloodColor);
+        float angle = UnityEngine.Random.value * 360f;
+        float radians = angle / 180f * Mathf.PI;
+        Vector2 offset = Math.Point2OnCircle(radians, 1.5f);
+        effectsController.MakeGroundSplatter(x + offset.x, z + offset.y, angle, 0.7f, bloodColor);
+        offset = Math.Point2OnCircle(radians + 1.57f, 1.5f);
+        effectsController.MakeGroundSplatter(x + offset.x, z + offset.y, angle + 90f, 0.7f, bloodColor);
+        offset = Math.Point2OnCircle(radians + 3.145f, 1.5f);
+        effectsController.MakeGroundSplatter(x + offset.x, z + offset.y, angle + 180f, 0.7f, bloodColor);
+        offset = Math.Point2OnCircle(radians + 4.69f, 1.5f);
+        effectsController.MakeGroundSplatter(x + offset.x, z + offset.y, angle + 270f, 0.7f, bloodColor);
         GibHolder gibHolder = effectsController.FindInactiveGibHolder();
         if (gibHolder != null)
         {
-            gibHolder.Restart(gibs, base.transform.position, base.transform.localScale, base.transform.rotation, unitRenderer.sharedMaterial, 1f, xI * 0.2f, zI * 0.2f, 200f);
+            gibHolder.Restart(gibs, transform.position, transform.localScale, transform.rotation, unitRenderer.sharedMaterial, 1f, xI * 0.2f, zI * 0.2f, 200f);
         }
     }
 
@@ -261,11 +261,11 @@ public class Nest : Enemy
             wobbleCounter += t * 2.3f;
             // Cubing the normalized sine keeps the nest mostly still with short squashes. The
             // squash lowers y scale while widening x and z.
-            float num = (1f + Math.Sin(wobbleCounter * 7f)) * 0.5f;
-            num = -(num * num * num) * 0.5f + 0.3f;
-            wobbleI = wobbleI * (1f - t * 6f) + (yScale + yScale * num - yScaleWobble) * t * 6f;
+            float pulse = (1f + Math.Sin(wobbleCounter * 7f)) * 0.5f;
+            pulse = -(pulse * pulse * pulse) * 0.5f + 0.3f;
+            wobbleI = wobbleI * (1f - t * 6f) + (yScale + yScale * pulse - yScaleWobble) * t * 6f;
             yScaleWobble += wobbleI * t * 4f;
-            base.transform.localScale = new Vector3(xScale + (yScale - yScaleWobble) * 0.16f, yScaleWobble, zScale + (yScale - yScaleWobble) * 0.16f);
+            transform.localScale = new Vector3(xScale + (yScale - yScaleWobble) * 0.16f, yScaleWobble, zScale + (yScale - yScaleWobble) * 0.16f);
         }
         else
         {
@@ -276,11 +276,11 @@ public class Nest : Enemy
                 {
                     hurtWobbleM = Mathf.Lerp(hurtWobbleM, yScale * 0.9f, t);
                     wobbleCounter += t;
-                    float num = (1f + Math.Sin(wobbleCounter * 7f)) * 0.5f;
-                    num = -(num * num * num) * 2f + 1f;
-                    wobbleI = wobbleI * (1f - t * 12f) + (yScale + yScale * num * hurtWobbleM - yScaleWobble) * t * 12f;
+                    float pulse = (1f + Math.Sin(wobbleCounter * 7f)) * 0.5f;
+                    pulse = -(pulse * pulse * pulse) * 2f + 1f;
+                    wobbleI = wobbleI * (1f - t * 12f) + (yScale + yScale * pulse * hurtWobbleM - yScaleWobble) * t * 12f;
                     yScaleWobble += wobbleI * t * 7f;
-                    base.transform.localScale = new Vector3(xScale + (yScale - yScaleWobble) * 0.16f, yScaleWobble, zScale + (yScale - yScaleWobble) * 0.16f);
+                    transform.localScale = new Vector3(xScale + (yScale - yScaleWobble) * 0.16f, yScaleWobble, zScale + (yScale - yScaleWobble) * 0.16f);
                     // A spawn is attempted every spawnTime of wobble.
                     if (wobbleCounter > spawnTime)
                     {
@@ -314,7 +314,7 @@ public class Nest : Enemy
                 {
                     wobbleI = wobbleI * (1f - t * 10f) + (yScale * 0.33f - yScaleWobble) * t * 10f;
                     yScaleWobble += wobbleI * t * 2f;
-                    base.transform.localScale = new Vector3(xScale + (yScale - yScaleWobble) * 0.16f, yScaleWobble, zScale + (yScale - yScaleWobble) * 0.16f);
+                    transform.localScale = new Vector3(xScale + (yScale - yScaleWobble) * 0.16f, yScaleWobble, zScale + (yScale - yScaleWobble) * 0.16f);
                     wobbleCounter += t;
                     if (wobbleCounter >= 0.5f)
                     {
@@ -335,7 +335,7 @@ public class Nest : Enemy
                         wobbling = true;
                         wobbleCounter = 0f;
                     }
-                    base.transform.localScale = new Vector3(xScale + (yScale - yScaleWobble) * 0.2f, yScaleWobble, zScale + (yScale - yScaleWobble) * 0.2f);
+                    transform.localScale = new Vector3(xScale + (yScale - yScaleWobble) * 0.2f, yScaleWobble, zScale + (yScale - yScaleWobble) * 0.2f);
                 }
             }
             thinkCounter += t;
