@@ -27,7 +27,7 @@ public class Yeti : GreaterEnemy
         {
             // Every hero class except BladeMaster faces 40% more health, e.g. 100 becomes 140.
             // Health is reset afterwards so the boss starts full at the scaled maximum.
-            maxHealth = (int)((float)maxHealth * 1.4f);
+            maxHealth = (int)(maxHealth * 1.4f);
             health = maxHealth;
         }
         projectileController.AddBossProjectile(bossProjectilePrefab);
@@ -99,7 +99,7 @@ public class Yeti : GreaterEnemy
             counter = attackTime + 0.15f;
             // Converts the radian angle from GetAngle to degrees and shifts it by -90 so it
             // matches the facingAngle convention used everywhere else in this class.
-            attackAngle = Math.GetAngle(-xDiff, zDiff) / 3.1415927f * 180f - 90f;
+            attackAngle = Math.GetAngle(-xDiff, zDiff) / Mathf.PI * 180f - 90f;
             attackCount = 3;
             CrossfadeAnimation(animationSpinAnticipation, 0.15f);
             spinAttacksCount = 0;
@@ -118,13 +118,13 @@ public class Yeti : GreaterEnemy
         zTarget = targetUnit.z;
         xDiff = xTarget - x;
         zDiff = zTarget - z;
-        targetAngle = Math.GetAngle(-xDiff, zDiff) / 3.1415927f * 180f - 90f;
+        targetAngle = Math.GetAngle(-xDiff, zDiff) / Mathf.PI * 180f - 90f;
         facingAngle = Mathf.Lerp(facingAngle, targetAngle, t * 4f);
         // Pushes 15 units/s along the current facing while the decay below bleeds speed at 4 per
         // second, so the boss drifts toward the target during the spin.
-        Vector2 vector = Math.Point2OnCircle(facingAngle * 3.1415927f / 180f, 15f);
-        xI += vector.x * t;
-        zI += vector.y * t;
+        Vector2 push = Math.Point2OnCircle(facingAngle * Mathf.PI / 180f, 15f);
+        xI += push.x * t;
+        zI += push.y * t;
         xI *= 1f - t * 4f;
         zI *= 1f - t * 4f;
     }
@@ -153,8 +153,8 @@ public class Yeti : GreaterEnemy
 
     protected override void PerformAttack1()
     {
-        Vector2 vector = Math.Point2OnCircle(attackAngle * 3.1415927f / 180f, 15f);
-        if (map.EnemyAttack((int)((float)currentDamage * 1f), enemyAttackObject, 1f, x, z, attackRange * 1.25f, vector.x, vector.y, base.transform.eulerAngles.y, 30f, EffectType.Smash, targetUnit))
+        Vector2 knockVelocity = Math.Point2OnCircle(attackAngle * Mathf.PI / 180f, 15f);
+        if (map.EnemyAttack((int)(currentDamage * 1f), enemyAttackObject, 1f, x, z, attackRange * 1.25f, knockVelocity.x, knockVelocity.y, transform.eulerAngles.y, 30f, EffectType.Smash, targetUnit))
         {
         }
         if (bezerk && targetUnit.health <= 0)
@@ -170,9 +170,9 @@ public class Yeti : GreaterEnemy
 
     protected override void PerformAttack2()
     {
-        Vector2 vector = Math.Point2OnCircle(attackAngle * 3.1415927f / 180f, 15f);
+        Vector2 knockVelocity = Math.Point2OnCircle(attackAngle * Mathf.PI / 180f, 15f);
         // The left swipe adds a flat 8 damage over the right swipe.
-        if (map.EnemyAttack(8 + (int)((float)currentDamage * 1f), enemyAttackObject, 1f, x, z, attackRange * 1.25f, vector.x, vector.y, base.transform.eulerAngles.y, 30f, EffectType.Smash, targetUnit))
+        if (map.EnemyAttack(8 + (int)(currentDamage * 1f), enemyAttackObject, 1f, x, z, attackRange * 1.25f, knockVelocity.x, knockVelocity.y, transform.eulerAngles.y, 30f, EffectType.Smash, targetUnit))
         {
         }
         if (bezerk && targetUnit.health <= 0)
@@ -216,7 +216,7 @@ public class Yeti : GreaterEnemy
                 }
             }
         }
-        if (!((dist < attackRange * 3f)))
+        if (!(dist < attackRange * 3f))
         {
             if (attackDelayCounter < -2f && dist < attackRange * 3f)
             {
@@ -367,8 +367,8 @@ public class Yeti : GreaterEnemy
                 actionCounter -= t;
                 if (actionCounter <= 0f)
                 {
-                    Vector2 vector = Math.Point2OnCircle(attackAngle * 3.1415927f / 180f, 15f);
-                    if (map.EnemyAttack(baseDamage, enemyAttackObject, 1f, x, z, attackRange * 1.25f, vector.x, vector.y, base.transform.eulerAngles.y, 50f, EffectType.Smash, targetUnit))
+                    Vector2 knockVelocity = Math.Point2OnCircle(attackAngle * Mathf.PI / 180f, 15f);
+                    if (map.EnemyAttack(baseDamage, enemyAttackObject, 1f, x, z, attackRange * 1.25f, knockVelocity.x, knockVelocity.y, transform.eulerAngles.y, 50f, EffectType.Smash, targetUnit))
                     {
                     }
                 }
@@ -431,17 +431,17 @@ public class Yeti : GreaterEnemy
             {
                 PlayAnimation(animationCharge);
                 // The roll moves at a fixed 14 units/s along the facing chosen at that moment.
-                Vector2 vector2 = Math.Point2OnCircle(facingAngle / 180f * 3.1415927f, 14f);
-                xI = vector2.x;
-                zI = vector2.y;
+                Vector2 rollVelocity = Math.Point2OnCircle(facingAngle / 180f * Mathf.PI, 14f);
+                xI = rollVelocity.x;
+                zI = rollVelocity.y;
                 // Sum of absolute components, used as a cheap length. It guards against dividing
                 // by zero. The two puffs are placed 0.5 units to either side of the travel
                 // direction.
-                float num = Mathf.Abs(xI) + Mathf.Abs(zI);
-                if (num > 0f)
+                float speedSum = Mathf.Abs(xI) + Mathf.Abs(zI);
+                if (speedSum > 0f)
                 {
-                    effectsController.MakePuff(x - zI / num * 0.5f, 0f, z + xI / num * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.5f, 1.2f, 1f, facingAngle - 180f, -1f);
-                    effectsController.MakePuff(x + zI / num * 0.5f, 0f, z - xI / num * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.5f, 1.2f, 1f, facingAngle - 180f, 1f);
+                    effectsController.MakePuff(x - zI / speedSum * 0.5f, 0f, z + xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.5f, 1.2f, 1f, facingAngle - 180f, -1f);
+                    effectsController.MakePuff(x + zI / speedSum * 0.5f, 0f, z - xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.5f, 1.2f, 1f, facingAngle - 180f, 1f);
                 }
                 effectsCounter = 0f;
                 PlaySound(SoundType.SpecialMove1);
@@ -461,16 +461,16 @@ public class Yeti : GreaterEnemy
                 hitPlayer = map.EnemyAttack(rollingDamageBase, enemyAttackObject, 0f, x + xI * 0.07f, z + zI * 0.07f, 1.2f, 2f, EffectType.Smash, targetUnit);
             }
             // Facing follows the roll velocity, so any velocity flip also turns the model.
-            facingAngle = (targetAngle = Math.GetAngle(-xI, zI) / 3.1415927f * 180f - 90f);
+            facingAngle = targetAngle = Math.GetAngle(-xI, zI) / Mathf.PI * 180f - 90f;
             effectsCounter += t;
             if (effectsCounter > 0.1f)
             {
                 effectsCounter -= 0.1f;
-                float num2 = Mathf.Abs(xI) + Mathf.Abs(zI);
-                if (num2 > 0f)
+                float speedSum = Mathf.Abs(xI) + Mathf.Abs(zI);
+                if (speedSum > 0f)
                 {
-                    effectsController.MakePuff(x - zI / num2 * 0.5f, 0f, z + xI / num2 * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.5f, 1.2f, 1f, facingAngle - 180f, -1f);
-                    effectsController.MakePuff(x + zI / num2 * 0.5f, 0f, z - xI / num2 * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.5f, 1.2f, 1f, facingAngle - 180f, 1f);
+                    effectsController.MakePuff(x - zI / speedSum * 0.5f, 0f, z + xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.5f, 1.2f, 1f, facingAngle - 180f, -1f);
+                    effectsController.MakePuff(x + zI / speedSum * 0.5f, 0f, z - xI / speedSum * 0.5f, new Color(0.9f, 0.9f, 0.9f, 0.5f), 0.5f, 1.2f, 1f, facingAngle - 180f, 1f);
                 }
             }
             // A roll that runs the full 2s ends in the finishing strike without summoning minions.
@@ -519,7 +519,7 @@ public class Yeti : GreaterEnemy
             damageResist = minDamageRestist * 1.5f;
         }
         // Syncs the transform with x, y, z, because every branch above may have moved the boss.
-        base.transform.position = new Vector3(x, y, z);
+        transform.position = new Vector3(x, y, z);
     }
 
     protected override void RunSpecialMove2()
@@ -528,7 +528,7 @@ public class Yeti : GreaterEnemy
         // pull until -1.1, then the decision below.
         if (actionCounter > 0f)
         {
-            targetAngle = Math.GetAngle(-xDiff, zDiff) / 3.1415927f * 180f - 90f;
+            targetAngle = Math.GetAngle(-xDiff, zDiff) / Mathf.PI * 180f - 90f;
             facingAngle = Mathf.Lerp(facingAngle, targetAngle, t * 9f);
             actionCounter -= t;
             if (actionCounter <= 0f)
@@ -583,6 +583,6 @@ public class Yeti : GreaterEnemy
                 SpecialAttack1();
             }
         }
-        base.transform.position = new Vector3(x, y, z);
+        transform.position = new Vector3(x, y, z);
     }
 }
