@@ -78,9 +78,9 @@ public class Chest : UsableObject
 			chanceToSpawn = 1f;
 		}
 		// The collider is added at runtime, so the prefab needs none of its own.
-		SphereCollider sphereCollider = (SphereCollider)base.gameObject.AddComponent(typeof(SphereCollider));
+		SphereCollider sphereCollider = (SphereCollider)gameObject.AddComponent(typeof(SphereCollider));
 		sphereCollider.radius = 30.2f;
-		base.gameObject.AddComponent(typeof(Clickable));
+		gameObject.AddComponent(typeof(Clickable));
 		base.Awake();
 	}
 
@@ -89,15 +89,15 @@ public class Chest : UsableObject
 		if (!used)
 		{
 			base.Restart();
-			if (base.gameObject != null && base.gameObject.active)
+			if (gameObject != null && gameObject.active)
 			{
-				xEuler = base.transform.eulerAngles.x;
-				yEuler = base.transform.eulerAngles.y;
-				zEuler = base.transform.eulerAngles.z;
+				xEuler = transform.eulerAngles.x;
+				yEuler = transform.eulerAngles.y;
+				zEuler = transform.eulerAngles.z;
 				y = 0f;
-				xScale = base.transform.localScale.x;
-				zScale = base.transform.localScale.z;
-				yScale = base.transform.localScale.y;
+				xScale = transform.localScale.x;
+				zScale = transform.localScale.z;
+				yScale = transform.localScale.y;
 				meshF = (MeshFilter)GetComponent(typeof(MeshFilter));
 				// Loot placement works on the map grid, so the row and column are the truncated
 				// world x and z.
@@ -105,10 +105,10 @@ public class Chest : UsableObject
 				collumn = (int)z;
 				if (deactivateObjectOnUse != null)
 				{
-					SpriteText component = deactivateObjectOnUse.GetComponent<SpriteText>();
-					if (component != null)
+					SpriteText spriteText = deactivateObjectOnUse.GetComponent<SpriteText>();
+					if (spriteText != null)
 					{
-						component.Text = Language.Get("CHEST SPEAK");
+						spriteText.Text = Language.Get("CHEST SPEAK");
 					}
 				}
 			}
@@ -120,22 +120,22 @@ public class Chest : UsableObject
 		if (!used)
 		{
 			base.Restart(p, eulerY);
-			xEuler = base.transform.eulerAngles.x;
+			xEuler = transform.eulerAngles.x;
 			yEuler = eulerY;
-			zEuler = base.transform.eulerAngles.z;
+			zEuler = transform.eulerAngles.z;
 			y = 0f;
-			xScale = base.transform.localScale.x;
-			zScale = base.transform.localScale.z;
-			yScale = base.transform.localScale.y;
+			xScale = transform.localScale.x;
+			zScale = transform.localScale.z;
+			yScale = transform.localScale.y;
 			meshF = (MeshFilter)GetComponent(typeof(MeshFilter));
 			row = (int)x;
 			collumn = (int)z;
 			if (deactivateObjectOnUse != null)
 			{
-				SpriteText component = deactivateObjectOnUse.GetComponent<SpriteText>();
-				if (component != null)
+				SpriteText spriteText = deactivateObjectOnUse.GetComponent<SpriteText>();
+				if (spriteText != null)
 				{
-					component.Text = Language.Get("CHEST SPEAK");
+					spriteText.Text = Language.Get("CHEST SPEAK");
 				}
 			}
 		}
@@ -161,9 +161,9 @@ public class Chest : UsableObject
 				if (squichingCounter <= 0f)
 				{
 					squichingCounter = 0f;
-					base.enabled = false;
-					base.transform.localScale = new Vector3(xScale, yScale, zScale);
-					base.transform.eulerAngles = new Vector3(xEuler, yEuler, zEuler);
+					enabled = false;
+					transform.localScale = new Vector3(xScale, yScale, zScale);
+					transform.eulerAngles = new Vector3(xEuler, yEuler, zEuler);
 				}
 				else
 				{
@@ -174,9 +174,9 @@ public class Chest : UsableObject
 					zScaleNew += zScaleI * t;
 					// Dividing by 38 keeps the offsets small next to the base scale. Stretching
 					// depth by zScaleNew/38 shrinks width and height by half that.
-					base.transform.localScale = new Vector3(xScale - zScaleNew * 0.5f / 38f, yScale - zScaleNew * 0.5f / 38f, zScale + zScaleNew / 38f);
+					transform.localScale = new Vector3(xScale - zScaleNew * 0.5f / 38f, yScale - zScaleNew * 0.5f / 38f, zScale + zScaleNew / 38f);
 					xEulerNew *= 1f - t * 5f;
-					base.transform.eulerAngles = new Vector3(xEuler + xEulerNew, yEuler, zEuler);
+					transform.eulerAngles = new Vector3(xEuler + xEulerNew, yEuler, zEuler);
 				}
 			}
 			else
@@ -186,7 +186,7 @@ public class Chest : UsableObject
 				yI -= 22f * t;
 				y += yI * t;
 				xEulerNew = Math.Sin(y * 2f + yI * 0.5f) * -16f;
-				if ((double)yI > 0.0)
+				if (yI > 0f)
 				{
 					xScaleNew = Math.Sin(Mathf.Clamp(y, 0f, 2f) * 3f);
 				}
@@ -194,23 +194,23 @@ public class Chest : UsableObject
 				{
 					xScaleNew *= 1f - t * 4f;
 				}
-				yScaleNew = 0f - xScaleNew;
+				yScaleNew = -xScaleNew;
 				// On landing the pose is snapped back to base, and the squish starts with an
 				// inward kick of -7.
 				if (y <= 0f)
 				{
 					y = 0f;
-					base.transform.position = new Vector3(x, y, z);
-					base.transform.localScale = new Vector3(xScale, yScale, zScale);
-					base.transform.eulerAngles = new Vector3(xEuler + xEulerNew, yEuler, zEuler);
+					transform.position = new Vector3(x, y, z);
+					transform.localScale = new Vector3(xScale, yScale, zScale);
+					transform.eulerAngles = new Vector3(xEuler + xEulerNew, yEuler, zEuler);
 					zScaleI = -7f;
 					squichingCounter = squichingTime;
 				}
 				else
 				{
-					base.transform.position = new Vector3(x, y, z);
-					base.transform.localScale = new Vector3(xScale + 0.3f * xScaleNew / 38f, yScale - Mathf.Clamp(0.2f * yI, 0f, 0.5f) / 38f, zScale + Mathf.Clamp(0.2f * yI, 0f, 0.5f) / 38f);
-					base.transform.eulerAngles = new Vector3(xEuler + xEulerNew, yEuler, zEuler);
+					transform.position = new Vector3(x, y, z);
+					transform.localScale = new Vector3(xScale + 0.3f * xScaleNew / 38f, yScale - Mathf.Clamp(0.2f * yI, 0f, 0.5f) / 38f, zScale + Mathf.Clamp(0.2f * yI, 0f, 0.5f) / 38f);
+					transform.eulerAngles = new Vector3(xEuler + xEulerNew, yEuler, zEuler);
 				}
 			}
 		}
@@ -230,10 +230,10 @@ public class Chest : UsableObject
 			}
 			else
 			{
-				// num rises from 0 to 1 over the windup. Use sets useCountDown to 0.5, which is
-				// above useCountDownTime, so num starts negative.
-				float num = (useCountDownTime - useCountDown) / useCountDownTime;
-				base.transform.localScale = new Vector3(xScale + 0.15f * num / 38f, yScale + 0.3f * num / 38f, zScale - 0.4f * num / 38f);
+				// windupProgress rises from 0 to 1 over the windup. Use sets useCountDown to 0.5, which
+				// is above useCountDownTime, so windupProgress starts negative.
+				float windupProgress = (useCountDownTime - useCountDown) / useCountDownTime;
+				transform.localScale = new Vector3(xScale + 0.15f * windupProgress / 38f, yScale + 0.3f * windupProgress / 38f, zScale - 0.4f * windupProgress / 38f);
 			}
 		}
 	}
