@@ -65,7 +65,7 @@ public class MummyKing : GreaterEnemy
     {
         // Projectile damage is 70% of currentDamage, truncated. Example: currentDamage 20 gives
         // 14. It is computed once here, so later changes to currentDamage do not reach it.
-        projectileDamageObject = new DamageObject((int)((float)currentDamage * 0.7f), 0, 0, 0, 0, 0, 0f, 1f, 1f, 0f, 0f, 0f, 1f);
+        projectileDamageObject = new DamageObject((int)(currentDamage * 0.7f), 0, 0, 0, 0, 0, 0f, 1f, 1f, 0f, 0f, 0f, 1f);
     }
 
     protected override void AssignAnimations()
@@ -91,7 +91,7 @@ public class MummyKing : GreaterEnemy
     /// </summary>
     public override bool Restart(Point p, Point heroPoint, Point sPoint, Swarm swarm)
     {
-        evilAura.Restart(base.transform, 0.7f);
+        evilAura.Restart(transform, 0.7f);
         targetingUnit = true;
         return base.Restart(p, heroPoint, sPoint, swarm);
     }
@@ -117,7 +117,7 @@ public class MummyKing : GreaterEnemy
         zDiff = targetUnit.z - z;
         // Converts the radian angle to degrees, then subtracts 90 to match the facing convention
         // used throughout.
-        attackAngle = (float)Math.GetAngle(-xDiff, zDiff) / 3.1415927f * 180f - 90f;
+        attackAngle = Math.GetAngle(-xDiff, zDiff) / Mathf.PI * 180f - 90f;
         // Toggles attackCount between 0 and 1 on every melee attack.
         if (attackCount == 0)
         {
@@ -142,7 +142,7 @@ public class MummyKing : GreaterEnemy
         actionCounter = 0.5f;
         xDiff = targetUnit.x - x;
         zDiff = targetUnit.z - z;
-        attackAngle = (float)Math.GetAngle(-xDiff, zDiff) / 3.1415927f * 180f - 90f;
+        attackAngle = Math.GetAngle(-xDiff, zDiff) / Mathf.PI * 180f - 90f;
         attackCount = 0;
         CrossfadeAnimation(animationSummon, 0.2f);
         anticipationDelay = 0.4f;
@@ -171,12 +171,12 @@ public class MummyKing : GreaterEnemy
     {
         // The hit centre is 4 units ahead along attackAngle. PerformAttack1 uses the same 1.5x
         // damage and 1.7 radius; PerformAttack2 uses 1x damage and a 2 radius.
-        Vector2 vector = Math.Point2OnCircle(attackAngle * 3.1415927f / 180f, 4f);
-        if (map.EnemyAttack((int)((float)currentDamage * 1.5f), enemyAttackObject, 0.3f, x, z, 1.7f, vector.x, vector.y, base.transform.eulerAngles.y, 45f, EffectType.Smash, targetUnit))
+        Vector2 knockVelocity = Math.Point2OnCircle(attackAngle * Mathf.PI / 180f, 4f);
+        if (map.EnemyAttack((int)(currentDamage * 1.5f), enemyAttackObject, 0.3f, x, z, 1.7f, knockVelocity.x, knockVelocity.y, transform.eulerAngles.y, 45f, EffectType.Smash, targetUnit))
         {
         }
         // Only a bezerk king resets morale after killing its target.
-        if ((bool)bezerk && targetUnit.health <= 0)
+        if (bezerk && targetUnit.health <= 0)
         {
             ResetMorale();
         }
@@ -186,11 +186,11 @@ public class MummyKing : GreaterEnemy
 
     protected override void PerformAttack1()
     {
-        Vector2 vector = Math.Point2OnCircle(attackAngle * 3.1415927f / 180f, 4f);
-        if (map.EnemyAttack((int)((float)currentDamage * 1.5f), enemyAttackObject, 0.3f, x, z, 1.7f, vector.x, vector.y, base.transform.eulerAngles.y, 45f, EffectType.Smash, targetUnit))
+        Vector2 knockVelocity = Math.Point2OnCircle(attackAngle * Mathf.PI / 180f, 4f);
+        if (map.EnemyAttack((int)(currentDamage * 1.5f), enemyAttackObject, 0.3f, x, z, 1.7f, knockVelocity.x, knockVelocity.y, transform.eulerAngles.y, 45f, EffectType.Smash, targetUnit))
         {
         }
-        if ((bool)bezerk && targetUnit.health <= 0)
+        if (bezerk && targetUnit.health <= 0)
         {
             ResetMorale();
         }
@@ -200,11 +200,11 @@ public class MummyKing : GreaterEnemy
 
     protected override void PerformAttack2()
     {
-        Vector2 vector = Math.Point2OnCircle(attackAngle * 3.1415927f / 180f, 4f);
-        if (map.EnemyAttack(currentDamage, enemyAttackObject, 0.3f, x, z, 2f, vector.x, vector.y, base.transform.eulerAngles.y, 45f, EffectType.Smash, targetUnit))
+        Vector2 knockVelocity = Math.Point2OnCircle(attackAngle * Mathf.PI / 180f, 4f);
+        if (map.EnemyAttack(currentDamage, enemyAttackObject, 0.3f, x, z, 2f, knockVelocity.x, knockVelocity.y, transform.eulerAngles.y, 45f, EffectType.Smash, targetUnit))
         {
         }
-        if ((bool)bezerk && targetUnit.health <= 0)
+        if (bezerk && targetUnit.health <= 0)
         {
             ResetMorale();
         }
@@ -239,7 +239,7 @@ public class MummyKing : GreaterEnemy
                 swarm.CallMoreMinions(3, swarm.minionsCount + 5);
             }
         }
-        if ((bool)bezerk && targetUnit.health <= 0)
+        if (bezerk && targetUnit.health <= 0)
         {
             ResetMorale();
         }
@@ -251,9 +251,9 @@ public class MummyKing : GreaterEnemy
         hoverCounter += t * 6f;
         // Target height oscillates between 0 and 1.2. yI is eased toward the gap at a rate of
         // 10/s, giving a soft bob instead of snapping.
-        float num = 0.6f + Math.Sin(hoverCounter) * 0.6f;
-        float num2 = num - y;
-        yI = yI * (1f - t * 10f) + num2 * t * 10f;
+        float targetHeight = 0.6f + Math.Sin(hoverCounter) * 0.6f;
+        float heightGap = targetHeight - y;
+        yI = yI * (1f - t * 10f) + heightGap * t * 10f;
         y += yI * t;
     }
 
@@ -270,7 +270,7 @@ public class MummyKing : GreaterEnemy
         projectileCount++;
         xDiff = xTarget - x;
         zDiff = zTarget - z;
-        targetAngle = (float)Math.GetAngle(-xDiff, zDiff) / 3.1415927f * 180f - 90f;
+        targetAngle = Math.GetAngle(-xDiff, zDiff) / Mathf.PI * 180f - 90f;
         PlaySound(SoundType.SpecialMove2);
         // Charged mode spawns the projectile now, on the chest, and charges it during
         // SpecialMove1. Immediate mode spawns it at release time instead.
@@ -280,7 +280,7 @@ public class MummyKing : GreaterEnemy
             {
                 CancelProjectile();
             }
-            projectile = projectileController.SpawnProjectile(projectileInfo.type, projectileInfo, projectileDamageObject, chestTransform, chestTransform.position, base.transform.eulerAngles.y, false, 0f);
+            projectile = projectileController.SpawnProjectile(projectileInfo.type, projectileInfo, projectileDamageObject, chestTransform, chestTransform.position, transform.eulerAngles.y, false, 0f);
             if (projectile != null)
             {
                 // Holds the projectile 2.02 units ahead of the chest while it charges.
@@ -293,7 +293,7 @@ public class MummyKing : GreaterEnemy
                 if (!chargeProjectile)
                 {
                     projectile.SetCharge(1.2f);
-                    projectile.Release(base.transform.eulerAngles.y);
+                    projectile.Release(transform.eulerAngles.y);
                     projectile = null;
                     actionType = ActionType.Idle;
                     actionCounter = 0.7f;
@@ -411,7 +411,7 @@ public class MummyKing : GreaterEnemy
                 {
                     if (projectile != null)
                     {
-                        projectile.Release(base.transform.eulerAngles.y);
+                        projectile.Release(transform.eulerAngles.y);
                         // Released projectiles are dropped from this reference, so a later Cancel
                         // cannot kill them mid-flight.
                         projectile = null;
@@ -425,15 +425,15 @@ public class MummyKing : GreaterEnemy
                 }
                 else
                 {
-                    float num = base.transform.eulerAngles.y * 3.1415927f / 180f;
-                    Vector2 vector = Math.Point2OnCircle(num, 0.3f);
+                    float facingRadians = transform.eulerAngles.y * Mathf.PI / 180f;
+                    Vector2 spawnOffset = Math.Point2OnCircle(facingRadians, 0.3f);
                     if (projectile != null)
                     {
                         CancelProjectile();
                     }
                     // Immediate mode spawns unparented, 0.3 units ahead at ground level. The
                     // reference is cleared straight away.
-                    projectile = projectileController.SpawnProjectile(projectileInfo.type, projectileInfo, projectileDamageObject, null, new Vector3(x + vector.x, 0f, z + vector.y), num, true, 3f);
+                    projectile = projectileController.SpawnProjectile(projectileInfo.type, projectileInfo, projectileDamageObject, null, new Vector3(x + spawnOffset.x, 0f, z + spawnOffset.y), facingRadians, true, 3f);
                     if (projectile != null)
                     {
                         projectile = null;
@@ -459,14 +459,14 @@ public class MummyKing : GreaterEnemy
                 invulnerable = false;
             }
         }
-        base.transform.position = new Vector3(x, y, z);
+        transform.position = new Vector3(x, y, z);
     }
 
     protected override void CalculateMovement()
     {
         xDiff = xTarget - x;
         zDiff = zTarget - z;
-        targetAngle = (float)Math.GetAngle(-xDiff, zDiff) / 3.1415927f * 180f - 90f;
+        targetAngle = Math.GetAngle(-xDiff, zDiff) / Mathf.PI * 180f - 90f;
         // Wraps movementAngle to within 180 degrees of targetAngle, so turning takes the short
         // way.
         if (movementAngle - targetAngle < -180f)
@@ -481,9 +481,9 @@ public class MummyKing : GreaterEnemy
         // Otherwise it slows down and turns in place.
         if (dist > attackRange * 0.85f && Mathf.Abs(targetAngle - movementAngle) < 45f)
         {
-            Vector2 vector = Math.Point2OnCircle(movementAngle * 3.1415927f / 180f, movementSpeed * speedM * 0.1f);
-            xI = vector.x;
-            zI = vector.y;
+            Vector2 velocity = Math.Point2OnCircle(movementAngle * Mathf.PI / 180f, movementSpeed * speedM * 0.1f);
+            xI = velocity.x;
+            zI = velocity.y;
             // Near the target, facing turns at turnSpeed. Farther away, it snaps to the velocity
             // direction.
             if (dist < attackRange * 2f)
@@ -511,7 +511,7 @@ public class MummyKing : GreaterEnemy
             }
             else
             {
-                facingAngle = (float)Math.GetAngle(-xI, zI) / 3.1415927f * 180f - 90f;
+                facingAngle = Math.GetAngle(-xI, zI) / Mathf.PI * 180f - 90f;
             }
         }
         else
@@ -658,14 +658,14 @@ public class MummyKing : GreaterEnemy
             {
                 unitRenderer.material.SetColor("_TintColor", new Color(0.5f, 0.45f, 0.1f, 0.5f * (3f - actionCounter) / 3f));
                 unitRenderer.material.SetColor("_Color", new Color(0.5f, 0.45f, 0.1f, 0.5f * (3f - actionCounter) / 3f));
-                base.transform.localScale = new Vector3(base.transform.localScale.x, base.transform.localScale.y + t * 0.05f, base.transform.localScale.z);
-                base.transform.position = new Vector3(x, y, z);
+                transform.localScale = new Vector3(transform.localScale.x, transform.localScale.y + t * 0.05f, transform.localScale.z);
+                transform.position = new Vector3(x, y, z);
                 facingAngle += Time.deltaTime * (180f + actionCounter * 400f);
             }
             else
             {
                 Deactivate();
-                base.gameObject.SetActiveRecursively(false);
+                gameObject.SetActiveRecursively(false);
                 if (projectile != null)
                 {
                     projectile.Cancel();
