@@ -157,8 +157,7 @@ public class TextFont
 				glyphSpacingM = first.leftEdgeDepth.middle + second.rightEdgeDepth.middle;
 				glyphSpacingB = first.leftEdgeDepth.bottom + second.rightEdgeDepth.bottom;
 			}
-			float num = -1 * Mathf.Min(new float[] {glyphSpacingT, glyphSpacingM, glyphSpacingB}) + this.characterSpacing;
-			return num;
+			return -1 * Mathf.Min(new float[] {glyphSpacingT, glyphSpacingM, glyphSpacingB}) + this.characterSpacing;
 		}
 		return this.characterSpacing;
 	}
