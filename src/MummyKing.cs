@@ -169,8 +169,8 @@ public class MummyKing : GreaterEnemy
 
     protected override void PerformAttackClose()
     {
-        // The hit centre is 4 units ahead along attackAngle. PerformAttack1 uses the same 1.5x
-        // damage and 1.7 radius; PerformAttack2 uses 1x damage and a 2 radius.
+        // The hit centre is the king; the knock velocity is 4 along attackAngle. PerformAttack1 uses
+        // the same 1.5x damage and 1.7 radius; PerformAttack2 uses 1x damage and a 2 radius.
         Vector2 knockVelocity = Math.Point2OnCircle(attackAngle * Mathf.PI / 180f, 4f);
         if (map.EnemyAttack((int)(currentDamage * 1.5f), enemyAttackObject, 0.3f, x, z, 1.7f, knockVelocity.x, knockVelocity.y, transform.eulerAngles.y, 45f, EffectType.Smash, targetUnit))
         {
