@@ -988,13 +988,7 @@ public class BladeMaster : Hero
 
     public override void Push(float xForce, float zForce)
     {
-        Debug.Log(string.Concat(new object[]
-        {
-            "Push ",
-            Mathf.Abs(xForce) + Mathf.Abs(zForce),
-            " pushresists ",
-            pushResist
-        }));
+        Debug.Log("Push " + (Mathf.Abs(xForce) + Mathf.Abs(zForce)) + " pushresists " + pushResist);
         // A push only staggers when its force, measured as |x| + |z|, beats pushResist. Each
         // stagger raises resistance by 2, so repeated pushes soon stop working. Attacks and
         // respawn are never interrupted.
