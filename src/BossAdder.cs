@@ -12,6 +12,6 @@ public class BossAdder : MonoBehaviour
 		director.AddBossSwarmPrefab(bossSwarmPrefab);
 		bossSwarmPrefab = null;
 		UnityEngine.Object.Destroy(this);
-		UnityEngine.Object.Destroy(base.gameObject);
+		UnityEngine.Object.Destroy(gameObject);
 	}
 }

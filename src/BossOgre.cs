@@ -19,7 +19,7 @@ public class BossOgre : Ogre
     {
         base.Awake();
         // Starts inactive, so it must be activated elsewhere before Start runs.
-        base.gameObject.SetActiveRecursively(false);
+        gameObject.SetActiveRecursively(false);
     }
 
     public override void Retreat()
