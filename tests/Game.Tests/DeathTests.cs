@@ -40,7 +40,7 @@ public class DeathTests : GameTest
 		});
 	}
 
-	static SoulShard RespawnShard(int charge)
+	internal static SoulShard RespawnShard(int charge)
 	{
 		SoulShard shard = LevelBuild.Scene<SoulShard>("Soul Shard", s =>
 		{

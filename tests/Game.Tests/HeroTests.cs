@@ -46,6 +46,24 @@ public class HeroTests : GameTest
 		Assert.Equal(0f, hero.experience);
 	}
 
+	/// <summary>On the handheld, the hero walks east along the stick, a minion appears just ahead and
+	/// Cross swings at it; the minion is returned 0.4 s later.</summary>
+	static Enemy SwingAtAMinionAhead(LevelScene level)
+	{
+		Hero hero = level.hero;
+		EngineHost.SetAxis("Horizontal", 1f);
+		for (int frame = 0; frame < 300 && hero.x < 241f; frame++)
+			EngineHost.Step();
+		Enemy minion = EnemyTests.SpawnMinion(level, (int)hero.x + 1, (int)hero.z);
+
+		EngineHost.SetKey(XperiaPlay.Cross, true);
+		EngineHost.Step();
+		EngineHost.SetKey(XperiaPlay.Cross, false);
+		EngineHost.SetAxis("Horizontal", 0f);
+		LevelScene.RunFor(0.4f);
+		return minion;
+	}
+
 	// J9 rule: a level-up recalculates the hero's attacks, and the new level is added to the
 	// weapon's damage, shared out by its elements (BladeMaster.CalculateStats :337-339,
 	// DamageObject.AddDamage :210-232): at level 5 the base sword's 3 becomes 8.
@@ -58,16 +76,7 @@ public class HeroTests : GameTest
 		hero.SetLevel(4);
 		hero.AddExperience(90);
 		Assert.Equal(5, hero.GetLevel());
-		EngineHost.SetAxis("Horizontal", 1f);
-		for (int frame = 0; frame < 300 && hero.x < 241f; frame++)
-			EngineHost.Step();
-		Enemy minion = EnemyTests.SpawnMinion(level, (int)hero.x + 1, (int)hero.z);
-
-		EngineHost.SetKey(XperiaPlay.Cross, true);
-		EngineHost.Step();
-		EngineHost.SetKey(XperiaPlay.Cross, false);
-		EngineHost.SetAxis("Horizontal", 0f);
-		LevelScene.RunFor(0.4f);
+		Enemy minion = SwingAtAMinionAhead(level);
 
 		Assert.Equal(50 - 8, minion.health);
 	}
@@ -194,16 +203,7 @@ public class HeroTests : GameTest
 		shard.SetCharge(40);
 		hero.GetInventory().AddItem(shard, 0);
 		hero.BeginLevel();
-		EngineHost.SetAxis("Horizontal", 1f);
-		for (int frame = 0; frame < 300 && hero.x < 241f; frame++)
-			EngineHost.Step();
-		Enemy minion = EnemyTests.SpawnMinion(level, (int)hero.x + 1, (int)hero.z);
-
-		EngineHost.SetKey(XperiaPlay.Cross, true);
-		EngineHost.Step();
-		EngineHost.SetKey(XperiaPlay.Cross, false);
-		EngineHost.SetAxis("Horizontal", 0f);
-		LevelScene.RunFor(0.4f);
+		Enemy minion = SwingAtAMinionAhead(level);
 
 		Assert.Equal(50 - 3 * 2, minion.health);
 	}

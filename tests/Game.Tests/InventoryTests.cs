@@ -320,14 +320,7 @@ public class InventoryTests : ItemJobsTest
 	{
 		LevelScene level = new LevelScene { startPieceContent = piece => LevelScene.Spikes(piece, 243.5f, 63.5f) }.Load();
 		PrpgInterface ui = MakeInterface();
-		SoulShard shard = LevelBuild.Scene<SoulShard>("Soul Shard", s =>
-		{
-			s.unlockableType = UnlockableType.SoulShard;
-			s.shardType = SoulShardType.Respawn;
-			s.maxCharge = 40;
-		});
-		shard.SetCharge(40);
-		level.hero.GetInventory().AddItem(shard, 0);
+		level.hero.GetInventory().AddItem(DeathTests.RespawnShard(40), 0);
 		EngineHost.Step();
 		level.hero.health = 1;
 		level.WalkHeroEastTo(243.5f - 1.4f);
