@@ -14,16 +14,12 @@ public class ItemBattleMageCrystalSpecial : ItemBattleMageCrystalRandom
 	protected override void SetupValues()
 	{
 		ClearValues();
-		// This runs the full single-element setup, including its own clear and element bonuses.
-		// The values added below then stack on top of that result.
-		base.SetupValues();
 		AddElementValues(elementType);
 		AddElementValues(elementTypeSecondary);
 		// Applied after both elements are added, so both shrink by the same factor. For example,
 		// an added 0.3 energy regeneration value becomes 0.198.
 		ModifyValuesBy(0.66f);
-		// The name parts from the single-element setup are discarded and rebuilt from both
-		// elements.
+		// The name parts are cleared and rebuilt from both elements.
 		itemPrefix = string.Empty;
 		itemSuffix = string.Empty;
 		// Resetting this flag lets the suffix step below write a fresh suffix.

@@ -94,4 +94,26 @@ public class ItemTests : ItemJobsTest
 		Assert.Equal(cost, item.cost);
 		Assert.Equal(rare, item.GetItemName().StartsWith("RARE"));
 	}
+
+	// J13 rule (ItemBattleMageCrystalSpecial.SetupValues): a crystal of two elements adds each
+	// element's share once and scales the sum to 66%, so which element comes first changes only
+	// its name.
+	[Fact]
+	public void ACrystalOfTwoElementsAddsEachElementOnce()
+	{
+		ItemBattleMageCrystalSpecial fireIce = Crystal(ElementType.Fire, ElementType.Ice);
+		ItemBattleMageCrystalSpecial iceFire = Crystal(ElementType.Ice, ElementType.Fire);
+
+		Assert.Equal(new float[] { fireIce.manaRegen, fireIce.auraFireDOT, fireIce.auraIceSlow, fireIce.damageMultiplier },
+			new float[] { iceFire.manaRegen, iceFire.auraFireDOT, iceFire.auraIceSlow, iceFire.damageMultiplier });
+	}
+
+	static ItemBattleMageCrystalSpecial Crystal(ElementType first, ElementType second)
+	{
+		ItemBattleMageCrystalSpecial crystal = MakeRandomItem<ItemBattleMageCrystalSpecial>(ItemType.PrimaryWeapon, ItemQuality.Iron);
+		crystal.elementType = first;
+		crystal.elementTypeSecondary = second;
+		crystal.SetupValuesAtLevelAndVariation(5, 0);
+		return crystal;
+	}
 }
