@@ -6,10 +6,13 @@ public class MacroMapButtonCancel : ButtonSimple
 	public MacroMapConfirmController confirmDialog;
 	
 	/// <summary>
-	/// The cancel button also calls GotoLevel; confirmDialog is never used here.
+	/// Closes the confirm dialog without starting the level, as the back button does.
 	/// </summary>
 	public override void Activate()
 	{
-		macroMap.GotoLevel();
+		confirmDialog.Show(false);
+		macroMap.ShowArrows();
+		if (macroMap.iconNavigator)
+			macroMap.iconNavigator.SetActiveRecursively(true);
 	}
 }

@@ -182,6 +182,28 @@ public class UnlockTests : GameTest
 		Assert.Equal(!offered, scene.icons[1].isUsable);
 	}
 
+	// J6 rule (MacroMapButtonCancel): cancelling the offer of the unlock screens closes the confirm
+	// dialog and frees the icons; no quest starts.
+	[Fact]
+	public void CancellingTheArmouryOfferClosesTheDialogWithoutStartingTheQuest()
+	{
+		WorldMapScene scene = MapWithArmoury(Weapon(UnlockableType.Axe, ElementType.Poison, 300, -1));
+		PlayerData.playerGold = 1000;
+		MacroMapButtonCancel cancel = WorldMapScene.NewButton<MacroMapButtonCancel>("CancelButton");
+		cancel.macroMap = scene.map;
+		cancel.confirmDialog = scene.map.confirmDialog;
+		WorldMapScene.Press(scene.icons[0]);
+		EngineHost.Run(2);
+		WorldMapScene.Press(scene.start);
+
+		WorldMapScene.Press(cancel);
+		EngineHost.Run(240);
+
+		Assert.False(scene.map.confirmDialog.isShowing);
+		Assert.True(scene.icons[1].isUsable);
+		Assert.NotEqual("Loader_iPhone_0_Tundra", Application.loadedLevelName);
+	}
+
 	// J6 rule: unlock keys carry the hero for items and perks, not for skins; standard skins are always
 	// open; Lock writes -1 (ContentController.cs:177-198, 276-298, 304-330, 382-418).
 	[Fact]
