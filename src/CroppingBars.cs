@@ -168,11 +168,12 @@ public class CroppingBars:MonoBehaviour{
 		Debug.Log("Enabling CroppingBars");
 		if (instance != null)
 		{
-			// The size is recalculated because the screen may have changed since the last build.
-			instance.UpdateBars();
 			Debug.Log ("activating objects..");
 			instance.left.gameObject.SetActiveRecursively(true);
 			instance.right.gameObject.SetActiveRecursively(true);
+			// The size is recalculated because the screen may have changed since the last build;
+			// where no bars are needed this switches them off again.
+			instance.UpdateBars();
 			SetFadeAlpha(1);
 
 		}

@@ -102,7 +102,7 @@ public abstract class ItemJobsTest : GameTest
 	/// root (its UI camera) over the HUD, whose one processed control is the inventory button, and
 	/// the inventory and shop screens; also the inventory window scene that OpenInventory shows.
 	/// </summary>
-	protected static PrpgInterface MakeInterface()
+	internal static PrpgInterface MakeInterface()
 	{
 		PrpgInterface ui = LevelBuild.Add<PrpgInterface>(LevelBuild.Object("Interface_iPhone"));
 		ui.hud = (PrpgHud)Part(typeof(PrpgHud), "Hud", ui);
@@ -334,5 +334,28 @@ public class InventoryTests : ItemJobsTest
 
 		Assert.Equal(InterfaceMode.Hud, ui.mode);
 		Assert.True(ui.hud.IsVisible);
+	}
+
+	// J13 rule (CroppingBars.Enable, as the inventory opens, PrpgInterface.SwitchToInventory): the
+	// bars fill only a screen wider than the platform's view; on a screen of the platform's own
+	// aspect (960 by 640 here, as AndroidPhone) they stay off.
+	[Fact]
+	public void CroppingBarsStayOffOnAScreenOfThePlatformsAspect()
+	{
+		Platform._currentPlatform = PlatformType.AndroidPhone;
+		GameObject bars = new GameObject("CroppingBars");
+		bars.AddComponent<CroppingBars>();
+		try
+		{
+			CroppingBars.Enable();
+
+			Assert.Equal(2, bars.transform.childCount);
+			Assert.False(bars.transform.GetChild(0).gameObject.active);
+			Assert.False(bars.transform.GetChild(1).gameObject.active);
+		}
+		finally
+		{
+			Object.DestroyImmediate(bars);
+		}
 	}
 }
