@@ -828,8 +828,8 @@ public class BossDragon : Boss
 			
 			swarm.KillAll();
 		}
-		// Hero is healed to this boss's maxHealth value.
-		hero.health = maxHealth;
+		// Hero is healed to the hero's own maxHealth.
+		hero.health = hero.maxHealth;
 		CancelProjectile();
 		
 		sceneController.StartCutscene(6, 4, transform);

@@ -226,4 +226,40 @@ public class EnemyTests : GameTest
 		Assert.Equal(1f + 26 / 13, level.hero.experience);
 		Assert.Equal(kills + 1, Scoring.perMapKills);
 	}
+
+	// J10 boss rule (BossDragon.Death): the dragon's death heals the hero to the hero's own full
+	// health, not to the dragon's. The dragon comes as a level's boss (Director.AddBoss, as
+	// BossAdder hands on its swarm), spawned when its swarm attacks.
+	[Fact]
+	public void TheDragonsDeathHealsTheHeroToTheHerosFullHealth()
+	{
+		LevelScene level = new LevelScene().Load();
+		ItemJobsTest.MakeInterface();
+		level.director.AddBossSwarmPrefab(LevelBuild.Prefab<Swarm>("Dragon Swarm", s =>
+		{
+			GameObject go = LevelBuild.Object("BossDragonFire");
+			LevelBuild.Add<Animation>(go);
+			MeshRenderer body = LevelBuild.Add<MeshRenderer>(go, r => r.material = new Material(Shader.Find("Dragon")));
+			s.leaderPrefab = LevelBuild.Add<BossDragonFire>(go, b =>
+			{
+				b.unitRenderer = body;
+				b.health = b.maxHealth = 3000;
+				b.shadow = LevelBuild.Object("Shadow", go.transform).transform;
+				b.bossProjectilePrefab = LevelBuild.Prefab<Projectile>("DragonFire");
+				b.projectileRainPrefab = LevelBuild.Prefab<Projectile>("FireRain");
+				b.enemySounds = LevelBuild.Add<EnemySound>(go);
+			});
+			EngineHost.MakePrefab(go);
+			s.leadersCount = 1;
+		}));
+		level.director.AddBoss(246, 63, 10, (LevelSetpiece)Object.FindObjectOfType(typeof(LevelSetpiece)), null);
+		level.director.AllSwarmsAttack();
+		EngineHost.Run(2);
+		BossDragonFire dragon = (BossDragonFire)Object.FindObjectOfType(typeof(BossDragonFire));
+		level.hero.health = 10;
+
+		dragon.Death();
+
+		Assert.Equal(level.hero.maxHealth, level.hero.health);
+	}
 }

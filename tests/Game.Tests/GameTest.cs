@@ -17,9 +17,11 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		EngineHost.Reset(prefsFolder);
-		// As in a new run: the platform and the gamepad's button layout are detected again.
+		// As in a new run: the platform and the gamepad's button layout are detected again, and no
+		// cutscene (a boss's death starts one) is running.
 		Platform._currentPlatform = PlatformType.Unknown;
 		typeof(XperiaPlay).GetField("_buttonMapping", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		SceneController.inCutscene = false;
 	}
 
 	public void Dispose()
