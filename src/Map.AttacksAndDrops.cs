@@ -548,6 +548,7 @@ public partial class Map : MonoBehaviour{
 				Coin coin			= FindInactiveCoin(CoinWorth.Gem);
 
 				if(coin != null){
+					coin.SetCoinWorth(CoinWorth.Gem);
 					coinList.Add(coin);
 				}
 
@@ -561,6 +562,7 @@ public partial class Map : MonoBehaviour{
 				Coin coin			= FindInactiveCoin(CoinWorth.Guinea);
 				
 				if(coin != null){
+					coin.SetCoinWorth(CoinWorth.Guinea);
 					coinList.Add(coin);
 				}
 
@@ -574,6 +576,7 @@ public partial class Map : MonoBehaviour{
 				Coin coin			= FindInactiveCoin(CoinWorth.Pound);
 				
 				if(coin != null){
+					coin.SetCoinWorth(CoinWorth.Pound);
 					coinList.Add(coin);
 				}
 
@@ -587,6 +590,7 @@ public partial class Map : MonoBehaviour{
 				Coin coin			= FindInactiveCoin(CoinWorth.Shilling);
 				
 				if(coin != null){
+					coin.SetCoinWorth(CoinWorth.Shilling);
 					coinList.Add(coin);
 				}
 				times++;
@@ -599,6 +603,7 @@ public partial class Map : MonoBehaviour{
 				Coin coin			= FindInactiveCoin(CoinWorth.Quarter);
 				
 				if(coin != null){
+					coin.SetCoinWorth(CoinWorth.Quarter);
 					coinList.Add(coin);
 				}
 				if(times > 4){
@@ -611,6 +616,7 @@ public partial class Map : MonoBehaviour{
 				Coin coin			= FindInactiveCoin(CoinWorth.Penny);
 				
 				if(coin != null){
+					coin.SetCoinWorth(CoinWorth.Penny);
 					coinList.Add(coin);
 				}
 				times++;
@@ -771,8 +777,7 @@ public partial class Map : MonoBehaviour{
 		if(coin != null){
 			Vector2 point			= Math.Point2OnCircle(radianAngle, 3f + Random.value * .3f);
 			coin.Restart(x + point.x * .06f, z + point.y * .06f, point.x, point.y, 10.23f);
-			// The stored worth is reapplied, so a pool coin keeps whatever worth it last had
-			// rather than the tier it was drawn from.
+			// The worth that MakeCoins set when it drew the coin for its tier is reapplied.
 			coin.SetCoinWorth((CoinWorth)coin.worth);
 		}
 	}

@@ -54,6 +54,21 @@ public class PickupTests : ItemJobsTest
 		Assert.Equal(expected, ThrownGold(map));
 	}
 
+	// J12 rule (Map.MakeCoins, as a chest throws its gold): a pooled coin is thrown at the worth of
+	// the tier it was drawn for, also when it last flew as the other tier of its pool (Guinea and
+	// Gem share the blue coins).
+	[Fact]
+	public void APooledCoinTakesTheWorthOfTheTierItIsDrawnFor()
+	{
+		Map map = MakeLevel();
+		map.coinsBlue = CoinPool(1);
+		map.coinsBlue[0].SetCoinWorth(CoinWorth.Gem);
+
+		map.MakeCoins(20.5f, 20.5f, 30, 0f);
+
+		Assert.Equal(25, ThrownGold(map));
+	}
+
 	// J12 rule (Potion.Pickup, Scoring.RegisterPickup): a potion is counted by its own type, so only a
 	// health potion adds to the health-potions-used counts that achievements 3 and 91 read.
 	[Theory]
